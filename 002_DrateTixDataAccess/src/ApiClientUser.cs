@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using KBSuite.ApiMobileDTO;
+
+namespace DrateTix.DataAccess
+{
+    public class ApiClientUser : ApiClientBase
+    {
+        /// <summary>
+        /// A null result carries no user id, so callers treat it as a failed sign-in.
+        /// </summary>
+        public async Task<int?> CheckUser(string login, string password)
+        {
+            Dictionary<string, object> parameters = new Dictionary<string, object>
+            {
+                { "login", login },
+                { "password", password }
+            };
+
+            // The login and password go as GET parameters of the request.
+            var result = await Get<int?>("mobile", "CheckUser", parameters);
+
+            return result;
+        }
+
+        public async Task<bool> ConnectUser(int userId, bool isAndroid, int? globalTopicId = null)
+        {
+            Dictionary<string, object> parameters = new Dictionary<string, object>
+            {
+                { "userId", userId },
+                { "isAndroid", isAndroid }
+            };
+
+            // The topic is added only when set, so the server sees no globalTopicId key at all
+            // instead of an empty value.
+            if (globalTopicId.HasValue)
+            {
+                parameters.Add("globalTopicId", globalTopicId.Value);
+            }
+
+            var result = await Get<bool>("mobile", "ConnectUser", parameters);
+
+            return result;
+        }
+
+        /// <summary>
+        /// Sends the date the app last connected along with the user, for a server-side check; same
+        /// optional-topic rule as ConnectUser.
+        /// </summary>
+        public async Task<bool> VerifyUser(int userId, DateTime mobileAppConnectionDate, bool isAndroid, int? globalTopicId = null)
+        {
+            Dictionary<string, object> parameters = new Dictionary<string, object>
+            {
+                { "userId", userId },
+                { "mobileAppConnectionDate", mobileAppConnectionDate },
+                { "isAndroid", isAndroid }
+            };
+
+            if (globalTopicId.HasValue)
+            {
+                parameters.Add("globalTopicId", globalTopicId.Value);
+            }
+
+            var result = await Get<bool>("mobile", "VerifyUser", parameters);
+
+            return result;
+        }
+
+        public async Task<User> GetUser(int userId)
+        {
+            Dictionary<string, object> parameters = new Dictionary<string, object>
+            {
+                { "userId", userId }
+            };
+
+            var result = await Get<User>("mobile", "GetUser", parameters);
+
+            return result;
+        }
+
+        public async Task<bool?> DeleteUserAccount(int userId)
+        {
+            Dictionary<string, object> parameters = new Dictionary<string, object>
+            {
+                { "userId", userId }
+            };
+
+            // Nullable so a missing answer can be told apart from an explicit false.
+            var result = await Get<bool?>("mobile", "DeleteUserAccount", parameters);
+
+            return result;
+        }
+
+        public async Task<string> UpdateUser(UserUpdate user)
+        {
+            var result = await Post<UserUpdate, string>("mobile", "UpdateUser", user);
+
+            return result;
+        }
+
+        public async Task<UserCreateResult> CreateUser(UserCreate user)
+        {
+            var result = await Post<UserCreate, UserCreateResult>("mobile", "CreateUser", user);
+
+            return result;
+        }
+
+        public async Task<int> GetUnreadNotificationsCount(int userId, int? globalTopicId)
+        {
+            Dictionary<string, object> parameters = new Dictionary<string, object>
+            {
+                { "userId", userId },
+                { "globalTopicId", globalTopicId }
+            };
+
+            var result = await Get<int>("mobile", "GetUnreadNotificationsCount", parameters);
+
+            return result;
+        }
+
+        public async Task<bool> IsEmailAlreadyUsed(string email)
+        {
+            Dictionary<string, object> parameters = new Dictionary<string, object> { { "email", email } };
+            var result = await Get<bool>("mobile", "IsEmailAlreadyUsed", parameters);
+
+            return result;
+        }
+
+        public async Task<PasswordResult> IsPasswordValid(string password, int languageId)
+        {
+            Dictionary<string, object> parameters = new Dictionary<string, object> { { "password", password }, { "languageId", languageId } };
+            var result = await Get<PasswordResult>("mobile", "IsPasswordValid", parameters);
+
+            return result;
+        }
+
+        public async Task<string> SendPasswordForgottenEmail(string email, int languageId)
+        {
+            Dictionary<string, object> parameters = new Dictionary<string, object> { { "email", email }, { "languageId", languageId } };
+            var result = await Get<string>("mobile", "SendPasswordForgottenEmail", parameters);
+
+            return result;
+        }
+
+        public async Task RefreshMobileToken(int userId, string token, bool isAndroid)
+        {
+            Dictionary<string, object> parameters = new Dictionary<string, object>
+            {
+                { "userId", userId },
+                { "tokenId", token },
+                {"isAndroid", isAndroid }
+            };
+
+            await Get("mobile", "RefreshMobileToken", parameters);
+        }
+
+        public async Task DeleteMobileToken(int userId, string token)
+        {
+            Dictionary<string, object> parameters = new Dictionary<string, object>
+            {
+                { "userId", userId },
+                { "tokenId", token }
+            };
+
+            await Get("mobile", "DeleteMobileToken", parameters);
+        }
+    }
+}

@@ -1,0 +1,92 @@
+using System.Collections.Generic;
+using Android.OS;
+using AndroidX.Fragment.App;
+using Android.Views;
+using Android.Widget;
+using AndroidX.RecyclerView.Widget;
+using DrateTix.Core.Utils;
+using DrateTix.Droid2.Components;
+using DrateTix.Droid2.Utils;
+using AlraFen.ApiMobileDTO;
+
+namespace DrateTix.Droid2.Fragments
+{
+    /// <summary>
+    /// Grid adapter for one page's tags; a tap opens the items for that tag.
+    /// </summary>
+    public class SearchSuggestedTagsRecyclerAdapter : RecyclerView.Adapter, ISearchTagViewHolderClick
+    {
+        private View _MainFragment;
+        private int _TagId;
+        List<Tag> Data = new List<Tag>();
+        private MainActivity _MainActivity;
+
+        public SearchSuggestedTagsRecyclerAdapter(int tagId, View mainFragment, MainActivity activity, List<Tag> data)
+        {
+            _TagId = tagId;
+            _MainFragment = mainFragment;
+            // Keeps the caller's list itself, so tags added to it before binding show up without a
+            // copy.
+            Data = data;
+            _MainActivity = activity;
+        }
+
+        public override int ItemCount
+        {
+            get
+            {
+                return Data.Count;
+            }
+        }
+
+
+        public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
+        {
+            View rowView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.search_suggestionList_item, parent, false);
+            return new SearchTagViewHolder(rowView, this);
+        }
+
+        public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
+        {
+            var tag = Data[position];
+            // Looked up in the view passed in at construction, which may not contain this grid;
+            // when nothing is found the cells keep their inflated size.
+            var searchRecycler = _MainFragment.FindViewById<RecyclerView>(Resource.Id.Search_SuggestedTagsRecycler);
+            if (searchRecycler != null)
+            {
+                int height = searchRecycler.Width;
+                var cardView = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
+
+                // Cells are sized from the grid's width: a 720-pixel-wide grid gives cells 350
+                // pixels high.
+                cardView.Height = height / 2 - 10;
+                holder.ItemView.LayoutParameters = cardView;
+
+            }
+
+            SearchTagViewHolder viewHolder = holder as SearchTagViewHolder;
+            viewHolder.Init(tag, _MainActivity.Assets);
+
+
+        }
+
+        public void UpdateAdapter(List<Tag> newData)
+        {    
+            // Clears the list currently held, which may be the list the fragment passed in, before
+            // switching to the new one.
+            Data.Clear();  
+            Data = newData;
+   
+            NotifyDataSetChanged();
+        }
+
+        public void OnSearchTagClick(View view)
+        {
+            // The tag id comes from the label's Tag, which Init sets to the tag's id.
+            int tagId = System.Convert.ToInt32(view.Tag);
+
+            Fragment menuItemFragment = new MenuItemResultFragment(_MainActivity, new MenuItem() { Id = tagId, Type = eMenuItemType.Tag });
+            _MainActivity.NavigateToFragment(menuItemFragment, "MenuItemResultFragment");
+        }
+    }
+}
