@@ -12,7 +12,7 @@ using Android.Views;
 using Android.Widget;
 using DrateTix.ViewModels;
 using DrateTix.Core.Translations;
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 using DrateTix.Core.ViewModels;
 using DrateTix.Core.Utils;
 using DrateTix.Core.Helpers;

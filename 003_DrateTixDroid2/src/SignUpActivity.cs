@@ -14,7 +14,7 @@ using DrateTix.DataAccess;
 using DrateTix.Droid2.Components;
 using DrateTix.Droid2.Utils;
 using DrateTix.ViewModels;
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 
 namespace DrateTix.Droid2
 {

@@ -14,7 +14,7 @@ using DrateTix.Core.Utils;
 using DrateTix.Droid2.Components;
 using DrateTix.Droid2.Utils;
 using DrateTix.ViewModels;
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 using Bumptech.Glide;
 using Java.IO;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using Android.Widget;
 using Android.Graphics;
 using DrateTix.Core.Utils;
 using DrateTix.Droid2.Utils;
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 using System;
 using Android.Content.Res;
 using Fragment = AndroidX.Fragment.App.Fragment;

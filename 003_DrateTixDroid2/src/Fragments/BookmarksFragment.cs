@@ -6,7 +6,7 @@ using Android.Views;
 using DrateTix.Core.Helpers;
 using DrateTix.Droid2.Components;
 using DrateTix.Core.Utils;
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 using DrateTix.Core.Translations;
 using DrateTix.Droid2.Utils;
 using Android.Widget;

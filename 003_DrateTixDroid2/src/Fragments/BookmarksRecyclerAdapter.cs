@@ -5,7 +5,7 @@ using DrateTix.Core.Utils;
 using DrateTix.Droid2.Components;
 using DrateTix.Droid2.Components.ViewHolders;
 using DrateTix.Droid2.Utils;
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 using Android.Widget;
 using static Android.Views.ViewGroup;
 

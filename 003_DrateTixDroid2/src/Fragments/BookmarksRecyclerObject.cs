@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using DrateTix.Droid2.Utils;
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 
 namespace DrateTix.Droid2.Fragments
 {

@@ -3,7 +3,7 @@ using System;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 using System.Collections.Generic;
 using DrateTix.Core.Helpers;
 using DrateTix.Droid2.Components;

@@ -8,7 +8,7 @@ using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using DrateTix.Core.Helpers;
 using DrateTix.Core.Utils;
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 using DrateTix.DataAccess;
 using DrateTix.Core.ViewModels;
 using DrateTix.Droid2.Utils;

@@ -4,7 +4,7 @@ using AndroidX.RecyclerView.Widget;
 using DrateTix.Droid2.Utils;
 using System;
 using DrateTix.Core.Helpers;
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 using Android.Widget;
 using AndroidX.Fragment.App;
 using DrateTix.Core.Translations;

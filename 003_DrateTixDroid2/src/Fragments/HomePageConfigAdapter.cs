@@ -90,7 +90,7 @@ namespace DrateTix.Droid2.Fragments
             // HomePageTheme
             if (position > 3)
             {
-                AlraFen.ApiMobileDTO.HomeThematic thematic = Datas.Thematics[position - 4];
+                KBSuite.ApiMobileDTO.HomeThematic thematic = Datas.Thematics[position - 4];
                 HomePageConfigThemeViewHolder viewHolder = holder as HomePageConfigThemeViewHolder;
                 viewHolder.Init(thematic.Label, thematic.Id, _MainActivity.Assets);
             }
@@ -157,7 +157,7 @@ namespace DrateTix.Droid2.Fragments
                 // bound.
                 int themeId = Convert.ToInt32(((TextView)view).Tag);
                 // Get theme by ID
-                AlraFen.ApiMobileDTO.HomeThematic theme = Datas.Thematics.Where(x => x.Id == themeId).FirstOrDefault();
+                KBSuite.ApiMobileDTO.HomeThematic theme = Datas.Thematics.Where(x => x.Id == themeId).FirstOrDefault();
                 
                 if (theme != null)
                 {
@@ -179,7 +179,7 @@ namespace DrateTix.Droid2.Fragments
                     else
                         return;
 
-                    AlraFen.ApiMobileDTO.MenuItem item = new AlraFen.ApiMobileDTO.MenuItem() { Id = tagId, Type = isTagCategory ? AlraFen.ApiMobileDTO.eMenuItemType.TagCategory : AlraFen.ApiMobileDTO.eMenuItemType.Tag };
+                    KBSuite.ApiMobileDTO.MenuItem item = new KBSuite.ApiMobileDTO.MenuItem() { Id = tagId, Type = isTagCategory ? KBSuite.ApiMobileDTO.eMenuItemType.TagCategory : KBSuite.ApiMobileDTO.eMenuItemType.Tag };
 
                     // Get PostList By Article Name click
                     Fragment resultFragment = new MenuItemResultFragment(_MainActivity, item);

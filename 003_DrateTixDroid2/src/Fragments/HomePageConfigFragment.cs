@@ -7,7 +7,7 @@ using DrateTix.Core.Translations;
 using DrateTix.Core.Utils;
 using DrateTix.Core.ViewModels;
 using DrateTix.DataAccess;
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials;

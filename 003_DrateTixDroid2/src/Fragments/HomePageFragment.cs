@@ -15,7 +15,7 @@ using DrateTix.DataAccess;
 using DrateTix.Droid2.Components;
 using DrateTix.Droid2.Dialogs;
 using DrateTix.Droid2.Utils;
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -15,7 +15,7 @@ using DrateTix.Core.Utils;
 using DrateTix.Core.ViewModels;
 using DrateTix.Droid2.Components;
 using DrateTix.Droid2.Utils;
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 
 namespace DrateTix.Droid2.Fragments
 {

@@ -1,5 +1,5 @@
 using DrateTix.Droid2.Utils;
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 
 using Android.App;
 using Android.Widget;

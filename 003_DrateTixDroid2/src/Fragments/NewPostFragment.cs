@@ -30,7 +30,7 @@ using DrateTix.DataAccess;
 using DrateTix.Droid2.Components;
 using DrateTix.Droid2.Utils;
 
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 
 using Fragment = AndroidX.Fragment.App.Fragment;
 using ICharSequence = Java.Lang.ICharSequence;

@@ -24,7 +24,7 @@ using DrateTix.Droid2.Components.ViewHolders;
 using DrateTix.Droid2.Helpers;
 using DrateTix.Droid2.Utils;
 using DrateTix.ViewModels;
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 
 namespace DrateTix.Droid2.Fragments
 {

@@ -12,7 +12,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System;
 
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 using DrateTix.DataAccess;
 using DrateTix.Core.Helpers;
 using DrateTix.Core.ViewModels;

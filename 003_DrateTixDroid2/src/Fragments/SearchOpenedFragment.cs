@@ -15,7 +15,7 @@ using DrateTix.Core.Utils;
 using DrateTix.Core.ViewModels;
 using DrateTix.DataAccess;
 using DrateTix.Droid2.Components;
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 using Xamarin.Essentials;
 
 namespace DrateTix.Droid2.Fragments

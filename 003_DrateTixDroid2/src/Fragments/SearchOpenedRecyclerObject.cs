@@ -1,4 +1,4 @@
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 using DrateTix.Droid2.Utils;
 using System.Collections.Generic;
 

@@ -7,7 +7,7 @@ using AndroidX.RecyclerView.Widget;
 using DrateTix.Core.Utils;
 using DrateTix.Droid2.Components;
 using DrateTix.Droid2.Utils;
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 
 namespace DrateTix.Droid2.Fragments
 {

@@ -4,7 +4,7 @@ using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using DrateTix.Core.Utils;
 using DrateTix.Droid2.Components;
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 using Android.Content.Res;
 using DrateTix.Droid2.Utils;
 using Android.Views;

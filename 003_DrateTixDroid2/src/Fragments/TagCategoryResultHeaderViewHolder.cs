@@ -9,7 +9,7 @@ using DrateTix.Core.Helpers;
 using DrateTix.Core.Translations;
 using DrateTix.Droid2.Components;
 using DrateTix.Droid2.Utils;
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 
 namespace DrateTix.Droid2.Fragments
 {

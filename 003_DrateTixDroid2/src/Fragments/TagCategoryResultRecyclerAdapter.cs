@@ -6,7 +6,7 @@ using Android.Widget;
 
 using AndroidX.RecyclerView.Widget;
 
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 
 using DrateTix.Droid2.Components;
 using DrateTix.Droid2.Utils;
@@ -25,7 +25,7 @@ namespace DrateTix.Droid2.Fragments
     {
         MainActivity _MainActivity;
         View _HomePageFragment;
-        AlraFen.ApiMobileDTO.MenuItem _ActionBtnMenuItemObject;
+        KBSuite.ApiMobileDTO.MenuItem _ActionBtnMenuItemObject;
 
         public MenuItemResultObject Datas;
         public event EventHandler NeedMorePosts;

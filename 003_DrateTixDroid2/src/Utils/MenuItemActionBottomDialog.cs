@@ -8,7 +8,7 @@ using DrateTix.Core.Translations;
 using DrateTix.Core.Utils;
 using DrateTix.DataAccess;
 using DrateTix.Droid2.Components;
-using AlraFen.ApiMobileDTO;
+using KBSuite.ApiMobileDTO;
 using System;
 
 namespace DrateTix.Droid2.Utils
