@@ -8,6 +8,8 @@ using Firebase.Iid;
 using System;
 using System.Diagnostics;
 using System.IO;
+using Path = System.IO.Path;
+using Activity = Android.App.Activity;
 using System.Threading.Tasks;
 
 using AndroidX.Core.App;

@@ -13,10 +13,8 @@ using System.Threading.Tasks;
 using DrateTix.Core.Helpers;
 using DrateTix.Core.Translations;
 using DrateTix.Core.Utils;
-using DrateTix.Droid2.Activities;
 using DrateTix.Droid2.Components;
 using DrateTix.Droid2.Utils;
-using DrateTix.Core.TranslationsResources;
 using Bumptech.Glide;
 using Java.IO;
 using DrateTix.DataAccess;
@@ -149,7 +147,7 @@ namespace DrateTix.Droid2
             _LoginBtn = FindViewById<Button>(Resource.Id.loginConnexionBtn);
             Drawable background = _LoginBtn.Background;
             background.SetColorFilter(new PorterDuffColorFilter(Utils.Colors.Primary, PorterDuff.Mode.SrcAtop));
-            Components.CustomButton.InitCustomButton(_LoginBtn, Assets, Texts.Login, "Montserrat-Medium.ttf", 15, setPadding: true);
+            Components.CustomButton.InitCustomButton(_LoginBtn, Assets, Texts.Login, "Montserrat-Medium.ttf", 15);
             _LoginBtn.Click += Connection_Click;
 
             _LoginProgressBar = FindViewById<ProgressBar>(Resource.Id.connectionProgressBar);
@@ -185,7 +183,7 @@ namespace DrateTix.Droid2
                 Button loginCreateUserBtn = FindViewById<Button>(Resource.Id.loginCreateUserBtn);
                 Drawable background = loginCreateUserBtn.Background;
                 background.SetColorFilter(new PorterDuffColorFilter(Utils.Colors.WarmGrey, PorterDuff.Mode.SrcAtop));
-                Components.CustomButton.InitCustomButton(loginCreateUserBtn, Assets, Texts.CreateAccount, "Montserrat-Medium.ttf", 15, setPadding: true);
+                Components.CustomButton.InitCustomButton(loginCreateUserBtn, Assets, Texts.CreateAccount, "Montserrat-Medium.ttf", 15);
                 loginCreateUserBtn.Click += CreateUser_Click;
                 loginCreateUserBtn.Visibility = ViewStates.Visible;
             }

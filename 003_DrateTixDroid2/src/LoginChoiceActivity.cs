@@ -9,8 +9,6 @@ using Android.Views;
 using Android.Widget;
 using DrateTix.Core.Helpers;
 using DrateTix.Core.Translations;
-using DrateTix.Droid2.Activities;
-using DrateTix.Core.TranslationsResources;
 using DrateTix.Core.Utils;
 using DrateTix.Droid2.Utils;
 using Java.IO;
@@ -70,16 +68,15 @@ namespace DrateTix.Droid2
             Button loginSSOBtn = FindViewById<Button>(Resource.Id.loginChoiceSSOBtn);
             Drawable background = loginSSOBtn.Background;
             background.SetColorFilter(new PorterDuffColorFilter(Utils.Colors.Primary, PorterDuff.Mode.SrcAtop));
-            // InitCustomButton applies its own padding. The SetPadding call below then overrides
-            // it with 50 horizontal and 20 vertical pixels.
-            Components.CustomButton.InitCustomButton(loginSSOBtn, Assets, Texts.AuthenticationWithCompanyAccount.ToUpper(), "Montserrat-Medium.ttf", 15, setPadding: true);
+            // The SetPadding call below gives it 50 horizontal and 20 vertical pixels.
+            Components.CustomButton.InitCustomButton(loginSSOBtn, Assets, Texts.AuthenticationWithCompanyAccount.ToUpper(), "Montserrat-Medium.ttf", 15);
             loginSSOBtn.SetPadding(50, 20, 50, 20);
             loginSSOBtn.Click += SSOConnectionBtnClick;
 
             Button loginPlatformBtn = FindViewById<Button>(Resource.Id.loginChoicePlatformBtn);
             background = loginPlatformBtn.Background;
             background.SetColorFilter(new PorterDuffColorFilter(Utils.Colors.Primary, PorterDuff.Mode.SrcAtop));
-            Components.CustomButton.InitCustomButton(loginPlatformBtn, Assets, Texts.ExternalAuthentication.ToUpper(), "Montserrat-Medium.ttf", 15, setPadding: true);
+            Components.CustomButton.InitCustomButton(loginPlatformBtn, Assets, Texts.ExternalAuthentication.ToUpper(), "Montserrat-Medium.ttf", 15);
             loginPlatformBtn.SetPadding(50, 20, 50, 20);
             loginPlatformBtn.Click += PlatformConnectionBtnClick;
         }

@@ -230,8 +230,8 @@ namespace DrateTix.Droid2
         }
 
         /// <summary>
-        /// Index 2 is a position in the menu, so the item there depends on whether notifications
-        /// was removed.
+        /// Index 2 is the categories item; it comes before the notifications item that Starter
+        /// removes.
         /// </summary>
         public void SetThirdItemInMenu()
         {

@@ -112,7 +112,7 @@ namespace DrateTix.Droid2
         {
             // Blocks until the launch state is known, because the views must be decided before the
             // widget is pushed.
-            MainViewModel.eApplicationLaunchState state = MainViewModel.eApplicationLaunchState.PlatformConnected;
+            MainViewModel.eApplicationLaunchState state = MainViewModel.eApplicationLaunchState.CONNECTED_MODE_UPGRADABLE;
             Task.Run(async () =>
             {
                 state = await MainViewModel.GetApplciationLaunchState(true);
@@ -124,7 +124,7 @@ namespace DrateTix.Droid2
 
             // Offline or not connected to a platform, the list is hidden and an error panel is
             // shown that opens the app on tap.
-            if (!ConnectivityTest.CheckConnection() || state != MainViewModel.eApplicationLaunchState.PlatformConnected)
+            if (!ConnectivityTest.CheckConnection() || state != MainViewModel.eApplicationLaunchState.CONNECTED_MODE_UPGRADABLE)
             {
                 remoteViews.SetTextViewText(Resource.Id.error_text, Texts.GeneralError);
                 remoteViews.SetViewVisibility(Resource.Id.empty_view, ViewStates.Gone);
@@ -168,7 +168,7 @@ namespace DrateTix.Droid2
             try
             {
                 // Loads only the first page of "my news" with empty search criteria.
-                PostList postList = (await PostListViewModel.GetPostList(null, ePostListFilter.MyNews, new SearchCriterium(), 1, ConnectivityTest.CheckConnection()));
+                PostList postList = (await PostListViewModel.GetPostList(null, ePostListFilter.HomeMain, new SearchCriterium(), 1, ConnectivityTest.CheckConnection(), true));
                 listItemList.AddRange(postList.Items);
             }
             catch

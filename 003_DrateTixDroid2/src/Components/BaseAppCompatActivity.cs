@@ -49,7 +49,7 @@ namespace DrateTix.Droid2.Components
         {
             try
             {
-                var navigation = FindViewById<BottomNavigationView>(Resource.Id.bottomnavigationView);
+                var navigation = FindViewById<BottomNavigationView>(Resource.Id.navigation);
 
                 // Screens without a bottom navigation view skip the menu refresh.
                 if (navigation != null)
@@ -70,7 +70,7 @@ namespace DrateTix.Droid2.Components
             // number.
             await Settings.UpdateBadgeNumber();
 
-            var menu = bottomNavigationView.FindViewById<BottomNavigationItemView>(Resource.Id.bottomnavigation_destination_notifications);
+            var menu = bottomNavigationView.FindViewById<BottomNavigationItemView>(Resource.Id.menu_notification);
 
             if (Settings.NotificationBadgeNumber != 0)
             {
@@ -99,10 +99,10 @@ namespace DrateTix.Droid2.Components
             {
                 ShortcutBadger.RemoveCount(this);
 
-                var bottomNavigationView = FindViewById<BottomNavigationView>(Resource.Id.bottomnavigationView);
+                var bottomNavigationView = FindViewById<BottomNavigationView>(Resource.Id.navigation);
                 if (bottomNavigationView != null)
                 {
-                    var menu = bottomNavigationView.FindViewById<BottomNavigationItemView>(Resource.Id.bottomnavigation_destination_notifications);
+                    var menu = bottomNavigationView.FindViewById<BottomNavigationItemView>(Resource.Id.menu_notification);
 
                     // Removing a child at i shifts the later ones down, so a badge right after a
                     // removed one is skipped on this pass.
@@ -189,7 +189,7 @@ namespace DrateTix.Droid2.Components
                 }
 
                 // Only the subtitle is shown; the title is read but not used.
-                CustomTextView.InitCustomTextView(labelTextView, Assets, subtitle, true, TextSize: 15);
+                CustomTextView.InitCustomTextView(labelTextView, Assets, subtitle, true, textSize: 15);
                 icon.SetImageResource(imageResourceId);
 
                 _EmptyState.Visibility = ViewStates.Visible;

@@ -7,7 +7,6 @@ using DrateTix.Core.Utils;
 using DrateTix.Core.ViewModels;
 using DrateTix.Droid2.Components.ViewHolders;
 using AndroidX.Fragment.App;
-using DrateTix.Droid2.Adapters;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
 

@@ -79,7 +79,7 @@ namespace DrateTix.Droid2.Components
 
         public static void InitPostCell_DateTime(this TextView textView, DateTime date, AssetManager assets)
         {
-            textView.Text = Date.ToHumanDate(date);
+            textView.Text = Date.ToHumanDate(date, true);
             textView.Typeface = Fonts.BoldTextStyle(assets);
             textView.TextSize = 7;
         }
@@ -121,19 +121,19 @@ namespace DrateTix.Droid2.Components
         {
             try
             {
-                // The Tag holds the topic id set by InitPostCell_TagTextView. A value of 0 or one
+                // The Tag holds the tag id set by InitPostCell_TagTextView. A value of 0 or one
                 // that fails to parse does nothing.
                 int.TryParse(tagTxtView.Tag.ToString(), out int menuItemId);
 
                 if (menuItemId != 0)
                 {
-                    // Rebuilds a theme menu item from the cell's id and its displayed, upper-cased
+                    // Rebuilds a tag menu item from the cell's id and its displayed, upper-cased
                     // label.
                     var menuItem = new MenuItem()
                     {
                         Id = menuItemId,
                         Label = tagTxtView.Text,
-                        Type = eMenuItemType.THEME,
+                        Type = eMenuItemType.Tag,
                     };
                     Fragment frag = new Fragments.MenuItemResultFragment(mainActivity, menuItem);
                     mainActivity.NavigateToFragment(frag, "MenuItemResultFragment");

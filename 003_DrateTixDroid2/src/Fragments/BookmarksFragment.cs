@@ -152,12 +152,12 @@ namespace DrateTix.Droid2.Fragments
                             if (!ConnectivityTest.CheckConnection())
                             {
                                 BookmarksRecyclerObj.NoResult = true;
-                                BookmarksRecyclerObj.EmptyStateType = eTypeEmptyState.NoConnexion;
+                                BookmarksRecyclerObj.EmptyStateType = eTypeEmptyState.NoInternetConnection;
                             }
                             else
                             {
                                 BookmarksRecyclerObj.NoResult = true;
-                                BookmarksRecyclerObj.EmptyStateType = eTypeEmptyState.NoResult;
+                                BookmarksRecyclerObj.EmptyStateType = eTypeEmptyState.NoBookmarksFound;
                             }
                         }
                     }

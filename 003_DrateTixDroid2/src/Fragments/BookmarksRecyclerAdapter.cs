@@ -207,7 +207,7 @@ namespace DrateTix.Droid2.Fragments
             PostListItem item = Datas.PostList[Convert.ToInt32(view.Tag)];
             // The share link is the post URL or the source URL, depending on the user's share
             // setting.
-            var urlItem = Settings.PostShareState == ePostShare.Original ? item.Url : item.SourceUrl;
+            var urlItem = Settings.PostShareState == ePostShare.URL ? item.Url : item.SourceUrl;
             PostShareBottomDialog sheetDialog = PostShareBottomDialog.NewInstance(item.Title, item.RawHeaderTextOrSummary, urlItem, _MainActivity);
             sheetDialog.Show(_MainActivity.SupportFragmentManager, string.Empty);
         }

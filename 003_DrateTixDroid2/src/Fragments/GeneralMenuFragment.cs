@@ -81,7 +81,7 @@ namespace DrateTix.Droid2.Fragments
             catch (Exception e)
             {
                 AppCenterHelper.TrackError(nameof(GeneralMenuFragment), nameof(SetGeneralMenuView), e);
-                ShowEmptyState(DrateTix.Core.ViewModels.eTypeEmptyState.Unknowned);
+                ShowEmptyState(DrateTix.Core.ViewModels.eTypeEmptyState.Error);
 
             }           
         }
@@ -99,7 +99,7 @@ namespace DrateTix.Droid2.Fragments
                     // An empty list rather than null keeps the later Count checks and adapter
                     // binding from failing while offline.
                     _MenuItems = new List<KBSuite.ApiMobileDTO.MenuItem>();
-                    ShowEmptyState(DrateTix.Core.ViewModels.eTypeEmptyState.NoNetwork);
+                    ShowEmptyState(DrateTix.Core.ViewModels.eTypeEmptyState.NoInternetConnection);
                   
                     return;
                 }
@@ -120,7 +120,7 @@ namespace DrateTix.Droid2.Fragments
                     {
                         // An empty or missing result shows the empty state but still falls
                         // through, so the item count decides the layout below.
-                        ShowEmptyState(DrateTix.Core.ViewModels.eTypeEmptyState.NoConnection);
+                        ShowEmptyState(DrateTix.Core.ViewModels.eTypeEmptyState.NoInternetConnection);
                     }
                   
 
@@ -139,7 +139,7 @@ namespace DrateTix.Droid2.Fragments
             }
             catch (Exception e)
             {
-                ShowEmptyState(DrateTix.Core.ViewModels.eTypeEmptyState.Unknowned);
+                ShowEmptyState(DrateTix.Core.ViewModels.eTypeEmptyState.Error);
                 AppCenterHelper.TrackError(nameof(GeneralMenuFragment), nameof(LoadMenuItems), e);
             }
             finally
@@ -278,7 +278,7 @@ namespace DrateTix.Droid2.Fragments
             }
             catch (Exception e)
             {
-                ShowEmptyState(DrateTix.Core.ViewModels.eTypeEmptyState.Unknowned);
+                ShowEmptyState(DrateTix.Core.ViewModels.eTypeEmptyState.Error);
 
                 AppCenterHelper.TrackError(nameof(GeneralMenuFragment), nameof(PopulateGeneralMenuRecyclerView), e);
             }
@@ -296,7 +296,7 @@ namespace DrateTix.Droid2.Fragments
             }
             catch (Exception e)
             {
-                ShowEmptyState(DrateTix.Core.ViewModels.eTypeEmptyState.Unknowned);
+                ShowEmptyState(DrateTix.Core.ViewModels.eTypeEmptyState.Error);
          
                 AppCenterHelper.TrackError(nameof(GeneralMenuFragment), nameof(PopulateGeneralMenuRecyclerView), e);
             }

@@ -95,7 +95,7 @@ namespace DrateTix.Droid2.Fragments
             catch (Exception ex)
             {
                 AppCenterHelper.TrackError(nameof(HashtagResultFragment), nameof(PopulateHashtagResultRecycler), ex);
-                ShowEmptyState(eTypeEmptyState.UnknownError);
+                ShowEmptyState(eTypeEmptyState.Error);
             }
         }
 
@@ -123,7 +123,7 @@ namespace DrateTix.Droid2.Fragments
                     int newAddedDataCount = 0;
 
                     // Get Post List (based on ePostListFilter, SearchCriterium, CurrentPage, CheckConnection(), GetHomePost)
-                    PostList items = await PostListViewModel.GetPostList(null, ePostListFilter.HashTag, new SearchCriterium(), _CurrentPage, ConnectivityTest.CheckConnection(), true, _Hashtag.Replace("#", ""));
+                    PostList items = await PostListViewModel.GetPostList(null, ePostListFilter.Hashtag, new SearchCriterium(), _CurrentPage, ConnectivityTest.CheckConnection(), true, _Hashtag.Replace("#", ""));
 
                     // Add new items
                     if (items != null)
@@ -167,9 +167,9 @@ namespace DrateTix.Droid2.Fragments
                             // Without a connection, the empty state says so instead of reporting
                             // no posts for the hashtag.
                             if (!ConnectivityTest.CheckConnection())
-                                _RecyclerObject.EmptyStateType = eTypeEmptyState.NoNetwork;
+                                _RecyclerObject.EmptyStateType = eTypeEmptyState.NoInternetConnection;
                             else
-                                _RecyclerObject.EmptyStateType = eTypeEmptyState.NoHashTagPostsResult;
+                                _RecyclerObject.EmptyStateType = eTypeEmptyState.NoPostListFoundForThisTag;
                         }
                     }
 
@@ -189,7 +189,7 @@ namespace DrateTix.Droid2.Fragments
             {
                 // A thrown load leaves the page number unchanged, so the next request retries the
                 // same page.
-                ShowEmptyState(eTypeEmptyState.UnknownError);
+                ShowEmptyState(eTypeEmptyState.Error);
                 AppCenterHelper.TrackError(nameof(HashtagResultFragment), nameof(LoadNextPostsAsync), ex);
                 refreshSucceeded = false;
             }

@@ -7,8 +7,6 @@ using AndroidX.RecyclerView.Widget;
 using DrateTix.Core.Helpers;
 using DrateTix.Core.Translations;
 using DrateTix.Droid2.Components;
-using DrateTix.Droid2.Fragments.Filter;
-using DrateTix.Droid2.Fragments.LeftMenus;
 using DrateTix.Droid2.Utils;
 
 namespace DrateTix.Droid2.Fragments

@@ -194,7 +194,7 @@ namespace DrateTix.Droid2.Fragments
             // The view's tag holds the item index set at bind time, which is position - 1.
             PostListItem item = Datas.PostListObject.Items[Convert.ToInt32(view.Tag)];
             // The share setting chooses between the post's own link and its source link.
-            string url = Settings.PostShareState == ePostShare.Url ? item.Url : item.SourceUrl;
+            string url = Settings.PostShareState == ePostShare.URL ? item.Url : item.SourceUrl;
             var modal = PostShareBottomDialog.NewInstance(item.Title, item.RawHeaderTextOrSummary, url, _MainActivity);
             modal.Show(_MainActivity.SupportFragmentManager, "");
         }

@@ -6,7 +6,6 @@ using DrateTix.Core.Helpers;
 using DrateTix.Core.Translations;
 using DrateTix.Core.Utils;
 using DrateTix.Droid2.Components;
-using DrateTix.Droid2.Fragments.Filter.HomeAddTheme;
 using DrateTix.Droid2.Utils;
 using System;
 using System.Linq;
@@ -179,7 +178,7 @@ namespace DrateTix.Droid2.Fragments
                     else
                         return;
 
-                    KBSuite.ApiMobileDTO.MenuItem item = new KBSuite.ApiMobileDTO.MenuItem() { Id = tagId, Type = isTagCategory ? KBSuite.ApiMobileDTO.eMenuItemType.TagCategory : KBSuite.ApiMobileDTO.eMenuItemType.Tag };
+                    KBSuite.ApiMobileDTO.MenuItem item = new KBSuite.ApiMobileDTO.MenuItem() { Id = tagId, Type = isTagCategory ? KBSuite.ApiMobileDTO.eMenuItemType.Category : KBSuite.ApiMobileDTO.eMenuItemType.Tag };
 
                     // Get PostList By Article Name click
                     Fragment resultFragment = new MenuItemResultFragment(_MainActivity, item);

@@ -7,6 +7,7 @@ using DrateTix.Core.Translations;
 using DrateTix.Core.Utils;
 using DrateTix.Core.ViewModels;
 using DrateTix.DataAccess;
+using DrateTix.Droid2.Components;
 using KBSuite.ApiMobileDTO;
 using System;
 using System.Threading.Tasks;
@@ -81,7 +82,7 @@ namespace DrateTix.Droid2.Fragments
             catch (Exception ex)
             {
                 AppCenterHelper.TrackError(nameof(HomePageConfigFragment), nameof(SetHomePageRecycler), ex);
-                ShowEmptyState(eTypeEmptyState.UnknownError);
+                ShowEmptyState(eTypeEmptyState.Error);
             }
         }
 
@@ -94,7 +95,7 @@ namespace DrateTix.Droid2.Fragments
                 if (!ConnectivityTest.CheckConnection())
                 {
                     _HomeThematicsObject.NoResult = true;
-                    _HomeThematicsObject.EmptyStateType = eTypeEmptyState.NoNetwork;
+                    _HomeThematicsObject.EmptyStateType = eTypeEmptyState.NoInternetConnection;
                     return;
                 }
 
@@ -117,7 +118,7 @@ namespace DrateTix.Droid2.Fragments
                         // An empty theme list shows its own empty state rather than an empty
                         // section.
                         _HomeThematicsObject.NoResult = true;
-                        _HomeThematicsObject.EmptyStateType = eTypeEmptyState.NoHomeThemeFound;
+                        _HomeThematicsObject.EmptyStateType = eTypeEmptyState.NoThemeFound;
                         return;
                     }
 
@@ -128,7 +129,7 @@ namespace DrateTix.Droid2.Fragments
             {
                 AppCenterHelper.TrackError(nameof(HomePageConfigFragment), nameof(LoadDataForHomePageConfigAsync), ex);
                 _HomeThematicsObject.NoResult = true;
-                _HomeThematicsObject.EmptyStateType = eTypeEmptyState.UnknownError;
+                _HomeThematicsObject.EmptyStateType = eTypeEmptyState.Error;
                 return;
             }
             finally

@@ -13,7 +13,6 @@ using DrateTix.Core.Utils;
 using DrateTix.Core.ViewModels;
 using DrateTix.DataAccess;
 using DrateTix.Droid2.Components;
-using DrateTix.Droid2.Dialogs;
 using DrateTix.Droid2.Utils;
 using KBSuite.ApiMobileDTO;
 using System;
@@ -127,7 +126,7 @@ namespace DrateTix.Droid2.Fragments
             }
             catch (Exception ex)
             {
-                ShowEmptyState(eTypeEmptyState.ErrorLoadingData);
+                ShowEmptyState(eTypeEmptyState.Error);
 
                 AppCenterHelper.TrackError("HomePageFragment", "PopulateMainRecyclerView", ex);
             }
@@ -163,7 +162,7 @@ namespace DrateTix.Droid2.Fragments
                     _IsRefreshing = true;
                     var newAddedDataCount = 0;
 
-                    var postListResult = await PostListViewModel.GetPostList(null, ePostListFilter.AllPublicPosts, new SearchCriterium(), _CurrentPage, ConnectivityTest.CheckConnection(), true);
+                    var postListResult = await PostListViewModel.GetPostList(null, ePostListFilter.HomeMain, new SearchCriterium(), _CurrentPage, ConnectivityTest.CheckConnection(), true);
                     _MainHomePostListResult = postListResult;
 
                     //Main posts
@@ -194,12 +193,12 @@ namespace DrateTix.Droid2.Fragments
                             if (!ConnectivityTest.CheckConnection())
                             {
                                 //No internet connection
-                                _HomePageRecyclerObj.EmptyStateType = eTypeEmptyState.NoInternet;
+                                _HomePageRecyclerObj.EmptyStateType = eTypeEmptyState.NoInternetConnection;
                             }
                             else
                             {
                                 //No data error
-                                _HomePageRecyclerObj.EmptyStateType = eTypeEmptyState.NoData;
+                                _HomePageRecyclerObj.EmptyStateType = eTypeEmptyState.NoPostListFound;
                             }
                         }
                     }
@@ -234,7 +233,7 @@ namespace DrateTix.Droid2.Fragments
                 // On failure the page counter is not advanced, so the same page is requested again
                 // next time.
                 _HomePageRecyclerObj.NoResult = true;
-                _HomePageRecyclerObj.EmptyStateType = eTypeEmptyState.ErrorLoadingData;
+                _HomePageRecyclerObj.EmptyStateType = eTypeEmptyState.Error;
 
                 AppCenterHelper.TrackError("HomePageFragment", "LoadNextPostsAsync", ex);
 
@@ -275,7 +274,7 @@ namespace DrateTix.Droid2.Fragments
             {
                 //Method that changed the state of the empty state view
                 _HomePageRecyclerObj.NoResult = true;
-                _HomePageRecyclerObj.EmptyStateType = eTypeEmptyState.ErrorLoadingData;
+                _HomePageRecyclerObj.EmptyStateType = eTypeEmptyState.Error;
 
                 AppCenterHelper.TrackError("HomePageFragment", "SwipeRefreshLayoutAsync", ex);
             }
@@ -285,7 +284,7 @@ namespace DrateTix.Droid2.Fragments
         {
             try
             {
-                var postListResult = await PostListViewModel.GetPostList(null, ePostListFilter.OnFront, new SearchCriterium(), 1, ConnectivityTest.CheckConnection(), true);
+                var postListResult = await PostListViewModel.GetPostList(null, ePostListFilter.HomeSlider, new SearchCriterium(), 1, ConnectivityTest.CheckConnection(), true);
                 PostList onTopPostList = postListResult;
 
                 if (onTopPostList != null)
@@ -344,7 +343,7 @@ namespace DrateTix.Droid2.Fragments
             {
                 switch (AppState.eAppState)
                 {
-                    case eApplicationState.FirebaseNotification:
+                    case eApplicationState.Notification:
                         mustResetAppState = SetNotificationAppState();
                         break;
 
@@ -352,14 +351,14 @@ namespace DrateTix.Droid2.Fragments
                         mustResetAppState = SetUniversalLinkAppSate();
                         break;
 
-                    case eApplicationState.NavigateToNewPostFromGrab:
+                    case eApplicationState.GarbIt:
                         await NavigateToGarbItView();
 
                         break;
-                    case eApplicationState.NavigateToNewPost:
+                    case eApplicationState.ShareFile:
                         await NavigateToNewPostView();
                         break;
-                    case eApplicationState.NavigateToSubscriptionCenter:
+                    case eApplicationState.Subscription:
                         SetSubscriptionAppState();
 
                         break;
@@ -406,8 +405,8 @@ namespace DrateTix.Droid2.Fragments
                 }
                 else
                 {
-                    BottomNavigationView bottomNavigationView = _MainActivity.FindViewById<BottomNavigationView>(Resource.Id.bottom_navigation);
-                    bottomNavigationView.SelectedItemId = Resource.Id.subscribedNotificationsMenu;
+                    BottomNavigationView bottomNavigationView = _MainActivity.FindViewById<BottomNavigationView>(Resource.Id.navigation);
+                    bottomNavigationView.SelectedItemId = Resource.Id.menu_notification;
                 }
 
                 return true;
@@ -431,14 +430,14 @@ namespace DrateTix.Droid2.Fragments
                 }
                 else
                 {
-                    BottomNavigationView bottomNavigationView = _MainActivity.FindViewById<BottomNavigationView>(Resource.Id.bottom_navigation);
-                    bottomNavigationView.SelectedItemId = Resource.Id.subscribedNotificationsMenu;
+                    BottomNavigationView bottomNavigationView = _MainActivity.FindViewById<BottomNavigationView>(Resource.Id.navigation);
+                    bottomNavigationView.SelectedItemId = Resource.Id.menu_notification;
                 }
             }
             else
             {
-                BottomNavigationView bottomNavigationView = _MainActivity.FindViewById<BottomNavigationView>(Resource.Id.bottom_navigation);
-                bottomNavigationView.SelectedItemId = Resource.Id.subscribedNotificationsMenu;
+                BottomNavigationView bottomNavigationView = _MainActivity.FindViewById<BottomNavigationView>(Resource.Id.navigation);
+                bottomNavigationView.SelectedItemId = Resource.Id.menu_notification;
             }
         }
 
@@ -469,7 +468,7 @@ namespace DrateTix.Droid2.Fragments
                         case eUrlType.SubscribedNotification:
 
                             if (AppState.UrlDatas.Id != null) {
-                            PostFragment _PostFragment = new PostFragment(_MainActivity, AppState.UrlDatas.Id.Value, postShared: AppState.UrlDatas.NewsletterSendingId, postNotificationId: AppState.UrlDatas.PostNotificationId);
+                            PostFragment _PostFragment = new PostFragment(_MainActivity, AppState.UrlDatas.Id.Value, newsletterSendingId: AppState.UrlDatas.NewsletterSendingId, postNotificationId: AppState.UrlDatas.PostNotificationId);
                             _MainActivity.NavigateToFragment(_PostFragment, "PostFragment");
                         }
 
@@ -487,8 +486,8 @@ namespace DrateTix.Droid2.Fragments
                         }
                         else
                         {
-                            BottomNavigationView bottomNavigationView = _MainActivity.FindViewById<BottomNavigationView>(Resource.Id.bottom_navigation);
-                            bottomNavigationView.SelectedItemId = Resource.Id.menusMenu;
+                            BottomNavigationView bottomNavigationView = _MainActivity.FindViewById<BottomNavigationView>(Resource.Id.navigation);
+                            bottomNavigationView.SelectedItemId = Resource.Id.menu_more_settings;
 
                         }
 

@@ -248,7 +248,7 @@ namespace DrateTix.Droid2.Fragments
 
             // The share link depends on the share setting: the portal Url or the original
             // SourceUrl.
-            var url = Settings.PostShareState == ePostShare.KBPortal ? item.Url : item.SourceUrl;
+            var url = Settings.PostShareState == ePostShare.URL ? item.Url : item.SourceUrl;
 
             PostShareBottomDialog sheet = PostShareBottomDialog.NewInstance(item.Title, item.RawHeaderTextOrSummary, url, _MainActivity);
             sheet.Show(_MainActivity.SupportFragmentManager, "");
@@ -477,7 +477,7 @@ namespace DrateTix.Droid2.Fragments
         {
             var item = Datas[System.Convert.ToInt32(view.Tag)];
 
-            var url = Settings.PostShareState == ePostShare.KBPortal ? item.Url : item.SourceUrl;
+            var url = Settings.PostShareState == ePostShare.URL ? item.Url : item.SourceUrl;
 
             PostShareBottomDialog sheet = PostShareBottomDialog.NewInstance(item.Title, item.RawHeaderTextOrSummary, url, _MainActivity);
             sheet.Show(_MainActivity.SupportFragmentManager, "");

@@ -86,7 +86,7 @@ namespace DrateTix.Droid2.Fragments
             catch (System.Exception ex)
             {
                 AppCenterHelper.TrackError("MenuItemFragment", "PopulateMenuItemView", ex);
-                ShowEmptyState(eTypeEmptyState.technicalError);
+                ShowEmptyState(eTypeEmptyState.Error);
             }
         }
 
@@ -101,7 +101,7 @@ namespace DrateTix.Droid2.Fragments
                     // The offline check comes before the overlay is shown, so returning here skips
                     // showing it; the finally block still hides it.
                     MenuItemRecyclerObject.NoResult = true;
-                    MenuItemRecyclerObject.EmptyStateType = eTypeEmptyState.noInternet;
+                    MenuItemRecyclerObject.EmptyStateType = eTypeEmptyState.NoInternetConnection;
                     return;
                 }
 
@@ -133,14 +133,14 @@ namespace DrateTix.Droid2.Fragments
                         switch (_MenuItem.Type)
                         {
                             case eMenuItemType.Page:
-                                MenuItemRecyclerObject.EmptyStateType = eTypeEmptyState.noMenuPage;
+                                MenuItemRecyclerObject.EmptyStateType = eTypeEmptyState.NoCategoryFound;
                                 break;
                             case eMenuItemType.PostList:
-                                MenuItemRecyclerObject.EmptyStateType = eTypeEmptyState.noArticle;
+                                MenuItemRecyclerObject.EmptyStateType = eTypeEmptyState.NoPostListFound;
                                 break;
                             case eMenuItemType.Tag:
                             default:
-                                MenuItemRecyclerObject.EmptyStateType = eTypeEmptyState.noContent;
+                                MenuItemRecyclerObject.EmptyStateType = eTypeEmptyState.NoTagFound;
                                 break;
                         }
                     }
@@ -149,7 +149,7 @@ namespace DrateTix.Droid2.Fragments
             catch (System.Exception ex)
             {
                 MenuItemRecyclerObject.NoResult = true;
-                MenuItemRecyclerObject.EmptyStateType = eTypeEmptyState.technicalError;
+                MenuItemRecyclerObject.EmptyStateType = eTypeEmptyState.Error;
                 AppCenterHelper.TrackError("MenuItemFragment", "LoadMenuItemObject", ex);
             }
             finally

@@ -16,6 +16,7 @@ using DrateTix.Core.ViewModels;
 using DrateTix.Droid2.Components;
 using DrateTix.Droid2.Utils;
 using KBSuite.ApiMobileDTO;
+using Fragment = AndroidX.Fragment.App.Fragment;
 
 namespace DrateTix.Droid2.Fragments
 {

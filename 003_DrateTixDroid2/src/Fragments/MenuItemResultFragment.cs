@@ -9,7 +9,6 @@ using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
 using DrateTix.Core.Helpers;
-using DrateTix.Core.Services;
 using DrateTix.Core.Translations;
 using DrateTix.Core.Utils;
 using DrateTix.Core.ViewModels;
@@ -108,23 +107,23 @@ namespace DrateTix.Droid2.Fragments
                     int newAddedDataCount = 0;
                     ePostListFilter postListFilter;
 
-                    // Unknown menu types fall back to the last-news filter.
+                    // Unknown menu types fall back to the menu element filter.
                     switch (_MenuItem.Type)
                     {
                         case eMenuItemType.LastNews:
-                            postListFilter = ePostListFilter.LastNews;
+                            postListFilter = ePostListFilter.MenuItem;
                             break;
                         case eMenuItemType.ExpertAdvices:
-                            postListFilter = ePostListFilter.ExpertAdvices;
+                            postListFilter = ePostListFilter.MenuItem;
                             break;
                         case eMenuItemType.Tag:
-                            postListFilter = ePostListFilter.ByTags;
+                            postListFilter = ePostListFilter.Tag;
                             break;
                         default:
-                            postListFilter = ePostListFilter.LastNews;
+                            postListFilter = ePostListFilter.MenuItem;
                             break;
                     }
-                    var postList = await PostListViewModel.GetPostList(_MenuItem.Id, postListFilter, new SearchCriterium(), _CurrentPage, ConnectivityTest.CheckConnection(), isFromMenuItem: true);
+                    var postList = await PostListViewModel.GetPostList(_MenuItem.Id, postListFilter, new SearchCriterium(), _CurrentPage, ConnectivityTest.CheckConnection(), true);
                     if (postList != null)
                     {
                         _RecyclerObject.NoResult = false;
@@ -169,7 +168,7 @@ namespace DrateTix.Droid2.Fragments
                             _RecyclerObject.NoResult = true;
                             if (!ConnectivityTest.CheckConnection())
                             {
-                                _RecyclerObject.EmptyStateType = eTypeEmptyState.NoNetwork;
+                                _RecyclerObject.EmptyStateType = eTypeEmptyState.NoInternetConnection;
                             }
                             else
                             {
@@ -177,20 +176,20 @@ namespace DrateTix.Droid2.Fragments
                                 switch (_MenuItem.Type)
                                 {
                                     case eMenuItemType.LastNews:
-                                        emptyStateType = eTypeEmptyState.NoLastNewsData;
+                                        emptyStateType = eTypeEmptyState.NoPostListFound;
                                         break;
                                     case eMenuItemType.ExpertAdvices:
-                                        emptyStateType = eTypeEmptyState.NoExpertAdviceData;
+                                        emptyStateType = eTypeEmptyState.NoPostListFound;
                                         break;
                                     case eMenuItemType.Tag:
                                     default:
-                                        emptyStateType = eTypeEmptyState.NoTagData;
+                                        emptyStateType = eTypeEmptyState.NoPostListFoundForThisTag;
                                         break;
                                 }
 
                                 // Starter mode replaces the type-specific empty state, but not the
                                 // no-network one.
-                                _RecyclerObject.EmptyStateType = Settings.IsStarter ? eTypeEmptyState.StarterMode : emptyStateType;
+                                _RecyclerObject.EmptyStateType = Settings.IsStarter ? eTypeEmptyState.NoPostListFoundForThisThematic : emptyStateType;
                             }
                         }
                     }

@@ -35,6 +35,7 @@ using KBSuite.ApiMobileDTO;
 using Fragment = AndroidX.Fragment.App.Fragment;
 using ICharSequence = Java.Lang.ICharSequence;
 using Object = Java.Lang.Object;
+using Settings = DrateTix.Core.Helpers.Settings;
 
 namespace DrateTix.Droid2.Fragments
 {
@@ -157,7 +158,7 @@ namespace DrateTix.Droid2.Fragments
             }
             catch (System.Exception ex)
             {
-                ShowEmptyState(eTypeEmptyState.GeneralError);
+                ShowEmptyState(eTypeEmptyState.Error);
                 AppCenterHelper.TrackError("NewPostFragment", "LoadNewPostLayoutAsync", ex);
             }
             finally

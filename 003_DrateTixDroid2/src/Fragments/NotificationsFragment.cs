@@ -105,7 +105,7 @@ namespace DrateTix.Droid2.Fragments
                 if (ConnectivityTest.CheckConnection())
                     try
                     {
-                        PostList mostRecentPosts = await PostListViewModel.GetPostList(_Id, ePostListFilter.GetListMostRecent, null, 1, ConnectivityTest.CheckConnection(), true);
+                        PostList mostRecentPosts = await PostListViewModel.GetPostList(_Id, ePostListFilter.Notification, null, 1, ConnectivityTest.CheckConnection(), true);
                         if (null != mostRecentPosts && mostRecentPosts.Items?.Count > 0)
                             if (null != this.NotificationRecyclerObject)
                             {
@@ -152,7 +152,7 @@ namespace DrateTix.Droid2.Fragments
             }
             catch (Exception ex)
             {
-                ShowEmptyState(eTypeEmptyState.APIError);
+                ShowEmptyState(eTypeEmptyState.Error);
                 AppCenterHelper.TrackError("NotificationsFragment", "PopulateNotificationsRecyclerView", ex);
             }
         }
@@ -196,7 +196,7 @@ namespace DrateTix.Droid2.Fragments
                     _IsRefreshing = true;
                     int newAddedDataCount = 0;
 
-                    PostList result = await PostListViewModel.GetPostList(_Id, ePostListFilter.GetListMostRecent, null, _CurrentPage, ConnectivityTest.CheckConnection(), true);
+                    PostList result = await PostListViewModel.GetPostList(_Id, ePostListFilter.Notification, null, _CurrentPage, ConnectivityTest.CheckConnection(), true);
 
                     // Falls back to the localized default when the server gives no label, or on a
                     // null result.
@@ -224,13 +224,13 @@ namespace DrateTix.Droid2.Fragments
                         if (!ConnectivityTest.CheckConnection())
                         {
                             NotificationRecyclerObject.NoResult = true;
-                            NotificationRecyclerObject.EmptyStateType = eTypeEmptyState.Offline;
+                            NotificationRecyclerObject.EmptyStateType = eTypeEmptyState.NoInternetConnection;
                             return false;
                         }
                         else
                         {
                             NotificationRecyclerObject.NoResult = true;
-                            NotificationRecyclerObject.EmptyStateType = eTypeEmptyState.NoResults;
+                            NotificationRecyclerObject.EmptyStateType = eTypeEmptyState.NoAlertPostListFound;
                             return false;
                         }
                     }
@@ -256,7 +256,7 @@ namespace DrateTix.Droid2.Fragments
             catch (Exception ex)
             {
                 NotificationRecyclerObject.NoResult = true;
-                NotificationRecyclerObject.EmptyStateType = eTypeEmptyState.APIError;
+                NotificationRecyclerObject.EmptyStateType = eTypeEmptyState.Error;
                 AppCenterHelper.TrackError("NotificationsFragment", "LoadNextPostsAsync", ex);
             }
             finally
@@ -521,7 +521,7 @@ namespace DrateTix.Droid2.Fragments
             var item = Datas.PostList[Convert.ToInt32(view.Tag)];
             // The shared link follows the user setting: the host `Url`, or otherwise the original
             // `SourceUrl`.
-            var url = Settings.PostShareState == ePostShare.Host ? item.Url: item.SourceUrl;
+            var url = Settings.PostShareState == ePostShare.URL ? item.Url: item.SourceUrl;
 
             PostShareBottomDialog postShareBottomDialog = PostShareBottomDialog.NewInstance(item.Title, item.RawHeaderTextOrSummary, url, _MainActivity);
             postShareBottomDialog.Show(((MainActivity)_MainActivity).SupportFragmentManager, "");

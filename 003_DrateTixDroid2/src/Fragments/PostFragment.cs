@@ -27,7 +27,7 @@ using Com.Bumptech.Glide.Request;
 using Com.Bumptech.Glide;
 using Android.Content.Res;
 using DrateTix.DataAccess;
-using DrateTix.Core.Models;
+using Orientation = Android.Widget.Orientation;
 
 namespace DrateTix.Droid2.Fragments
 {
@@ -119,18 +119,18 @@ namespace DrateTix.Droid2.Fragments
                 {
                     if (!ConnectivityTest.CheckConnection())
                     {
-                        PostFragmentShowEmptyState(Core.ViewModels.eTypeEmptyState.NoInternet);
+                        PostFragmentShowEmptyState(Core.ViewModels.eTypeEmptyState.NoInternetConnection);
                     }
                     else
                     {
-                        PostFragmentShowEmptyState(Core.ViewModels.eTypeEmptyState.PostNotFound);
+                        PostFragmentShowEmptyState(Core.ViewModels.eTypeEmptyState.NoPostListFound);
                         AppCenterHelper.TrackError(nameof(PostFragment), nameof(OnCreate), new Exception("Post is null. Post Id is : " + _PostId.ToString()));
                     }
                 }
             }
             catch (Exception ex)
             {
-                PostFragmentShowEmptyState(Core.ViewModels.eTypeEmptyState.PostNotFound);
+                PostFragmentShowEmptyState(Core.ViewModels.eTypeEmptyState.NoPostListFound);
                 AppCenterHelper.TrackError(nameof(PostFragment), nameof(OnCreate), ex);
             }
             finally
@@ -256,7 +256,7 @@ namespace DrateTix.Droid2.Fragments
             CustomTextView.InitCustomTextView(
                 PostDateTextView, _MainActivity.Assets,
                 Core.Utils.Date.ToHumanDate(_Post.Datas.PublicDate, true),
-                isRtl: true, 10, "#999999");
+                noUpperCase: true, 10, "#999999");
 
             PostDateTextView.Typeface = Fonts.BoldTextStyle(_MainActivity.Assets);
         }
@@ -269,7 +269,7 @@ namespace DrateTix.Droid2.Fragments
             (
                 PostTitleTextView, _MainActivity.Assets,
                 _Post.Datas.Title,
-                isRtl: true, 20, "#333333"
+                noUpperCase: true, 20, "#333333"
             );
         }
 
@@ -283,7 +283,7 @@ namespace DrateTix.Droid2.Fragments
                 (
                     PostHeaderTextView, _MainActivity.Assets,
                     _Post.Datas.RawHeaderText,
-                    isRtl: true, 12, "#333333"
+                    noUpperCase: true, 12, "#333333"
                 );
 
                 PostHeaderTextView.Typeface = Fonts.RegularTextStyle(_MainActivity.Assets);
@@ -725,7 +725,7 @@ namespace DrateTix.Droid2.Fragments
                 attachmentsTitle.LayoutParameters = Layoutparams;
                 CustomTextView.InitCustomTextView(attachmentsTitle, _MainActivity.Assets, 
                     _Post.Attachments.Count == 1 ? Core.Translations.Texts.Attachment : Core.Translations.Texts.Attachments,
-                    isRtl: false, 15, "#333333");
+                    noUpperCase: false, 15, "#333333");
 
                 PLF_PostBody_ScrollView_LinearLayout.AddView(attachmentsTitle);
 

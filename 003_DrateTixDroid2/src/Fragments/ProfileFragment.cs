@@ -7,7 +7,6 @@ using DrateTix.Core.Helpers;
 using DrateTix.Core.Utils;
 using DrateTix.Core.ViewModels;
 using DrateTix.Droid2.Components;
-using DrateTix.Droid2.DialogFragments;
 using DrateTix.ViewModels;
 using KBSuite.ApiMobileDTO;
 
@@ -68,7 +67,7 @@ namespace DrateTix.Droid2.Fragments
             }
             catch (Exception ex)
             {
-                ShowEmptyState(eTypeEmptyState.GeneralError);
+                ShowEmptyState(eTypeEmptyState.Error);
                 AppCenterHelper.TrackError(nameof(ProfileFragment), nameof(PopulateProfileRecyclerView), ex);
             }
         }
@@ -115,14 +114,14 @@ namespace DrateTix.Droid2.Fragments
                 else
                 {
                     RecyclerObject.NoResult = true;
-                    RecyclerObject.EmptyStateType = eTypeEmptyState.NoInternet;
+                    RecyclerObject.EmptyStateType = eTypeEmptyState.NoInternetConnection;
                 }
             }
             catch (Exception ex)
             {
                 AppCenterHelper.TrackError(nameof(ProfileFragment), nameof(LoadProfileObject), ex);
                 RecyclerObject.NoResult = true;
-                RecyclerObject.EmptyStateType = eTypeEmptyState.GeneralError;
+                RecyclerObject.EmptyStateType = eTypeEmptyState.Error;
             }
             finally {
                 // Runs on every path, including the no-connection branch. The overlay is hidden

@@ -363,12 +363,12 @@ namespace DrateTix.Droid2.Fragments
                 case 0:
                     return eDetailedTypeView.Header;
                 case 1:
-                    // When there is no profile data, the list has only three rows. For the "no
-                    // result country" state with cache on, Bookmarks replaces the empty state so
+                    // When there is no profile data, the list has only three rows. For the no
+                    // internet state with cache on, Bookmarks replaces the empty state so
                     // that cached posts stay reachable.
                     if (Datas.NoResult)
                     {
-                        if (Datas.EmptyStateType == eTypeEmptyState.NoResultCountry && Settings.CacheIsActive)
+                        if (Datas.EmptyStateType == eTypeEmptyState.NoInternetConnection && Settings.CacheIsActive)
                             return eDetailedTypeView.Bookmarks;
                         else
                             return eDetailedTypeView.EmptyState;

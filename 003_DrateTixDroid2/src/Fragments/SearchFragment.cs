@@ -95,7 +95,7 @@ namespace DrateTix.Droid2.Fragments
             catch (System.Exception ex)
             {
                 AppCenterHelper.TrackError(nameof(SearchFragment), nameof(PopulateSearchView), ex);
-                ShowEmptyState(eTypeEmptyState.RequestError);
+                ShowEmptyState(eTypeEmptyState.Error);
             }
         }
 
@@ -138,7 +138,7 @@ namespace DrateTix.Droid2.Fragments
             {
                 if (!ConnectivityTest.CheckConnection())
                 {
-                    ShowEmptyState(eTypeEmptyState.NetworkError);
+                    ShowEmptyState(eTypeEmptyState.NoInternetConnection);
                     TabList = new List<TagCategory>();
                     PopulateSearchViewPager();
                     return;
@@ -160,7 +160,7 @@ namespace DrateTix.Droid2.Fragments
             }
             catch (System.Exception ex)
             {
-                ShowEmptyState(eTypeEmptyState.RequestError);
+                ShowEmptyState(eTypeEmptyState.Error);
                 AppCenterHelper.TrackError(nameof(SearchFragment), nameof(LoadDataAsync), ex);
             }
             finally

@@ -107,7 +107,7 @@ namespace DrateTix.Droid2.Fragments
                 {
                     // No overlay is shown on this path; the no-internet state is set without
                     // calling the server.
-                    Data = new SearchOpenedRecyclerObject() { NoResult = true, EmptyStateType = eTypeEmptyState.NoInternet };
+                    Data = new SearchOpenedRecyclerObject() { NoResult = true, EmptyStateType = eTypeEmptyState.NoInternetConnection };
                 }
                 else
                 {
@@ -122,7 +122,7 @@ namespace DrateTix.Droid2.Fragments
                     if ((Data.Search.PopularSearches == null || Data.Search.PopularSearches.Count == 0)
                         && (Data.Search.UserLastSearches == null || Data.Search.UserLastSearches.Count == 0))
                     {
-                        Data = new SearchOpenedRecyclerObject() { NoResult = true, EmptyStateType = eTypeEmptyState.NoLastSearhes };
+                        Data = new SearchOpenedRecyclerObject() { NoResult = true, EmptyStateType = eTypeEmptyState.NoSearchFound };
                         return;
                     }
 
@@ -132,7 +132,7 @@ namespace DrateTix.Droid2.Fragments
             catch (Exception ex)
             {
                 AppCenterHelper.TrackError("SearchOpenedFragment", "LoadDataForOpenedSearchAsync", ex);
-                Data = new SearchOpenedRecyclerObject() { NoResult = true, EmptyStateType = eTypeEmptyState.GeneralError };
+                Data = new SearchOpenedRecyclerObject() { NoResult = true, EmptyStateType = eTypeEmptyState.Error };
             }
             finally
             {

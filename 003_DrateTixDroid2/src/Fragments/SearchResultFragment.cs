@@ -7,7 +7,6 @@ using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
 using DrateTix.Core;
-using DrateTix.Core.Exceptions;
 using DrateTix.Core.Helpers;
 using DrateTix.Core.Translations;
 using DrateTix.Core.Utils;
@@ -113,7 +112,7 @@ namespace DrateTix.Droid2.Fragments
                 {
                     _IsRefreshing = true;
                     int newAddedDataCount = 0;
-                    _PostListResult = await PostListViewModel.GetPostList(null, ePostListFilter.SearchResult, new SearchCriterium { SearchText = SearchString }, page: _CurrentPage, connectionTest: ConnectivityTest.CheckConnection());
+                    _PostListResult = await PostListViewModel.GetPostList(null, ePostListFilter.Search, new SearchCriterium { SearchText = SearchString }, page: _CurrentPage, ConnectivityTest.CheckConnection(), true);
 
                     if (_PostListResult != null)
                     {
@@ -141,11 +140,11 @@ namespace DrateTix.Droid2.Fragments
 
                             if (!ConnectivityTest.CheckConnection())
                             {
-                                SearchResultObject.EmptyStateType = eTypeEmptyState.OfflineConnexion;
+                                SearchResultObject.EmptyStateType = eTypeEmptyState.NoInternetConnection;
                             }
                             else
                             {
-                                SearchResultObject.EmptyStateType = eTypeEmptyState.NoSearchResult;
+                                SearchResultObject.EmptyStateType = eTypeEmptyState.NoPostListFoundForThisSearch;
                             }
                         }
                     }

@@ -269,7 +269,7 @@ namespace DrateTix.Droid2.Fragments
         {
             // The view tag holds the post index that the view holders' Init receives.
             PostListItem post = _Data.PostList[Convert.ToInt32(view.Tag)];
-            string url = (Settings.PostShareState == ePostShare.CurrentPost ? post.Url : post.SourceUrl);
+            string url = (Settings.PostShareState == ePostShare.URL ? post.Url : post.SourceUrl);
             PostShareBottomDialog fragment = PostShareBottomDialog.NewInstance(post.Title, post.RawHeaderTextOrSummary, url, _MainActivity);
             fragment.Show(_MainActivity.SupportFragmentManager, "");
         }

@@ -24,7 +24,7 @@ namespace DrateTix.Droid2.Fragments
             PostList = new List<PostListItem>();
             Subscription = new SubscriptionResume();
             NoResult = true;
-            EmptyStateType = eTypeEmptyState.searchResultsZero;
+            EmptyStateType = eTypeEmptyState.NoPostListFoundForThisSearch;
         }
     }
 }

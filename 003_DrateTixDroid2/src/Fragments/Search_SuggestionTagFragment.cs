@@ -123,12 +123,12 @@ namespace DrateTix.Droid2.Fragments
                     {
                         if (!ConnectivityTest.CheckConnection())
                         {
-                            ShowEmptyState(eTypeEmptyState.NoInternet);
+                            ShowEmptyState(eTypeEmptyState.NoInternetConnection);
                             return false;
                         }
                         else
                         {
-                            ShowEmptyState(eTypeEmptyState.NoTagAdded);
+                            ShowEmptyState(eTypeEmptyState.NoTagFound);
                             return false;
                         }
                     }
@@ -136,7 +136,7 @@ namespace DrateTix.Droid2.Fragments
             }
             catch (Exception ex)
             {
-                ShowEmptyState(eTypeEmptyState.GeneralError);
+                ShowEmptyState(eTypeEmptyState.Error);
                 AppCenterHelper.TrackError("SearchFragment", "LoadNextTagsAsync", ex);
             }
             finally

@@ -234,7 +234,7 @@ namespace DrateTix.Droid2.Fragments
             catch (System.Exception ex)
             {
                 AppCenterHelper.TrackError("SubscriptionsFragment", "OnSubscriptionAlertButtonClick", ex);
-                _Fragment.ShowEmptyState(eTypeEmptyState.technicalError);
+                _Fragment.ShowEmptyState(eTypeEmptyState.Error);
                 // Reloads from the server so the rows match the server state after a failed
                 // toggle.
                 _Fragment._SwipeRefreshLayout_RefreshAsync(null, null);

@@ -90,7 +90,7 @@ namespace DrateTix.Droid2.Fragments
             catch (System.Exception ex)
             {
                 AppCenterHelper.TrackError("SubscriptionsFragment", "SetSubscriptionsRecycler", ex);
-                ShowEmptyState(eTypeEmptyState.technicalError);
+                ShowEmptyState(eTypeEmptyState.Error);
             }
         }
 
@@ -107,7 +107,7 @@ namespace DrateTix.Droid2.Fragments
                 {
                     // Offline leaves the current list as it is and shows the no-internet state,
                     // since NoResult makes the adapter draw only the empty state.
-                    _Subscriptions.EmptyStateType = eTypeEmptyState.noInternet;
+                    _Subscriptions.EmptyStateType = eTypeEmptyState.NoInternetConnection;
                     _Subscriptions.NoResult = true;
                     return;
                 }
@@ -129,7 +129,7 @@ namespace DrateTix.Droid2.Fragments
                     else //Test to set the empty state of the subscriptions
                     {
                         _Subscriptions.NoResult = true;
-                        _Subscriptions.EmptyStateType = eTypeEmptyState.noSubscription;
+                        _Subscriptions.EmptyStateType = eTypeEmptyState.NoSubscriptionFound;
                     }
                 }
             }
@@ -137,7 +137,7 @@ namespace DrateTix.Droid2.Fragments
             {
                 AppCenterHelper.TrackError("SubscriptionsFragment", "LoadDataForSubscriptionsAsync", ex);
                 // Any API failure is shown as a technical error rather than an empty list.
-                _Subscriptions.EmptyStateType = eTypeEmptyState.technicalError;
+                _Subscriptions.EmptyStateType = eTypeEmptyState.Error;
                 _Subscriptions.NoResult = true;
             }
             finally

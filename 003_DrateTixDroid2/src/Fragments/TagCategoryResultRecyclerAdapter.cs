@@ -203,7 +203,7 @@ namespace DrateTix.Droid2.Fragments
             var post = Datas.PostListObject.Items[Convert.ToInt32(view.Tag)];
             // The share state picks which link is shared: the post's own Url by default, otherwise
             // its SourceUrl.
-            var url = Settings.PostShareState == ePostShare.Default ? post.Url : post.SourceUrl;
+            var url = Settings.PostShareState == ePostShare.URL ? post.Url : post.SourceUrl;
             var action = PostShareBottomDialog.NewInstance(post.Title, post.RawHeaderTextOrSummary, url, _MainActivity);
             action.Show(_MainActivity.SupportFragmentManager, "");
         }

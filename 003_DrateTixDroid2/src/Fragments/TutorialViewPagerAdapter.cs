@@ -5,7 +5,6 @@ using Android.Widget;
 using Fragment = AndroidX.Fragment.App.Fragment;
 using FragmentManager = AndroidX.Fragment.App.FragmentManager;
 using FragmentStatePagerAdapter = AndroidX.Fragment.App.FragmentStatePagerAdapter;
-using DrateTix.Droid2.Extensions;
 using Android.App;
 using System;
 using DrateTix.Core.Translations;

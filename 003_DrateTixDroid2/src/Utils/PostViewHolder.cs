@@ -103,7 +103,7 @@ namespace DrateTix.Droid2.Utils
             PostShare.Tag = position;
             // Gone removes the button from the layout, and both branches set visibility so that
             // recycled holders follow the current setting.
-            if (Settings.PostShareState == ePostShare.NotVisible)
+            if (Settings.PostShareState == ePostShare.Disabled)
             {
                 PostShare.Visibility = ViewStates.Gone;
             }
@@ -176,7 +176,7 @@ namespace DrateTix.Droid2.Utils
             DateTxt.InitPostCell_DateTime(post.PublicDate, assets);
             Title.InitPostCell_Title(post.Title, assets, post.Id);
             PostShare.Tag = position;
-            if (Settings.PostShareState == ePostShare.NotVisible)
+            if (Settings.PostShareState == ePostShare.Disabled)
             {
                 PostShare.Visibility = ViewStates.Gone;
             }
@@ -253,7 +253,7 @@ namespace DrateTix.Droid2.Utils
             DateTxt.InitPostCell_DateTime(post.PublicDate, assets);
             Title.InitPostCell_Title(post.Title, assets, post.Id);
             PostShare.Tag = position;
-            if (Settings.PostShareState == ePostShare.NotVisible)
+            if (Settings.PostShareState == ePostShare.Disabled)
             {
                 PostShare.Visibility = ViewStates.Gone;
             }
@@ -323,7 +323,7 @@ namespace DrateTix.Droid2.Utils
             DateTxt.InitPostCell_DateTime(post.PublicDate, assets);
             Title.InitPostCell_Title(post.Title, assets, post.Id);
             PostShare.Tag = position;
-            if (Settings.PostShareState == ePostShare.NotVisible)
+            if (Settings.PostShareState == ePostShare.Disabled)
             {
                 PostShare.Visibility = ViewStates.Gone;
             }
@@ -398,7 +398,7 @@ namespace DrateTix.Droid2.Utils
             // The post id is kept on the title view, which is the view passed on a card tap.
             TitleTextView.Tag = post.Id;
             ActionBtn.Tag = position;
-            if (Settings.PostShareState == ePostShare.NotVisible)
+            if (Settings.PostShareState == ePostShare.Disabled)
             {
                 ActionBtn.Visibility = ViewStates.Gone;
             }
@@ -474,7 +474,7 @@ namespace DrateTix.Droid2.Utils
             // As in the summary card, a card tap passes the title view, which carries the post id.
             TitleTextView.Tag = post.Id;
             ActionBtn.Tag = position;
-            if (Settings.PostShareState == ePostShare.NotVisible)
+            if (Settings.PostShareState == ePostShare.Disabled)
             {
                 ActionBtn.Visibility = ViewStates.Gone;
             }

@@ -1,0 +1,68 @@
+// Stands in for the user's finger and keyboard on the touch screen: what a tap, typing, a swipe or a pull does
+// to a view, as the phone delivers it. Not an Android API; the device runner calls it on the UI thread.
+using System;
+using System.Linq;
+using Android.Views;
+using Android.Widget;
+using AndroidX.RecyclerView.Widget;
+using AndroidX.SwipeRefreshLayout.Widget;
+using Google.Android.Material.BottomNavigation;
+
+namespace Android.Host
+{
+    public static class UserInput
+    {
+        /// <summary>A tap: the activity sees the touch, the view its touch listeners, focus, then the click.</summary>
+        public static void Tap(View view)
+        {
+            var activity = ActivityHost.Current;
+            activity?.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down));
+            var handled = view.DispatchTouch(MotionEventActions.Down);
+            activity?.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up));
+            handled |= view.DispatchTouch(MotionEventActions.Up);
+            if (handled || !view.Enabled) return;
+            if (view is EditText) view.RequestFocus();
+            if (view is BottomNavigationItemView item && item.Parent is BottomNavigationView nav) nav.Select(item.Item);
+            else view.PerformClick();
+        }
+
+        /// <summary>Typing into a field: it takes focus, then its text changes.</summary>
+        public static void Type(View view, string text)
+        {
+            var field = (TextView)view;
+            if (!field.Enabled) return;
+            field.RequestFocus();
+            field.Text = text;
+        }
+
+        /// <summary>The keyboard's action key (its ImeOptions action) on a field.</summary>
+        public static void PressAction(View view)
+        {
+            var field = (TextView)view;
+            field.OnEditorAction(field.ImeOptions);
+        }
+
+        public static void Check(View view, bool on)
+        {
+            var button = (CompoundButton)view;
+            if (button.Enabled && button.Checked != on) Tap(button);
+        }
+
+        /// <summary>Picks item n of a spinner, or suggestion n under a suggestion field.</summary>
+        public static void Pick(View view, int n)
+        {
+            if (view is Spinner spinner) { spinner.SetSelection(n); spinner.Report(); }
+            else ((AutoCompleteTextView)view).PerformCompletion(n);
+        }
+
+        public static void Swipe(RecyclerView list, int row, bool left)
+        {
+            var helper = list.TouchHelper ?? throw new InvalidOperationException("The list does not swipe");
+            helper.Swipe(list, list.Holders[row], left);
+        }
+
+        public static void Refresh(SwipeRefreshLayout layout) => layout.PullToRefresh();
+
+        public static void ScrollToEnd(RecyclerView list) => list.ScrollToEnd();
+    }
+}

@@ -1,0 +1,27 @@
+// Stands in for Android.App.PendingIntent: an intent handed to another process (the launcher) to send later.
+// It holds the intent; the device runner sends it (starts the activity, or delivers the broadcast).
+using System;
+using Android.Content;
+
+namespace Android.App
+{
+    [Flags]
+    public enum PendingIntentFlags
+    {
+        UpdateCurrent = 0x08000000,
+        Immutable = 0x04000000,
+    }
+
+    public sealed class PendingIntent : Java.Lang.Object
+    {
+        public Context Context { get; private set; }
+        public Intent Intent { get; private set; }
+        public bool IsBroadcast { get; private set; }
+
+        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
+            => new PendingIntent { Context = context, Intent = intent };
+
+        public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
+            => new PendingIntent { Context = context, Intent = intent, IsBroadcast = true };
+    }
+}
