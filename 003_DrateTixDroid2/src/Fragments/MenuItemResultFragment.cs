@@ -119,6 +119,9 @@ namespace DrateTix.Droid2.Fragments
                         case eMenuItemType.Tag:
                             postListFilter = ePostListFilter.Tag;
                             break;
+                        case eMenuItemType.Category:
+                            postListFilter = ePostListFilter.Category;
+                            break;
                         default:
                             postListFilter = ePostListFilter.MenuItem;
                             break;

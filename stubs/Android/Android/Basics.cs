@@ -30,20 +30,12 @@ namespace Android.OS
     {
         public Dictionary<string, object> Values { get; } = new Dictionary<string, object>();
 
-        public Bundle() { }
-        public Bundle(Bundle other) { if (other != null) foreach (var kv in other.Values) Values[kv.Key] = kv.Value; }
-
-        public ICollection<string> KeySet() => Values.Keys;
         public bool ContainsKey(string key) => Values.ContainsKey(key);
         public object Get(string key) => Values.TryGetValue(key, out var v) ? v : null;
         T Get<T>(string key, T defaultValue) => Values.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
 
         public void PutInt(string key, int value) => Values[key] = value;
-        public void PutString(string key, string value) => Values[key] = value;
-        public void PutBoolean(string key, bool value) => Values[key] = value;
         public int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
-        public string GetString(string key) => Get<string>(key, null);
-        public bool GetBoolean(string key, bool defaultValue = false) => Get(key, defaultValue);
         public int[] GetIntArray(string key) => Get<int[]>(key, null);
     }
 
@@ -81,16 +73,6 @@ namespace Android.Net
         public string Path => _Parsed != null ? System.Uri.UnescapeDataString(_Parsed.AbsolutePath) : _Value;
         public string LocalPath => _Parsed != null && _Parsed.IsFile ? _Parsed.LocalPath : Path;
         public string LastPathSegment => Path?.Split('/').LastOrDefault(s => s.Length > 0);
-        public string GetQueryParameter(string key)
-        {
-            var q = _Parsed?.Query.TrimStart('?') ?? "";
-            foreach (var part in q.Split('&', StringSplitOptions.RemoveEmptyEntries))
-            {
-                var kv = part.Split('=', 2);
-                if (System.Uri.UnescapeDataString(kv[0]) == key) return kv.Length > 1 ? System.Uri.UnescapeDataString(kv[1]) : "";
-            }
-            return null;
-        }
 
         public override string ToString() => _Value;
     }
@@ -109,7 +91,6 @@ namespace Android.Util
     public class DisplayMetrics : Java.Lang.Object
     {
         public int WidthPixels { get; set; } = 1080;
-        public int HeightPixels { get; set; } = 2160;
         public float Density { get; set; } = 2.75f;
         public float Xdpi { get; set; } = 440;
     }
@@ -133,9 +114,6 @@ namespace Android.Content.Res
     public class AssetManager : Java.Lang.Object
     {
         public string Root => Path.Combine(HostState.ResourceDir, "Assets");
-        public Stream Open(string fileName) => File.OpenRead(Path.Combine(Root, fileName));
-        public string[] List(string path) =>
-            Directory.Exists(Path.Combine(Root, path)) ? Directory.GetFileSystemEntries(Path.Combine(Root, path)).Select(Path.GetFileName).ToArray() : new string[0];
     }
 
     public class Resources : Java.Lang.Object

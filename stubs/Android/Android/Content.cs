@@ -112,7 +112,6 @@ namespace Android.Content
         public string GetStringExtra(string name) => _Extras?.Get(name) as string;
         public int GetIntExtra(string name, int defaultValue) => _Extras?.Get(name) is int i ? i : defaultValue;
         public bool GetBooleanExtra(string name, bool defaultValue) => _Extras?.Get(name) is bool b ? b : defaultValue;
-        public string[] GetStringArrayExtra(string name) => _Extras?.Get(name) as string[];
         public Java.Lang.Object GetParcelableExtra(string name) => _Extras?.Get(name) as Java.Lang.Object;
 
         public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }

@@ -10,15 +10,12 @@ namespace Android.Graphics
         public byte A, R, G, B;
         public Color(int r, int g, int b) : this(r, g, b, 255) { }
         public Color(int r, int g, int b, int a) { R = (byte)r; G = (byte)g; B = (byte)b; A = (byte)a; }
-        public Color(int argb) : this((argb >> 16) & 0xff, (argb >> 8) & 0xff, argb & 0xff, (argb >> 24) & 0xff) { }
 
         public static Color Black => new Color(0, 0, 0);
         public static Color White => new Color(255, 255, 255);
-        public static Color Transparent => new Color(0, 0, 0, 0);
 
         public int ToArgb() => (A << 24) | (R << 16) | (G << 8) | B;
         public static explicit operator int(Color c) => c.ToArgb();
-        public static Color ParseColor(string hex) => new Color(unchecked((int)(hex.Length == 7 ? 0xff000000u : 0u) | Convert.ToInt32(hex.TrimStart('#'), 16)));
         public override string ToString() => "#" + ToArgb().ToString("x8");
     }
 
@@ -28,7 +25,6 @@ namespace Android.Graphics
     {
         public string Name { get; }
         Typeface(string name) { Name = name; }
-        public static Typeface Default { get; } = new Typeface("default");
         public static Typeface CreateFromAsset(AssetManager mgr, string path) => new Typeface(path);
         public override string ToString() => Name;
     }

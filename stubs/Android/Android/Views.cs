@@ -116,7 +116,6 @@ namespace Android.Views
             IsFocused = focused;
             FocusChange?.Invoke(this, new FocusChangeEventArgs(true, focused));
         }
-        public void ClearFocus() => SetFocus(false);
 
         public void SetBackgroundColor(Color color) => Background = new ColorDrawable(color);
         public void SetBackgroundResource(int resid) => Background = new GradientDrawable { Source = ResTable.Name(resid) };
@@ -166,7 +165,6 @@ namespace Android.Views
         public void AddView(View child, LayoutParams @params) { child.LayoutParameters = @params; AddView(child); }
         public void RemoveView(View view) { if (_Children.Remove(view)) view.Parent = null; }
         public void RemoveViewAt(int index) => RemoveView(_Children[index]);
-        public void RemoveAllViews() { foreach (var c in _Children.ToList()) RemoveView(c); }
 
         public class LayoutParams : Java.Lang.Object
         {
@@ -229,7 +227,6 @@ namespace Android.Views.InputMethods
         public static InputMethodManager Instance { get; } = new InputMethodManager();
         public bool KeyboardShown { get; private set; }
         public bool HideSoftInputFromWindow(IBinder windowToken, HideSoftInputFlags flags) { var was = KeyboardShown; KeyboardShown = false; return was; }
-        public bool HideSoftInputFromWindow(IBinder windowToken, int flags) => HideSoftInputFromWindow(windowToken, (HideSoftInputFlags)flags);
         public bool ShowSoftInput(View view, ShowFlags flags) { KeyboardShown = true; return true; }
         public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags) => KeyboardShown = !KeyboardShown;
     }

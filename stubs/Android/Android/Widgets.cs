@@ -100,17 +100,6 @@ namespace Android.Widget
         }
     }
 
-    public class TextChangedEventArgs : EventArgs
-    {
-        public IEnumerable<char> Text { get; }
-        public int Start { get; }
-        public int BeforeCount { get; }
-        public int AfterCount { get; }
-        public TextChangedEventArgs(ICharSequence text, int start, int before, int after) { Text = text.ToString(); Start = start; BeforeCount = before; AfterCount = after; }
-    }
-
-    public class AfterTextChangedEventArgs : EventArgs { }
-
     public class EditText : TextView
     {
         public EditText(Context context) : base(context) { Background = new GradientDrawable(); }
@@ -171,7 +160,6 @@ namespace Android.Widget
         public ColorFilter ColorFilter { get; private set; }
         public void SetImageResource(int resId) => Source = resId == 0 ? null : ResTable.Name(resId) ?? resId.ToString();
         public void SetImageDrawable(Drawable drawable) => Source = drawable?.Source;
-        public void SetImageBitmap(Bitmap bm) => Source = bm?.Source;
         public void SetColorFilter(Color color) => ColorFilter = new PorterDuffColorFilter(color, PorterDuff.Mode.SrcAtop);
         public void SetColorFilter(Color color, PorterDuff.Mode mode) => ColorFilter = new PorterDuffColorFilter(color, mode);
         public void SetColorFilter(ColorFilter cf) => ColorFilter = cf;
@@ -238,9 +226,9 @@ namespace Android.Widget
         public abstract long GetItemId(int position);
         public abstract View GetView(int position, View convertView, ViewGroup parent);
 
-        internal event EventHandler Changed;
-        public void NotifyDataSetChanged() => Changed?.Invoke(this, EventArgs.Empty);
-        public void NotifyDataSetInvalidated() => Changed?.Invoke(this, EventArgs.Empty);
+        // The views that show the adapter read it afresh each time.
+        public void NotifyDataSetChanged() { }
+        public void NotifyDataSetInvalidated() { }
     }
 
     public class ArrayAdapter : BaseAdapter
@@ -344,11 +332,13 @@ namespace Android.Widget
     {
         public AutoCompleteTextView(Context context) : base(context)
         {
-            AfterTextChanged += (s, e) => { if (IsFocused && (_Adapter as IFilterable)?.Filter is Filter f && Text.Length >= Threshold) f.InvokeFilter(Text); };
+            AfterTextChanged += (s, e) => { if (!_Completing) _Filter?.InvokeFilter(Text.Length >= Threshold ? Text : null); };
         }
 
         IListAdapter _Adapter;
-        public IListAdapter Adapter { get => _Adapter; set => _Adapter = value; }
+        Filter _Filter;
+        bool _Completing;
+        public IListAdapter Adapter { get => _Adapter; set { _Adapter = value; _Filter = (value as IFilterable)?.Filter; } }
         public int Threshold { get; set; } = 2;
         /// <summary>The suggestions shown under the field, for the device.</summary>
         public List<View> Suggestions => Enumerable.Range(0, _Adapter?.Count ?? 0).Select(i => _Adapter.GetView(i, null, null)).ToList();
@@ -357,8 +347,23 @@ namespace Android.Widget
         /// <summary>A tap on suggestion n: its text goes into the field, then ItemClick.</summary>
         public void PerformCompletion(int position)
         {
-            Text = _Adapter.GetItem(position)?.ToString();
+            _Completing = true;
+            try { Text = _Adapter.GetItem(position)?.ToString(); } finally { _Completing = false; }
             ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, position, _Adapter.GetItemId(position)));
         }
     }
+}
+
+namespace Android.Text
+{
+    public class TextChangedEventArgs : EventArgs
+    {
+        public IEnumerable<char> Text { get; }
+        public int Start { get; }
+        public int BeforeCount { get; }
+        public int AfterCount { get; }
+        public TextChangedEventArgs(ICharSequence text, int start, int before, int after) { Text = text.ToString(); Start = start; BeforeCount = before; AfterCount = after; }
+    }
+
+    public class AfterTextChangedEventArgs : EventArgs { }
 }

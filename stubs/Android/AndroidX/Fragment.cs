@@ -73,19 +73,11 @@ namespace AndroidX.Fragment.App
 
         public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) { Ops.Add((Cmd.Add, fragment, containerViewId, tag)); return this; }
         public FragmentTransaction Add(int containerViewId, Fragment fragment) => Add(containerViewId, fragment, null);
-        public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag)
-        {
-            Ops.Add((Cmd.Remove, null, containerViewId, null));
-            return Add(containerViewId, fragment, tag);
-        }
-        public FragmentTransaction Replace(int containerViewId, Fragment fragment) => Replace(containerViewId, fragment, null);
         public FragmentTransaction Remove(Fragment fragment) { Ops.Add((Cmd.Remove, fragment, 0, null)); return this; }
         public FragmentTransaction Hide(Fragment fragment) { Ops.Add((Cmd.Hide, fragment, 0, null)); return this; }
         public FragmentTransaction Show(Fragment fragment) { Ops.Add((Cmd.Show, fragment, 0, null)); return this; }
         public FragmentTransaction AddToBackStack(string name) { AddedToBackStack = true; BackStackName = name; return this; }
         public int Commit() { _Manager.Enqueue(this); return 0; }
-        public int CommitAllowingStateLoss() => Commit();
-        public void CommitNow() => _Manager.Execute(this);
     }
 
     public class FragmentManager : Java.Lang.Object
@@ -101,8 +93,6 @@ namespace AndroidX.Fragment.App
         public IList<Fragment> Fragments => _Added.ToList();
         public int BackStackEntryCount => _BackStack.Count;
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
-        public Fragment FindFragmentByTag(string tag) => _Added.LastOrDefault(f => f.Tag == tag);
-        public Fragment FindFragmentById(int id) => _Added.LastOrDefault(f => f.ContainerId == id);
 
         internal void Enqueue(FragmentTransaction t)
         {
@@ -128,11 +118,6 @@ namespace AndroidX.Fragment.App
             var done = new FragmentTransaction(this) { AddedToBackStack = t.AddedToBackStack, BackStackName = t.BackStackName };
             foreach (var op in t.Ops)
             {
-                if (op.Cmd == FragmentTransaction.Cmd.Remove && op.Fragment == null)
-                {
-                    foreach (var f in _Added.Where(f => f.ContainerId == op.Container).ToList()) { RemoveNow(f); done.Ops.Add((op.Cmd, f, f.ContainerId, f.Tag)); }
-                    continue;
-                }
                 if (op.Cmd == FragmentTransaction.Cmd.Add) AddNow(op.Fragment, op.Container, op.Tag);
                 else if (op.Cmd == FragmentTransaction.Cmd.Remove) RemoveNow(op.Fragment);
                 else SetHidden(op.Fragment, op.Cmd == FragmentTransaction.Cmd.Hide);

@@ -25,7 +25,6 @@ namespace AndroidX.RecyclerView.Widget
         internal ItemTouchHelper TouchHelper;
 
         public Adapter GetAdapter() => _Adapter;
-        public LayoutManager GetLayoutManager() => _LayoutManager;
         LayoutManager _LayoutManager;
         public IReadOnlyList<ViewHolder> Holders => _Holders;
         /// <summary>The bound rows' views, by adapter position.</summary>
@@ -45,7 +44,6 @@ namespace AndroidX.RecyclerView.Widget
 
         public void SetLayoutManager(LayoutManager layout) { _LayoutManager = layout; RequestLayout(); }
         public void SmoothScrollToPosition(int position) { _Window = Math.Max(ScreenRows, position + 1); RequestLayout(); }
-        public void ScrollToPosition(int position) => SmoothScrollToPosition(position);
 
         /// <summary>Scrolls to the last row: the rows up to the end are bound now.</summary>
         public void ScrollToEnd()
@@ -98,8 +96,6 @@ namespace AndroidX.RecyclerView.Widget
 
             public void NotifyDataSetChanged() { foreach (var rv in Observers.ToList()) rv.RequestLayout(); }
             public void NotifyItemChanged(int position) => NotifyDataSetChanged();
-            public void NotifyItemInserted(int position) => NotifyDataSetChanged();
-            public void NotifyItemRemoved(int position) => NotifyDataSetChanged();
         }
 
         public abstract class ViewHolder : Java.Lang.Object

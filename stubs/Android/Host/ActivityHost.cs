@@ -205,6 +205,7 @@ namespace Android.Host
         /// <summary>The app's process dies: every activity is gone without callbacks; static state stays.</summary>
         public static void KillProcess()
         {
+            foreach (var a in _Stack) a.IsFinishing = a.IsDestroyed = true;
             _Stack.Clear();
             _Dialogs.Clear();
             PendingPick = null;

@@ -20,7 +20,9 @@ namespace Android.Host
             var handled = view.DispatchTouch(MotionEventActions.Down);
             activity?.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up));
             handled |= view.DispatchTouch(MotionEventActions.Up);
-            if (handled || !view.Enabled) return;
+            // A view that takes no tap passes it to the nearest parent that does.
+            while (view != null && !view.HasClickHandlers && !(view is EditText || view is CompoundButton || view is BottomNavigationItemView)) view = view.Parent as View;
+            if (handled || view == null || !view.Enabled) return;
             if (view is EditText) view.RequestFocus();
             if (view is BottomNavigationItemView item && item.Parent is BottomNavigationView nav) nav.Select(item.Item);
             else view.PerformClick();

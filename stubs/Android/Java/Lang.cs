@@ -1,12 +1,13 @@
-// Stands in for Java.Lang (Mono.Android): Object, the base of the host's objects; ICharSequence and String.
+// Stands in for Java.Lang (Mono.Android): Object, the base of the host's objects (a string converts to it);
+// ICharSequence and String.
 using System;
 
 namespace Java.Lang
 {
-    public partial class Object : IDisposable
+    public class Object : IDisposable
     {
-        public IntPtr Handle => IntPtr.Zero;
         public void Dispose() { }
+        public static implicit operator Object(string value) => value == null ? null : new String(value);
     }
 
     public interface ICharSequence
@@ -21,13 +22,5 @@ namespace Java.Lang
         public String(string value) { _Value = value ?? ""; }
         public int Length() => _Value.Length;
         public override string ToString() => _Value;
-    }
-}
-
-namespace Java.Lang
-{
-    public partial class Object
-    {
-        public static implicit operator Object(string value) => value == null ? null : new String(value);
     }
 }
