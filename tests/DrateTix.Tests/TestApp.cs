@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Device;
+using Microsoft.AspNetCore.Builder;
+using Xunit;
+
+// The host stand-in and the app's process are one per test process: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DrateTix.Tests
+{
+    /// <summary>The platform server stand-in on a free loopback port, and the app on the device runner with fresh data.</summary>
+    public sealed class TestApp : IDisposable
+    {
+        public readonly string Url;
+        public readonly Phone Phone;
+        public readonly string DataDir;
+        private WebApplication _Server;
+        private readonly string _DataFile;
+
+        public TestApp(string dataFile = "platform.json")
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            _DataFile = Path.Combine(AppContext.BaseDirectory, "Data", dataFile);
+            StartServer();
+            DataDir = Path.Combine(Path.GetTempPath(), "dratetix-test-" + Guid.NewGuid().ToString("N"));
+            Phone = Phone.Start(DataDir);
+        }
+
+        public string Screen() => Phone.Screen();
+
+        public void StartServer() => _Server = PlatformServer.Server.Start(Url, _DataFile);
+
+        /// <summary>The platform goes down (its state is lost, as with a restart of the platform).</summary>
+        public void StopServer()
+        {
+            _Server.StopAsync().Wait();
+            _Server.DisposeAsync().AsTask().Wait();
+        }
+
+        /// <summary>Types the platform address on the URL screen and confirms it.</summary>
+        public TestApp Connect()
+        {
+            Phone.Type("editText1", Url);
+            Phone.Tap("app_btnValidate");
+            return this;
+        }
+
+        /// <summary>Signs in on the login screen.</summary>
+        public TestApp SignIn(string login = "jdupont", string password = "Jean2026!")
+        {
+            Phone.Type("loginUserEditText", login);
+            Phone.Type("loginPasswordEditText", password);
+            Phone.Tap("loginConnexionBtn");
+            return this;
+        }
+
+        public void Dispose()
+        {
+            Phone.Quit();
+            StopServer();
+            try { Directory.Delete(DataDir, true); } catch (IOException) { }
+        }
+    }
+}
