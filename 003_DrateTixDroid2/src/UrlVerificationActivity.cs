@@ -179,7 +179,13 @@ namespace DrateTix.Droid2
             {
                 Settings.HasSSO = websiteInfos.HasSSO;
             }
+            // Read below, by OpenSSOUrl and by LoginChoiceActivity.
+            Settings.SSOUrl = websiteInfos.SSOUrl;
+            Settings.IntermediateLoginPage = websiteInfos.IntermediateLoginPage;
             await Utils.Utility.SetThemeAsync(websiteInfos.Theme);
+            // The launch could not ask a platform for its languages yet: the language id that
+            // sign-up and the password reset send must be one of this platform's.
+            await Utils.Utility.ChangeSettingsLanguageAvailabilityAsync();
             await MainViewModel.ReinitPlatformVersion(websiteInfos);
 
             // SSO is used only when the platform enables it, the user didn't force plain login and

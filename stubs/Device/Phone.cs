@@ -100,7 +100,12 @@ namespace Device
         public void Done(string target) => Do(() => UserInput.PressAction(Find(target)));
         public void Check(string target, bool on) => Do(() => UserInput.Check(Find(target), on));
         public void Pick(string target, int n) => Do(() => UserInput.Pick(Find(target), n));
-        public void Swipe(string row, bool left) => Do(() => { var (list, n) = Row(row); UserInput.Swipe(list, n, left); });
+        public void Swipe(string row, bool left) => Do(() =>
+        {
+            // A pager swipes as a whole (swipe <pager id> left|right), a list by its rows.
+            if (!row.Contains('[') && Find(row) is AndroidX.ViewPager.Widget.ViewPager pager) UserInput.Swipe(pager, left);
+            else { var (list, n) = Row(row); UserInput.Swipe(list, n, left); }
+        });
         public void Refresh(string target) => Do(() => UserInput.Refresh(Find<SwipeRefreshLayout>(target)));
         public void Scroll(string list) => Do(() => UserInput.ScrollToEnd(Find<RecyclerView>(list)));
         public void Back() => Do(ActivityHost.Back);
@@ -156,6 +161,7 @@ namespace Device
             UiThread.WaitIdle();
             UiThread.Invoke(ActivityHost.KillProcess);
             _WidgetRows.Clear();
+            _WidgetViews = null;
             Launch();
         }
 
@@ -184,7 +190,13 @@ namespace Device
             var manager = AppWidgetManager.GetInstance(context);
             var provider = (AppWidgetProvider)Activator.CreateInstance(_WidgetProvider);
             Do(() => provider.OnUpdate(context, manager, new[] { WidgetId }));
-            _WidgetViews = manager.Widgets[WidgetId];
+            return ShowWidget();
+        }
+
+        // The launcher draws the widget's last pushed views and binds its shown lists.
+        string ShowWidget()
+        {
+            _WidgetViews = AppWidgetManager.GetInstance(Application.Context).Widgets[WidgetId];
             _WidgetRows.Clear();
             // The launcher binds each shown list to its RemoteViewsService and asks the factory for the rows.
             foreach (var adapter in _WidgetViews.RemoteAdapters.Where(a => Shown(_WidgetViews, a.Key)))
@@ -200,6 +212,8 @@ namespace Device
             var lines = new List<string> { "widget " + ResTable.Name(_WidgetViews.LayoutId) };
             lines.AddRange(Remote(_WidgetViews));
             for (int i = 0; i < _WidgetRows.Count; i++) lines.Add("  [" + i + "] " + string.Join(" ", Remote(_WidgetRows[i]).Select(s => s.Trim())));
+            var taps = _WidgetViews.ClickIntents.Keys.Where(id => Shown(_WidgetViews, id)).Select(ResTable.Name).ToList();
+            if (taps.Count > 0) lines.Add("  taps: " + string.Join(" ", taps));
             return string.Join("\n", lines);
         }
 
@@ -213,15 +227,29 @@ namespace Device
         public void WidgetTap(int n)
         {
             if (n < 0 || n >= _WidgetRows.Count) throw new ArgumentException("no widget row " + n);
-            var fillIn = _WidgetRows[n].FillInIntents.Values.First();
-            var template = _WidgetViews.IntentTemplates.Values.First();
+            Send(_WidgetViews.IntentTemplates.Values.First(), _WidgetRows[n].FillInIntents.Values.First());
+        }
+
+        /// <summary>A tap on a view of the widget itself (its id name, e.g. its error panel or refresh button).</summary>
+        public void WidgetTap(string view)
+        {
+            var id = _WidgetViews?.ClickIntents.Keys.Where(k => ResTable.Name(k) == view && Shown(_WidgetViews, k)).Cast<int?>().FirstOrDefault();
+            if (id == null) throw new ArgumentException("no widget view " + view + " to tap");
+            Send(_WidgetViews.ClickIntents[id.Value], null);
+        }
+
+        // A pending intent sent (with a row's fill-in extras): an activity started, or a broadcast after which the
+        // launcher shows the widget's new views.
+        void Send(PendingIntent template, Intent fillIn)
+        {
             var intent = new Intent { Action = template.Intent.Action, Component = template.Intent.Component };
             if (template.Intent.Extras != null) intent.PutExtras(template.Intent.Extras);
-            if (fillIn.Extras != null) intent.PutExtras(fillIn.Extras);
+            if (fillIn?.Extras != null) intent.PutExtras(fillIn.Extras);
             if (template.IsBroadcast)
             {
                 var receiver = (AppWidgetProvider)Activator.CreateInstance(intent.Component);
                 Do(() => receiver.OnReceive(template.Context, intent));
+                ShowWidget();
             }
             else Do(() => ActivityHost.Start(intent.AddFlags(ActivityFlags.NewTask)));
         }
@@ -234,6 +262,9 @@ namespace Device
             var words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             string Last() => words.Length > 0 ? words[^1] : throw new ArgumentException("missing argument");
             string Front() => words.Length > 1 ? string.Join(" ", words[..^1]) : throw new ArgumentException("missing argument");
+            // A target with spaces (text:<label>) is quoted: type "text:New password" secret
+            bool Quoted() => rest.StartsWith('"') && rest.IndexOf('"', 1) > 0;
+            string Target() => Quoted() ? rest[1..rest.IndexOf('"', 1)] : words[0];
             bool On() => Last() == "on" ? true : Last() == "off" ? false : throw new ArgumentException("on or off");
             try
             {
@@ -241,7 +272,7 @@ namespace Device
                 {
                     case "screen": return Screen();
                     case "tap": Tap(rest); break;
-                    case "type": Type(words[0], rest.Substring(words[0].Length).TrimStart()); break;
+                    case "type": Type(Target(), rest.Substring(Target().Length + (Quoted() ? 2 : 0)).TrimStart()); break;
                     case "done": Done(rest); break;
                     case "check": Check(Front(), On()); break;
                     case "pick": Pick(Front(), int.Parse(Last())); break;
@@ -260,7 +291,7 @@ namespace Device
                     case "offline": Offline(On()); break;
                     case "restart": Restart(); break;
                     case "widget": return Widget();
-                    case "widget-tap": WidgetTap(int.Parse(rest)); break;
+                    case "widget-tap": if (int.TryParse(rest, out int row)) WidgetTap(row); else WidgetTap(rest); break;
                     case "quit": Quit(); break;
                     default: return "unknown command " + parts[0];
                 }

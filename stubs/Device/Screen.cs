@@ -110,7 +110,7 @@ namespace Device
                     state.Add(list.Rows.Count + " of " + (list.GetAdapter()?.ItemCount ?? 0) + " rows");
                     break;
                 case BottomNavigationView nav:
-                    state.AddRange(nav.Items.Select(i => (i.ItemId == nav.SelectedItemId ? "*" : "") + Quote(i.TitleFormatted) + "(" + ResTable.Name(i.ItemId) + ")"));
+                    state.AddRange(nav.Items.Select(i => (i.ItemId == nav.SelectedItemId ? "*" : "") + Quote(i.TitleFormatted) + "(" + ResTable.Name(i.ItemId) + ")" + Badge(nav, i.ItemId)));
                     break;
                 case TabLayout tabs:
                     state.AddRange(tabs.Tabs.Select((t, i) => (i == tabs.SelectedTabPosition ? "*" : "") + Quote(t)));
@@ -120,7 +120,7 @@ namespace Device
                     break;
                 case AutoCompleteTextView field:
                     state.Add(Quote(field.Text));
-                    state.AddRange(field.Suggestions.Select((s, i) => "suggestion " + i + ": " + Quote((s as TextView)?.Text)));
+                    state.AddRange(field.Suggestions.Select((s, i) => "suggestion " + i + ": " + Quote(string.Join(" ", Shown(s).OfType<TextView>().Select(t => t.Text).Where(t => !string.IsNullOrEmpty(t))))));
                     break;
                 case TextView text:
                     if (!string.IsNullOrEmpty(text.Text)) state.Add(Quote(text.Text));
@@ -146,6 +146,10 @@ namespace Device
             return name + (state.Count > 0 ? " " + string.Join(" ", state) : "");
         }
 
+        // A view that the app adds on a tab (its badge) shows its text after the tab; the last one added is on top.
+        static string Badge(BottomNavigationView nav, int itemId) =>
+            nav.Children.FirstOrDefault(c => c.Id == itemId)?.Children.SelectMany(Shown).OfType<TextView>().LastOrDefault() is TextView t ? "[" + t.Text + "]" : "";
+
         static IEnumerable<View> Shown(View root)
         {
             if (root == null || root.Visibility != ViewStates.Visible) yield break;
@@ -154,7 +158,7 @@ namespace Device
                 foreach (var v in Shown(child)) yield return v;
         }
 
-        // A target: an id name, text:<label>, or <list id>[<n>]/<id> (a view in row n of a list).
+        // A target: an id name, text:<label> (an empty field shows its hint), or <list id>[<n>]/<id> (a view in row n of a list).
         static View Find(string target)
         {
             var row = Regex.Match(target, @"^(\w+)\[(\d+)\](?:/(.+))?$");
@@ -174,7 +178,8 @@ namespace Device
         {
             var label = target.StartsWith("text:") ? target.Substring(5) : null;
             return roots.SelectMany(Shown).FirstOrDefault(v => label == null ? v.IdName == target
-                    : (v as TextView)?.Text == label || (v as BottomNavigationItemView)?.Item.TitleFormatted == label)
+                    : (v as TextView)?.Text == label || (v as BottomNavigationItemView)?.Item.TitleFormatted == label
+                        || v is EditText e && string.IsNullOrEmpty(e.Text) && e.Hint == label)
                 ?? throw new ArgumentException("no " + target + " on the screen");
         }
 

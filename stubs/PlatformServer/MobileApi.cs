@@ -91,7 +91,7 @@ namespace PlatformServer
                 ["GetTagPosts"] = r => TagOf(r.I("tagId")) is TagData t ? TagPosts(r, t) : null,
                 ["SearchPosts"] = r => Search(r),
                 ["SuggestPost"] = r => Suggest(r.Json<PostSuggest>()),
-                ["GetHashtagPosts"] = r => Paged(r, ByDate(U(r)?.Topics.SelectMany(t => Published(r, t)).Where(p => p.Hashtags.Contains(r.S("hashtag")?.TrimStart('#'), StringComparer.OrdinalIgnoreCase)) ?? new Article[0]), "#" + r.S("hashtag")?.TrimStart('#')),
+                ["GetHashtagPosts"] = r => Paged(r, ByDate(U(r)?.Topics.SelectMany(t => Published(r, t)).Where(p => p.Hashtags.Contains(r.S("hashtag")?.TrimStart('#'), StringComparer.OrdinalIgnoreCase)) ?? new Article[0]), r.S("hashtag")?.TrimStart('#')),
                 ["GetMenuElementPosts"] = r => MenuPosts(r),
                 // Search
                 ["GetSearchSuggestions"] = r => new SearchSuggestions
@@ -253,13 +253,13 @@ namespace PlatformServer
             return true;
         }
 
-        // The body names no user id: the account is the one with the e-mail sent, else the one with both names sent.
+        // The body names no user id, and the app changes one field at a time: the account is the one that matches at
+        // least two of the first name, last name and e-mail sent (so an e-mail taken by another account finds the sender).
         string UpdateUser(UserUpdate b)
         {
             var i = b?.UserInfos;
             var lang = b?.LanguageId ?? 0;
-            var byName = d.Users.Where(x => !x.Deleted && x.FirstName == i?.FirstName && x.LastName == i?.LastName).ToList();
-            var u = d.Users.FirstOrDefault(x => !x.Deleted && Eq(x.Email, i?.Email)) ?? (byName.Count == 1 ? byName[0] : null);
+            var u = d.Users.FirstOrDefault(x => !x.Deleted && (x.FirstName == i?.FirstName ? 1 : 0) + (x.LastName == i?.LastName ? 1 : 0) + (Eq(x.Email, i?.Email) ? 1 : 0) >= 2);
             if (u == null)
                 return Txt(lang, "UnknownUser");
             if (b.Password != null)

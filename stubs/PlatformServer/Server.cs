@@ -6,6 +6,7 @@ using System.Text;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.FileProviders;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
@@ -25,6 +26,8 @@ namespace PlatformServer
             var auth = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes($"{data.ApiLogin}:{data.ApiPassword}"));
             var builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
             builder.Logging.ClearProviders();
+            // Its state, for the tests that look at what the app sent (e.g. push tokens).
+            builder.Services.AddSingleton(data);
             builder.WebHost.UseUrls(url);
             var app = builder.Build();
             app.Use(async (ctx, next) =>

@@ -34,6 +34,9 @@ namespace DrateTix.Tests
 
         public string Screen() => Phone.Screen();
 
+        /// <summary>The server's state (what the app sent that no screen shows, e.g. push tokens).</summary>
+        public PlatformServer.Data ServerData => (PlatformServer.Data)_Server.Services.GetService(typeof(PlatformServer.Data));
+
         public void StartServer() => _Server = PlatformServer.Server.Start(Url, _DataFile);
 
         /// <summary>The platform goes down (its state is lost, as with a restart of the platform).</summary>

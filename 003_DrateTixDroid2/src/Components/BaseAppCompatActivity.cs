@@ -104,9 +104,8 @@ namespace DrateTix.Droid2.Components
                 {
                     var menu = bottomNavigationView.FindViewById<BottomNavigationItemView>(Resource.Id.menu_notification);
 
-                    // Removing a child at i shifts the later ones down, so a badge right after a
-                    // removed one is skipped on this pass.
-                    for (int i = 0; i < menu.ChildCount; i++)
+                    // From the last child down, so removing one does not skip the badge after it.
+                    for (int i = menu.ChildCount - 1; i >= 0; i--)
                     {
                         View child = menu.GetChildAt(i);
 

@@ -54,8 +54,8 @@ namespace DrateTix.Droid2.Fragments
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
         {
             // Asks for the next page when the second-to-last row binds. With the Loading row
-            // present, that row is the last post.
-            if (position == (ItemCount - 2))
+            // present, that row is the last post. The empty-state list asks for nothing.
+            if (position == (ItemCount - 2) && !_Data.NoResult)
             {
                 NeedMorePosts?.Invoke(this, EventArgs.Empty);
             }

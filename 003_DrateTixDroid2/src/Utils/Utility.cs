@@ -57,7 +57,12 @@ namespace DrateTix.Droid2.Utils
                 }
                 else if (GetIntExtra(intent, "postNotificationId") is int postNotificationId)
                 {
-                    AppState.SetAppState(postNotificationId, new UrlDatas { Id = GetIntExtra(intent, "postId"), Type = eUrlType.SubscribedNotification, PostNotificationId = postNotificationId });
+                    var urlDatas = new UrlDatas { Id = GetIntExtra(intent, "postId"), Type = eUrlType.SubscribedNotification, PostNotificationId = postNotificationId };
+                    // Online, the post's notification link also gives its title and global topics,
+                    // so a post of another platform asks to switch first.
+                    if (ConnectivityTest.CheckConnection())
+                        urlDatas = await Api.GetClient<ApiClientMain>().IdentifyUrl(Settings.KBPlatformUrl + "/article-de-notification/" + urlDatas.Id + "/" + postNotificationId, Settings.UserId);
+                    AppState.SetAppState(postNotificationId, urlDatas);
                 }
                 else if (GetIntExtra(intent, "postId") is int postId)
                 {

@@ -340,8 +340,8 @@ namespace Android.Widget
         bool _Completing;
         public IListAdapter Adapter { get => _Adapter; set { _Adapter = value; _Filter = (value as IFilterable)?.Filter; } }
         public int Threshold { get; set; } = 2;
-        /// <summary>The suggestions shown under the field, for the device.</summary>
-        public List<View> Suggestions => Enumerable.Range(0, _Adapter?.Count ?? 0).Select(i => _Adapter.GetView(i, null, null)).ToList();
+        /// <summary>The suggestions shown under the field, for the device: none below the threshold, as the list closes.</summary>
+        public List<View> Suggestions => Enumerable.Range(0, (Text?.Length ?? 0) >= Threshold ? _Adapter?.Count ?? 0 : 0).Select(i => _Adapter.GetView(i, null, null)).ToList();
         public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
 
         /// <summary>A tap on suggestion n: its text goes into the field, then ItemClick.</summary>

@@ -21,6 +21,8 @@ namespace Android.Host
         public static void Start()
         {
             if (_Thread != null) return;
+            _Operations = 0;
+            _Running = 0;
             _Queue = new BlockingCollection<Action>();
             _Thread = new Thread(Loop) { IsBackground = true, Name = "main" };
             _Thread.Start();
@@ -83,10 +85,20 @@ namespace Android.Host
 
         class UiContext : SynchronizationContext
         {
-            public override void Post(SendOrPostCallback d, object state) => UiThread.Post(() => d(state));
+            // The queue of the thread this context belongs to: once it is stopped, late continuations and
+            // operations of the app's work are dropped, as those of a dead process are.
+            readonly BlockingCollection<Action> _Owner = _Queue;
+            bool Ended => _Owner != _Queue || _Owner.IsAddingCompleted;
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                if (Ended) return;
+                try { UiThread.Post(() => d(state)); }
+                catch (InvalidOperationException) { }
+            }
             public override void Send(SendOrPostCallback d, object state) => Invoke(() => d(state));
-            public override void OperationStarted() => Interlocked.Increment(ref _Operations);
-            public override void OperationCompleted() => Interlocked.Decrement(ref _Operations);
+            public override void OperationStarted() { if (!Ended) Interlocked.Increment(ref _Operations); }
+            public override void OperationCompleted() { if (!Ended) Interlocked.Decrement(ref _Operations); }
             public override SynchronizationContext CreateCopy() => this;
         }
     }

@@ -63,6 +63,9 @@ namespace Android.Host
             helper.Swipe(list, list.Holders[row], left);
         }
 
+        /// <summary>A swipe across a pager: left brings the next page, right the previous one.</summary>
+        public static void Swipe(AndroidX.ViewPager.Widget.ViewPager pager, bool left) => pager.CurrentItem += left ? 1 : -1;
+
         public static void Refresh(SwipeRefreshLayout layout) => layout.PullToRefresh();
 
         public static void ScrollToEnd(RecyclerView list) => list.ScrollToEnd();
