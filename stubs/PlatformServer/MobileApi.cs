@@ -477,7 +477,8 @@ namespace PlatformServer
         bool Matches(Article p, string search)
         {
             var text = $"{p.Title} {Raw(p.Header)} {Raw(p.Text)} {string.Join(" ", p.Tags.Select(t => TagOf(t)?.Label))} {string.Join(" ", p.Hashtags)}";
-            return search.Split(' ', StringSplitOptions.RemoveEmptyEntries).All(w => text.Contains(w, Ci));
+            // Each word, or each "quoted phrase" as a whole, must appear.
+            return Regex.Matches(search, "\"([^\"]+)\"|[^\\s\"]+").All(m => text.Contains(m.Groups[1].Success ? m.Groups[1].Value : m.Value, Ci));
         }
 
         PostList Search(Req r)

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Threading.Tasks;
-using DrateTix.DataAccess;
 using DrateTix.ViewModels;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -23,13 +21,6 @@ namespace DrateTix.Tests
             var file = Path.Combine(Path.GetTempPath(), "dratetix-account-" + name + ".json");
             File.WriteAllText(file, data.ToString());
             return file;
-        }
-
-        static ApiClientUser Users(TestApp app)
-        {
-            var users = new ApiClientUser();
-            users.Init(app.Url, "<API_LOGIN>", "<API_PASSWORD>", 10, null, null);
-            return users;
         }
 
         static void ForgotPassword(TestApp app, string email)
@@ -199,6 +190,7 @@ namespace DrateTix.Tests
             app.Connect();
             ForgotPassword(app, "lea.martin@dratetix.test");
             Assert.Contains("toast: An email to reset your password has been sent.", app.Screen());
+            Assert.Contains(app.ServerData.Stats, s => s.Kind == "PasswordMail" && s.Info == "lea.martin@dratetix.test");
         }
 
         [Fact]
@@ -219,6 +211,7 @@ namespace DrateTix.Tests
             app.Phone.Offline(true);
             ForgotPassword(app, "lea.martin@dratetix.test");
             Assert.Contains(NoInternet, app.Screen());
+            Assert.DoesNotContain(app.ServerData.Stats, s => s.Kind == "PasswordMail");
         }
 
         // Job 6
@@ -238,7 +231,7 @@ namespace DrateTix.Tests
         }
 
         [Fact]
-        public async Task CreateAccount_EachFieldIsCheckedAndADifferentConfirmationSendsNothing()
+        public void CreateAccount_EachFieldIsCheckedAndADifferentConfirmationSendsNothing()
         {
             using var app = new TestApp();
             app.Connect();
@@ -261,7 +254,7 @@ namespace DrateTix.Tests
             screen = app.Screen();
             Assert.Contains("#signup_pwd_conf_error_txt TextView \"The passwords do not match\"", screen);
             Assert.DoesNotContain("dialog:", screen);
-            Assert.False(await Users(app).IsEmailAlreadyUsed("anne.durand@dratetix.test"));
+            Assert.DoesNotContain(app.ServerData.Users, u => u.Email == "anne.durand@dratetix.test");
         }
 
         [Fact]

@@ -213,7 +213,7 @@ namespace DrateTix.Tests
         }
 
         [Fact]
-        public void Search_BlankQueryDoesNothingNoMatchKeepsItsEmptyStateAndClearingOfflineToasts()
+        public void Search_BlankQueryDoesNothingPhraseWithoutMatchKeepsItsEmptyStateAndClearingOfflineToasts()
         {
             using var app = SignedIn();
             app.Phone.Tap("menu_search");
@@ -222,7 +222,8 @@ namespace DrateTix.Tests
             app.Phone.Done("SearchOpened_Recycler[0]/searchEdt");
             Assert.Contains("fragments: SearchOpenedFragment", app.Screen());
 
-            app.Phone.Type("SearchOpened_Recycler[0]/searchEdt", "zorglub");
+            // A quoted phrase matches as a whole: both words are in "Training plan 2027", not in this order.
+            app.Phone.Type("SearchOpened_Recycler[0]/searchEdt", "\"plan training\"");
             app.Phone.Done("SearchOpened_Recycler[0]/searchEdt");
             var screen = app.Screen();
             Assert.Contains("\"No post matches your search.\"", screen);
@@ -230,6 +231,9 @@ namespace DrateTix.Tests
             Assert.Contains("#SearchResultFragment_RecyclerView RecyclerView 3 of 3 rows", screen);
             app.Phone.Refresh("SearchResultFragment_RefreshLayout");
             Assert.Contains("RecyclerView 3 of 3 rows", app.Screen());
+            app.Phone.Type("SearchResultFragment_RecyclerView[0]/searchEdt", "\"training plan\"");
+            app.Phone.Done("SearchResultFragment_RecyclerView[0]/searchEdt");
+            Assert.Contains("\"Training plan 2027\"", app.Screen());
 
             app.Phone.Tap("SearchResultFragment_RecyclerView[0]/searchCancel");
             app.Phone.Offline(true);
@@ -237,7 +241,7 @@ namespace DrateTix.Tests
             app.Phone.Dialog("Clear all");
             screen = app.Screen();
             Assert.Contains("No internet connection", screen);
-            Assert.Contains("#SearchOpened_Search TextView \"zorglub\"", screen);
+            Assert.Contains("#SearchOpened_Search TextView \"\"plan training\"\"", screen);
         }
 
         [Fact]

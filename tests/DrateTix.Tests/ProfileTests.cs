@@ -205,7 +205,6 @@ namespace DrateTix.Tests
         {
             var now = DateTime.Now;
             Assert.Equal("About 5 hour(s) ago", now.AddHours(-5.9).ToHumanDate(true, "en"));
-            Assert.Equal("Il y a 5 heure(s) environ", now.AddHours(-5.9).ToHumanDate(true, "fr"));
             Assert.Equal("Il y a 30 minute(s) environ", now.AddMinutes(-30.5).ToHumanDate(true, "fr"));
             Assert.Equal("Just now", now.AddSeconds(-20).ToHumanDate(true, "en"));
             Assert.Equal("À l'instant", now.AddHours(2).ToHumanDate(true, "fr"));

@@ -569,7 +569,7 @@ namespace DrateTix.Droid2.Fragments
             {
                 LinearLayout PLF_PostBody_ScrollView_LinearLayout = _Fragment.FindViewById<LinearLayout>(Resource.Id.APF_PostHashtagsLinearLayout);
 
-                if (_Post.Hashtags?.Count != 0)
+                if (_Post.Hashtags?.Count > 0)
                 {
                     PLF_PostBody_ScrollView_LinearLayout.Visibility = ViewStates.Visible;
 
