@@ -693,12 +693,12 @@ namespace PlatformServer
             string hier = r.S("itemHierachicalId"), type = r.S("itemType");
             MenuItem item;
             List<MenuItem> children;
-            if (type is "Category" or "TagCategory" && CatOf(id) is Category c)
+            if (type is "Category" && CatOf(id) is Category c)
             {
                 item = CatItem(c, user, hier);
                 children = d.Tags.Where(t => t.Category == id && t.Parent == null).Select(t => TagItem(t, user, item.HierarchicalId + "/" + t.Id)).ToList();
             }
-            else if (type is "Tag" or "TagDirect" or "THEME" && TagOf(id) is TagData t)
+            else if (type is "Tag" or "TagDirect" && TagOf(id) is TagData t)
             {
                 item = TagItem(t, user, hier);
                 children = d.Tags.Where(x => x.Parent == id).Select(x => TagItem(x, user, item.HierarchicalId + "/" + x.Id)).ToList();

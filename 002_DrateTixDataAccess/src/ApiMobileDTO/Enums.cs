@@ -23,9 +23,7 @@ namespace KBSuite.ApiMobileDTO
     public enum eMenuItemType
     {
         Tag,
-        TagCategory,
         TagDirect,
-        THEME,
         Archive,
         Home,
         Page,
