@@ -132,7 +132,7 @@ namespace AndroidX.RecyclerView.Widget
         public const int ActionStateIdle = 0, ActionStateSwipe = 1, ActionStateDrag = 2;
         readonly Callback _Callback;
         public ItemTouchHelper(Callback callback) { _Callback = callback; }
-        public void AttachToRecyclerView(RecyclerView recyclerView) => recyclerView.TouchHelper = this;
+        public void AttachToRecyclerView(RecyclerView recyclerView) { if (recyclerView != null) recyclerView.TouchHelper = this; }
 
         /// <summary>A finger swiping row n all the way left or right and lifting, as ItemTouchHelper sees it.</summary>
         internal void Swipe(RecyclerView rv, RecyclerView.ViewHolder holder, bool left)

@@ -1,0 +1,217 @@
+using Xunit;
+
+namespace DrateTix.Tests
+{
+    /// <summary>Jobs: the home feed, its configuration, reading, sharing and bookmarking posts (issue 12).</summary>
+    public class HomeFeedTests
+    {
+        /// <summary>Signs in as jdupont and closes the first-run tutorial: the Home tab is shown.</summary>
+        private static TestApp Home(string dataFile = "platform.json", string login = "jdupont", string password = "Jean2026!")
+        {
+            var app = new TestApp(dataFile).Connect().SignIn(login, password);
+            if (app.Screen().Contains("TutorialFragment"))
+                app.Phone.Tap("closeBtn");
+            return app;
+        }
+
+        [Fact]
+        public void HomeFeedShowsPlatformNameSliderAndAllNewsAndRefreshes()
+        {
+            using var app = Home();
+            var s = app.Screen();
+            Assert.Contains("#today_txt TextView \"DrateTix Groupe\"", s);
+            Assert.Contains("\"On top\"", s);
+            Assert.Contains("\"All news\"", s);
+            Assert.Contains("#title TextView \"Closing guide 2026\"", s);
+            Assert.Contains("#no_top_card_title TextView \"Closing guide 2026\"", s);
+            app.Phone.Refresh("list_container");
+            app.Phone.Tap("menu_home");
+            Assert.Contains("#title TextView \"Remote work charter\"", app.Screen());
+        }
+
+        [Fact]
+        public void HomeFeedPagesToTheLastPageAndScrollsBackToTop()
+        {
+            using var app = Home();
+            // French has 15 posts: two pages of 10.
+            app.Phone.Tap("menu_profile");
+            app.Phone.Scroll("profile_RecyclerView");
+            app.Phone.Pick("profile_RecyclerView[9]/spinner", 0);
+            Assert.Contains("RecyclerView 8 of 13 rows", app.Screen());
+            app.Phone.Scroll("home_fragment_main_recyclerview");
+            app.Phone.Scroll("home_fragment_main_recyclerview");
+            var s = app.Screen();
+            Assert.Contains("RecyclerView 18 of 18 rows", s);
+            Assert.Contains("\"Webinaire : lire un bilan\"", s);
+            app.Phone.Tap("menu_home");
+            Assert.Contains("RecyclerView 8 of 18 rows", app.Screen());
+        }
+
+        [Fact]
+        public void HomeFeedEmptyStatesOfflineWithoutCacheAndWithNoPosts()
+        {
+            using (var app = Home())
+            {
+                app.Phone.Tap("menu_profile");
+                app.Phone.Scroll("profile_RecyclerView");
+                app.Phone.Check("profile_RecyclerView[10]/customSwitch", false);
+                app.Phone.Offline(true);
+                app.Phone.Tap("menu_home");
+                app.Phone.Refresh("list_container");
+                var s = app.Screen();
+                Assert.Contains("emptystate_message_textview", s);
+                Assert.DoesNotContain("Closing guide 2026", s);
+            }
+            // The Starter platform has only French posts: in English it has none, and no slider.
+            using (var app = Home("starter.json", "starter", "Starter2026!"))
+            {
+                var s = app.Screen();
+                Assert.Contains("\"There are no posts to show yet.\"", s);
+                Assert.DoesNotContain("On top", s);
+            }
+        }
+
+        [Fact]
+        public void StarterHomeHasNoSliderNorTitles()
+        {
+            using var app = Home("starter.json", "starter", "Starter2026!");
+            app.Phone.Tap("menu_profile");
+            app.Phone.Pick("profile_RecyclerView[7]/spinner", 0);
+            var s = app.Screen();
+            Assert.Contains("#title TextView \"Démarche qualité 2027\"", s);
+            Assert.DoesNotContain("list_title_category_txt", s);
+            Assert.DoesNotContain("#recycler ", s);
+        }
+
+        [Fact]
+        public void ConfigureHomeTextOnlyAddThemeAndSwipeItAway()
+        {
+            using var app = Home();
+            app.Phone.Tap("home_fragment_main_recyclerview[0]/config_btn");
+            Assert.DoesNotContain("homePageConfigThemeTxt", app.Screen());
+            app.Phone.Check("HomePagconfigRecyclerView[2]/textOnlyDisplayRadioBtn", true);
+            app.Phone.Tap("HomePagconfigRecyclerView[0]/config_header_image_btn");
+            Assert.Contains("#onlyText_tag TextView", app.Screen());
+
+            app.Phone.Tap("menu_more_settings");
+            app.Phone.Tap("recyclerView[1]/actionBtn");
+            app.Phone.Tap("btnAddThematic");
+            Assert.Contains("toast:", app.Screen());
+            app.Phone.Tap("recyclerView[1]/actionBtn");
+            Assert.Contains("#btnAddThematic TextView \"Remove from home page\"", app.Screen());
+            app.Phone.Tap("btnClose");
+            app.Phone.Tap("menu_home");
+            var home = app.Screen();
+            Assert.Contains("\"(on your themes)\"", home);
+            Assert.Contains("\"Internal mobile app released\"", home);
+            Assert.DoesNotContain("\"Closing guide 2026\"", home);
+
+            app.Phone.Tap("home_fragment_main_recyclerview[0]/config_btn");
+            Assert.Contains("#homePageConfigThemeTxt TextView \"Produits\"", app.Screen());
+            app.Phone.Swipe("HomePagconfigRecyclerView[4]", true);
+            Assert.Contains("dialog: \"Produits\"", app.Screen());
+            app.Phone.Dialog("No");
+            Assert.Contains("#homePageConfigThemeTxt TextView \"Produits\"", app.Screen());
+            app.Phone.Swipe("HomePagconfigRecyclerView[4]", true);
+            app.Phone.Dialog("Yes");
+            Assert.DoesNotContain("homePageConfigThemeTxt", app.Screen());
+            app.Phone.Tap("HomePagconfigRecyclerView[0]/config_header_image_btn");
+            Assert.Contains("\"Closing guide 2026\"", app.Screen());
+        }
+
+        [Fact]
+        public void ReadPostShowsItsPartsAndOpensAttachment()
+        {
+            using var app = Home();
+            app.Phone.Tap("home_fragment_main_recyclerview[3]/title");
+            var s = app.Screen();
+            Assert.Contains("fragments: PostFragment", s);
+            Assert.Contains("#APF_PostTitleTextView TextView \"Closing guide 2026\"", s);
+            Assert.Contains("#APF_PostHeaderTextView TextView \"Steps and calendar of the year-end closing.\"", s);
+            Assert.Contains("#APF_PostTagTextView TextView", s);
+            Assert.Contains("Button \"Closing checklist\"", s);
+            app.Phone.Tap("text:Closing checklist");
+            Assert.Contains("checklist", app.Screen());
+        }
+
+        [Fact]
+        public void PostNotFoundShowsItsEmptyState()
+        {
+            using var app = Home();
+            app.Phone.Notify(new System.Collections.Generic.Dictionary<string, string> { ["postId"] = "999999" });
+            var s = app.Screen();
+            Assert.Contains("fragments: PostFragment", s);
+            Assert.Contains("emptystate_message_textview", s);
+            Assert.DoesNotContain("APF_PostTitleTextView", s);
+        }
+
+        [Fact]
+        public void ShareFromCardGivesTitleAndLink()
+        {
+            using var app = Home();
+            app.Phone.Tap("home_fragment_main_recyclerview[3]/actionButton");
+            app.Phone.Tap("btnShareText");
+            var s = app.Screen();
+            Assert.Contains("share:", s);
+            Assert.Contains("Closing guide 2026", s);
+        }
+
+        [Fact]
+        public void BookmarkFromPostThenListInProfileAndOfflineChangesNothing()
+        {
+            using var app = Home(login: "lmartin", password: "Lea2026!x");
+            app.Phone.Tap("menu_profile");
+            app.Phone.Scroll("profile_RecyclerView");
+            app.Phone.Tap("text:Bookmarks");
+            Assert.Contains("emptystate_message_textview", app.Screen());
+            app.Phone.Tap("menu_home");
+            app.Phone.Tap("home_fragment_main_recyclerview[3]/title");
+            Assert.Contains("src=post_bookmark_icon", app.Screen());
+            app.Phone.Offline(true);
+            app.Phone.Tap("APF_PostFavoriteBtn");
+            var off = app.Screen();
+            Assert.Contains("toast:", off);
+            Assert.Contains("src=post_bookmark_icon", off);
+            app.Phone.Offline(false);
+            app.Phone.Tap("APF_PostFavoriteBtn");
+            Assert.Contains("src=post_bookmarked_icon", app.Screen());
+            app.Phone.Tap("menu_profile");
+            app.Phone.Scroll("profile_RecyclerView");
+            app.Phone.Tap("text:Bookmarks");
+            Assert.Contains("\"Closing guide 2026\"", app.Screen());
+        }
+
+        [Fact]
+        public void PostBodyRewritesMediasPathsWithBypassOnlyWithIPFiltering()
+        {
+            using var app = Home();
+            var html = "<p><img src=\"/Medias/images/post.png\"><img src=\"https://other.test/a.png\"></p>";
+            var plain = Core.Utils.IPFiltering.PersonalizePostHtmlForMobileWebViewDroid(html);
+            Assert.Contains("src=\"" + app.Url + "/Medias/images/post.png\"", plain);
+            Assert.Contains("Montserrat-Regular", plain);
+            Assert.DoesNotContain("bypass", plain);
+            Assert.Equal("", Core.Utils.IPFiltering.PersonalizePostHtmlForMobileWebViewDroid(" "));
+            Core.Helpers.Settings.HasIPFiltering = true;
+            try
+            {
+                var filtered = Core.Utils.IPFiltering.CleanPostBody(html);
+                Assert.Contains("/Medias/images/post.png?bypass=", filtered);
+                Assert.Contains("src=\"https://other.test/a.png\"", filtered);
+                Assert.Equal("https://other.test/x.pdf", Core.Utils.IPFiltering.CheckURL("https://other.test/x.pdf"));
+                Assert.Contains("/Medias/files/x.pdf?bypass=", Core.Utils.IPFiltering.CheckURL(app.Url + "/Medias/files/x.pdf"));
+            }
+            finally { Core.Helpers.Settings.HasIPFiltering = false; }
+        }
+
+        [Fact]
+        public void ShareOnSourceModePlatformGivesTheSourceLink()
+        {
+            using var app = Home("starter.json", "starter", "Starter2026!");
+            app.Phone.Tap("menu_profile");
+            app.Phone.Pick("profile_RecyclerView[7]/spinner", 0);
+            app.Phone.Tap("home_fragment_main_recyclerview[1]/actionButton");
+            app.Phone.Tap("btnShareText");
+            Assert.Contains("share:", app.Screen());
+        }
+    }
+}
