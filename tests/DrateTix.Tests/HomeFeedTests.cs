@@ -131,7 +131,12 @@ namespace DrateTix.Tests
             Assert.Contains("#APF_PostTagTextView TextView", s);
             Assert.Contains("Button \"Closing checklist\"", s);
             app.Phone.Tap("text:Closing checklist");
-            Assert.Contains("checklist", app.Screen());
+            Assert.Contains("checklist-cloture.pdf (application/pdf)", app.Screen());
+            // An attachment whose file the platform no longer has: the download fails with a toast.
+            app.Phone.Back();
+            app.Phone.Tap("home_fragment_main_recyclerview[4]/title");
+            app.Phone.Tap("text:Install guide");
+            Assert.Contains("toast: An error occurred.", app.Screen());
         }
 
         [Fact]
