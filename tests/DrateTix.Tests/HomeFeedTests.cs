@@ -130,6 +130,8 @@ namespace DrateTix.Tests
             Assert.Contains("#APF_PostHeaderTextView TextView \"Steps and calendar of the year-end closing.\"", s);
             Assert.Contains("#APF_PostTagTextView TextView", s);
             Assert.Contains("Button \"Closing checklist\"", s);
+            // The read is recorded on the server.
+            Assert.Contains(app.ServerData.Stats, stat => stat.Kind == "Read" && stat.Post == 120);
             app.Phone.Tap("text:Closing checklist");
             Assert.Contains("checklist-cloture.pdf (application/pdf)", app.Screen());
             // An attachment whose file the platform no longer has: the download fails with a toast.
@@ -137,6 +139,10 @@ namespace DrateTix.Tests
             app.Phone.Tap("home_fragment_main_recyclerview[4]/title");
             app.Phone.Tap("text:Install guide");
             Assert.Contains("toast: An error occurred.", app.Screen());
+            // The source link of a post opens the browser.
+            app.Phone.Open("https://demo.knowledge-hub.example/post/100");
+            app.Phone.Tap("APF_PostSourceTextView");
+            Assert.Contains("browser: https://www.example.org/cloture-2026", app.Screen());
         }
 
         [Fact]
@@ -159,6 +165,21 @@ namespace DrateTix.Tests
             var s = app.Screen();
             Assert.Contains("share:", s);
             Assert.Contains("Closing guide 2026", s);
+        }
+
+        [Fact]
+        public void ShareOffHidesTheCardAndPostShareButtons()
+        {
+            var data = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Data", "platform.json")));
+            data["Platform"]["PostShareState"] = "Disabled";
+            var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "dratetix-home-share-off.json");
+            System.IO.File.WriteAllText(file, data.ToString());
+            using var app = Home(file);
+            Assert.DoesNotContain("#actionButton", app.Screen());
+            app.Phone.Tap("home_fragment_main_recyclerview[3]/title");
+            var s = app.Screen();
+            Assert.Contains("#APF_PostTitleTextView TextView \"Closing guide 2026\"", s);
+            Assert.DoesNotContain("APF_PostActionBtn", s);
         }
 
         [Fact]

@@ -20,6 +20,14 @@ namespace Android.Host
             var handled = view.DispatchTouch(MotionEventActions.Down);
             activity?.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up));
             handled |= view.DispatchTouch(MotionEventActions.Up);
+            // A link in a text that has LinkMovementMethod opens as its URLSpan does: a VIEW intent of its url.
+            if (!handled && view is TextView text && text.MovementMethod is Android.Text.Method.LinkMovementMethod
+                && (text.TextFormatted as Android.Text.SpannableString)?.Html is string html
+                && System.Text.RegularExpressions.Regex.Match(html, "href=\"([^\"]+)\"") is { Success: true } link)
+            {
+                view.Context.StartActivity(new Android.Content.Intent(Android.Content.Intent.ActionView, Android.Net.Uri.Parse(link.Groups[1].Value)));
+                return;
+            }
             // A view that takes no tap passes it to the nearest parent that does.
             while (view != null && !view.HasClickHandlers && !(view is EditText || view is CompoundButton || view is BottomNavigationItemView)) view = view.Parent as View;
             if (handled || view == null || !view.Enabled) return;
