@@ -14,14 +14,8 @@ namespace DrateTix.Tests
         const string NoInternet = "toast: No internet connection";
 
         // The platform's data file with some of its platform settings changed, in the temp folder.
-        static string PlatformWith(string name, Action<JObject> change)
-        {
-            var data = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "platform.json")));
-            change((JObject)data["Platform"]);
-            var file = Path.Combine(Path.GetTempPath(), "dratetix-account-" + name + ".json");
-            File.WriteAllText(file, data.ToString());
-            return file;
-        }
+        static string PlatformWith(string name, Action<JObject> change) =>
+            TestApp.DataWith("account-" + name, data => change((JObject)data["Platform"]));
 
         static void ForgotPassword(TestApp app, string email)
         {

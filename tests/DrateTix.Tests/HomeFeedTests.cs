@@ -170,11 +170,7 @@ namespace DrateTix.Tests
         [Fact]
         public void ShareOffHidesTheCardAndPostShareButtons()
         {
-            var data = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Data", "platform.json")));
-            data["Platform"]["PostShareState"] = "Disabled";
-            var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "dratetix-home-share-off.json");
-            System.IO.File.WriteAllText(file, data.ToString());
-            using var app = Home(file);
+            using var app = Home(TestApp.DataWith("home-share-off", data => data["Platform"]["PostShareState"] = "Disabled"));
             Assert.DoesNotContain("#actionButton", app.Screen());
             app.Phone.Tap("home_fragment_main_recyclerview[3]/title");
             var s = app.Screen();

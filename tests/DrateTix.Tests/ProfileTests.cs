@@ -15,15 +15,7 @@ namespace DrateTix.Tests
         const string Profile = "profile_RecyclerView";
         const string NoInternet = "#emptystate_message_textview TextView \"Check your connection and try again.\"";
 
-        // The platform's data file with a change, in the temp folder (TestApp takes an absolute path as it is).
-        static string DataWith(string name, Action<JObject> change)
-        {
-            var data = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "platform.json")));
-            change(data);
-            var file = Path.Combine(Path.GetTempPath(), "dratetix-profile-" + name + ".json");
-            File.WriteAllText(file, data.ToString());
-            return file;
-        }
+        static string DataWith(string name, Action<JObject> change) => TestApp.DataWith("profile-" + name, change);
 
         // Signs in, closes the home themes tutorial of a first home load and opens the Profile tab.
         static TestApp OpenProfile(TestApp app, string login, string password)

@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using Device;
 using Microsoft.AspNetCore.Builder;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 // The host stand-in and the app's process are one per test process: tests run one at a time.
@@ -33,6 +34,16 @@ namespace DrateTix.Tests
         }
 
         public string Screen() => Phone.Screen();
+
+        /// <summary>The platform's data file with a change, in the temp folder (the constructor takes an absolute path as it is).</summary>
+        public static string DataWith(string name, Action<JObject> change)
+        {
+            var data = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "platform.json")));
+            change(data);
+            var file = Path.Combine(Path.GetTempPath(), "dratetix-" + name + ".json");
+            File.WriteAllText(file, data.ToString());
+            return file;
+        }
 
         /// <summary>The server's state (what the app sent that no screen shows, e.g. push tokens).</summary>
         public PlatformServer.Data ServerData => (PlatformServer.Data)_Server.Services.GetService(typeof(PlatformServer.Data));
