@@ -420,11 +420,10 @@ namespace DrateTix.Droid2
                 }
                 else
                 {
-                    SupportFragmentManager.PopBackStack();
-                    // Only one previous fragment is remembered, so popping several levels in a row
-                    // can leave ActiveFragment out of step. CheckActiveFragment corrects it on the
-                    // next tab selection.
-                    ActiveFragment = PreviousFragment;
+                    // The pop runs at once, so that ActiveFragment is the fragment it shows again,
+                    // however many levels have been popped.
+                    SupportFragmentManager.PopBackStackImmediate();
+                    CheckActiveFragment();
                 }
             }
             catch (Exception ex)

@@ -1,4 +1,4 @@
-// Stand-in of the company platform's mobile API: the 61 methods of /api/mobile/, computed from the data file and the calls.
+// Stand-in of the company platform's mobile API: the 59 methods of /api/mobile/, computed from the data file and the calls.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -42,7 +42,6 @@ namespace PlatformServer
                 ["GetThemeInfos"] = r => Absolute(d.Theme).ToObject<ThemeInfos>(),
                 ["GetLanguages"] = r => d.Languages.Select(l => new Language { Id = l.Id, Code = l.Code, Label = l.Label }).ToList(),
                 ["IdentifyUrl"] = r => Identify(r.Json<UrlToIdentify>()),
-                ["GetLastTextSearches"] = r => LastSearches(r.I("userId"), r.N("count") ?? 5),
                 ["IsMenuIconBars"] = r => TopicById(TopicOf(r))?.MenuIconBars == true,
                 ["IsAppearanceMenuSetAsGeneralMenu"] = r => TopicById(TopicOf(r))?.AppearanceMenu == true,
                 ["GetPrivacyPolicyLink"] = r => Abs(d.Languages.FirstOrDefault(l => l.Id == r.I("languageId"))?.PrivacyLink) ?? "",
@@ -50,7 +49,7 @@ namespace PlatformServer
                 ["CheckUser"] = r => d.Users.FirstOrDefault(u => !u.Deleted && u.Password == r.S("password") && (Eq(u.Login, r.S("login")) || Eq(u.Email, r.S("login"))))?.Id,
                 ["ConnectUser"] = r => Connect(r, "Connect"),
                 ["VerifyUser"] = r => Connect(r, "Verify") && !(U(r).PasswordChanged > r.D("mobileAppConnectionDate")),
-                ["GetUser"] = r => U(r) is Account u ? new User { FirstName = u.FirstName, LastName = u.LastName, Email = u.Email, CanSuggestPost = u.CanSuggestPost, IsPostAdmin = u.IsPostAdmin, CanDeleteAccountFromMobile = u.CanDeleteAccountFromMobile } : null,
+                ["GetUser"] = r => U(r) is Account u ? new User { Id = u.Id, FirstName = u.FirstName, LastName = u.LastName, Email = u.Email, CanSuggestPost = u.CanSuggestPost, IsPostAdmin = u.IsPostAdmin, CanDeleteAccountFromMobile = u.CanDeleteAccountFromMobile } : null,
                 ["DeleteUserAccount"] = r => DeleteAccount(U(r)),
                 ["UpdateUser"] = r => UpdateUser(r.Json<UserUpdate>()),
                 ["CreateUser"] = r => CreateUser(r.Json<UserCreate>()),
@@ -68,7 +67,6 @@ namespace PlatformServer
                 ["CreateBookmark"] = r => CreateBookmark(r.I("userId"), r.I("postId")),
                 ["DeleteBookmark"] = r => Done(() => d.Bookmarks.RemoveAll(b => b.User == r.I("userId") && b.Post == r.I("postId"))),
                 ["GetBookmarksPosts"] = r => Paged(r, BookmarkedPosts(r).OrderByDescending(x => x.sort).ThenByDescending(x => x.p.Id), Txt(r.I("languageId"), "Bookmarks")),
-                ["GetAllBookmarksPostsInfos"] = r => BookmarkedPosts(r).Select(x => new PostInfo()).ToList(),
                 // Home thematics
                 ["GetHomeThematics"] = r => d.Thematics.Where(h => h.User == r.I("userId") && h.Topic == TopicOf(r)).Select(h => new HomeThematic { Id = h.Id, Label = h.Tag is int t ? TagOf(t)?.Label : CatOf(h.Category ?? 0)?.Label, TagId = h.Tag, TagCategoryId = h.Category }).ToList(),
                 ["CreateHomeTagThematic"] = r => CreateThematic(r.I("userId"), r.I("tagId"), false),
@@ -224,8 +222,9 @@ namespace PlatformServer
                 res.Label = mi.Label;
                 topic = NodeOf(id)?.Topic ?? (TagOf(id) is TagData t ? TopicOfTag(t) : CatOf(id)?.Topic);
             }
-            if (topic is int tid && TopicById(tid) is Topic tp)
-                res.GlobalTopics.Add(new GlobalTopicResume { Id = tid, Label = tp.Label, IsDefault = b.UserId is int u && U(u)?.DefaultTopic == tid });
+            // Only a topic that the given user may use is offered.
+            if (topic is int tid && TopicById(tid) is Topic tp && b.UserId is int u && U(u) is Account user && user.Topics.Contains(tid))
+                res.GlobalTopics.Add(new GlobalTopicResume { Id = tid, Label = tp.Label, IsDefault = user.DefaultTopic == tid });
             return res;
         }
 
@@ -253,13 +252,12 @@ namespace PlatformServer
             return true;
         }
 
-        // The body names no user id, and the app changes one field at a time: the account is the one that matches at
-        // least two of the first name, last name and e-mail sent (so an e-mail taken by another account finds the sender).
+        // The account is the one whose Id the app read from GetUser and sends back.
         string UpdateUser(UserUpdate b)
         {
             var i = b?.UserInfos;
             var lang = b?.LanguageId ?? 0;
-            var u = d.Users.FirstOrDefault(x => !x.Deleted && (x.FirstName == i?.FirstName ? 1 : 0) + (x.LastName == i?.LastName ? 1 : 0) + (Eq(x.Email, i?.Email) ? 1 : 0) >= 2);
+            var u = U(i?.Id ?? 0);
             if (u == null)
                 return Txt(lang, "UnknownUser");
             if (b.Password != null)
@@ -548,7 +546,8 @@ namespace PlatformServer
                     Title = p.Title,
                     HeaderText = p.Header,
                     RawHeaderText = Raw(p.Header),
-                    Text = p.Text,
+                    // An embedded PDF's src is the platform's full address, as the attachments' urls are.
+                    Text = p.Text == null ? null : Regex.Replace(p.Text, "(<iframe[^>]*\\ssrc=\")(/[^\"]*)", m => m.Groups[1].Value + Abs(m.Groups[2].Value)),
                     HeaderImage = Abs(p.Image),
                     OnTop = p.OnTop,
                     PublicDate = p.Date,

@@ -9,6 +9,7 @@ namespace DrateTix.ViewModels
     using System.Threading.Tasks;
 
     using DrateTix.Core.Helpers;
+    using DrateTix.Core.Utils;
     using DrateTix.DataAccess;
     using KBSuite.ApiMobileDTO;
     #endregion
@@ -25,12 +26,16 @@ namespace DrateTix.ViewModels
 
         /// <summary>
         /// Gets the launch state: no platform address stored, platform not answering, no valid
-        /// connected user, or connected. Runs without the UI (the widget calls it too).
+        /// connected user, or connected. Without a connection the platform is not asked: a stored
+        /// user opens the app on its cache. Runs without the UI (the widget calls it too).
         /// </summary>
         public static async Task<eApplicationLaunchState> GetApplciationLaunchState(bool isAndroid)
         {
             if (string.IsNullOrWhiteSpace(Settings.KBPlatformUrl))
                 return eApplicationLaunchState.NO_PLATFORM_URL;
+
+            if (!ConnectivityTest.CheckConnection())
+                return Settings.UserId == null || Settings.UserConnectionDateTime == null ? eApplicationLaunchState.CONNECTED_MODE_NOT_UPGRADABLE : eApplicationLaunchState.CONNECTED_MODE_UPGRADABLE;
 
             try
             {

@@ -2,6 +2,7 @@ namespace KBSuite.ApiMobileDTO
 {
     public class User
     {
+        public int Id { get; set; }
         public bool IsPostAdmin { get; set; }
         public bool CanSuggestPost { get; set; }
         public bool CanDeleteAccountFromMobile { get; set; }

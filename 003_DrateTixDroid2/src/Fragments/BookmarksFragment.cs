@@ -162,11 +162,7 @@ namespace DrateTix.Droid2.Fragments
                         }
                     }
 
-                    if (newAddedDataCount > 0 && _BookmarksRecyclerAdapter != null)
-                    {
-                        _BookmarksRecyclerAdapter.NotifyDataSetChanged();
-                    }
-
+                    bool wasLastPage = BookmarksRecyclerObj.LastPage;
                     // Fewer than 10 new posts marks the last page. For example, a page bringing 7
                     // new posts stops further requests. With an empty list, LastPage is left as it
                     // was.
@@ -182,6 +178,12 @@ namespace DrateTix.Droid2.Fragments
                         {
                             BookmarksRecyclerObj.LastPage = true;
                         }
+                    }
+
+                    // Redrawn when this page ends the paging too, so that the loading row goes.
+                    if ((newAddedDataCount > 0 || BookmarksRecyclerObj.LastPage != wasLastPage) && _BookmarksRecyclerAdapter != null)
+                    {
+                        _BookmarksRecyclerAdapter.NotifyDataSetChanged();
                     }
 
                     // The page advances even when nothing new was added.

@@ -173,13 +173,15 @@ namespace DrateTix.Droid2.Fragments
                         }
                     }
 
-                    // New data to add
-                    if (newAddedDataCount > 0 && _RecyclerAdapter != null)
-                        _RecyclerAdapter.NotifyDataSetChanged();
-
+                    bool wasLastPage = _RecyclerObject.LastPage;
                     // LastPage = No data or less than a full page of 10 items
                     if (newAddedDataCount < 10 && _RecyclerObject.PostListObject.Items.Count != 0)
                         _RecyclerObject.LastPage = true;
+
+                    // New data to add
+                    // Redrawn when this page ends the paging too, so that the loading row goes.
+                    if ((newAddedDataCount > 0 || _RecyclerObject.LastPage != wasLastPage) && _RecyclerAdapter != null)
+                        _RecyclerAdapter.NotifyDataSetChanged();
 
                     // Go next page
                     _CurrentPage++;

@@ -203,11 +203,7 @@ namespace DrateTix.Droid2.Fragments
                         }
                     }
 
-                    if (newAddedDataCount > 0 && _HomePageMainRecyclerAdapter != null)
-                    {
-                        _HomePageMainRecyclerAdapter.NotifyDataSetChanged();
-                    }
-
+                    bool wasLastPage = _HomePageRecyclerObj.LastPage;
                     // Fewer than 10 new items is taken as the last page. An empty list is left
                     // open, so the empty state can still be refreshed. Because duplicates are not
                     // counted, a page of 10 with 3 repeats (7 new) also ends the paging.
@@ -222,6 +218,12 @@ namespace DrateTix.Droid2.Fragments
                     {
                         _HomePageRecyclerObj.LastPage = true;
                     }
+                    // Redrawn when this page ends the paging too, so that the loading row goes.
+                    if ((newAddedDataCount > 0 || _HomePageRecyclerObj.LastPage != wasLastPage) && _HomePageMainRecyclerAdapter != null)
+                    {
+                        _HomePageMainRecyclerAdapter.NotifyDataSetChanged();
+                    }
+
                     // The page counter advances even when nothing new came back, so the next
                     // request asks for the following page.
                     _CurrentPage++;

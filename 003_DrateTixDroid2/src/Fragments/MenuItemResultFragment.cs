@@ -132,16 +132,11 @@ namespace DrateTix.Droid2.Fragments
                         _RecyclerObject.NoResult = false;
                         _RecyclerObject.MenuItem.Label = postList.Label;
                         _RecyclerObject.PostListObject.Label = postList.Label;
-                        // Tag items never take subscription data from the response.
-                        if (_MenuItem.Type != eMenuItemType.Tag)
+                        if(postList.Subscription != null)
                         {
-                            if(postList.Subscription != null)
-                            {
-                                _RecyclerObject.PostListObject.Subscription = postList.Subscription;
-                                _RecyclerObject.MenuItem.UserSubscriptionId = postList.Subscription.Id;
-                                _RecyclerObject.MenuItem.UserSubscriptionIsActive = postList.Subscription.IsActive;
-                            }
-                            
+                            _RecyclerObject.PostListObject.Subscription = postList.Subscription;
+                            _RecyclerObject.MenuItem.UserSubscriptionId = postList.Subscription.Id;
+                            _RecyclerObject.MenuItem.UserSubscriptionIsActive = postList.Subscription.IsActive;
                         }
 
 
@@ -197,10 +192,7 @@ namespace DrateTix.Droid2.Fragments
                         }
                     }
 
-                    if (newAddedDataCount > 0 && _RecyclerAdapter != null)
-                    {
-                        _RecyclerAdapter.NotifyDataSetChanged();
-                    }
+                    bool wasLastPage = _RecyclerObject.LastPage;
                     // Fewer than 10 new posts marks the last page. Example: 7 new after duplicate
                     // filtering ends paging even if the server sent 10. A list with no posts at
                     // all is never marked last.
@@ -208,6 +200,12 @@ namespace DrateTix.Droid2.Fragments
                     {
                         _RecyclerObject.LastPage = true;
                     }
+                    // Redrawn when this page ends the paging too, so that the loading row goes.
+                    if ((newAddedDataCount > 0 || _RecyclerObject.LastPage != wasLastPage) && _RecyclerAdapter != null)
+                    {
+                        _RecyclerAdapter.NotifyDataSetChanged();
+                    }
+
                     // The page advances even when nothing was added or the response was null.
                     _CurrentPage += 1;
                 }

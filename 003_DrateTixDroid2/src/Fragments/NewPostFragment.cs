@@ -1364,11 +1364,13 @@ namespace DrateTix.Droid2.Fragments
         }
 
         /// <summary>
-        /// Refreshes the fields from the new Post. Tags and attachments are not rebuilt, although
-        /// InitPostObject has already emptied their lists.
+        /// Refreshes the fields from the new Post. InitPostObject has emptied the tags and
+        /// attachments, so their chips go too (the tag zone exists for post admins only).
         /// </summary>
         public void ReInitPostByGrabIt(PostGrab post)
         {
+            TagZoneLinearLayout?.RemoveAllViews();
+            AttachmentZoneLinearLayout.RemoveAllViews();
             SetGrabOrSource();
             SetTitelText();
             HeaderTextEditTxt.Text = Post.HeaderText;

@@ -235,11 +235,7 @@ namespace DrateTix.Droid2.Fragments
                         }
                     }
 
-                    // `_NotificationsRecyclerAdapter` is still null during the very first load,
-                    // because `PopulateNotificationsRecyclerView` creates it afterwards.
-                    if (newAddedDataCount > 0 && null != this._NotificationsRecyclerAdapter)
-                        this._NotificationsRecyclerAdapter.NotifyDataSetChanged();
-
+                    bool wasLastPage = NotificationRecyclerObject.LastPage;
                     // Fewer than 10 new unique posts marks the end of the list. For example, a
                     // page of 10 where 3 are duplicates gives 7 new posts, so `LastPage` becomes
                     // true and the loading row stops appearing.
@@ -249,6 +245,12 @@ namespace DrateTix.Droid2.Fragments
                     // When offline, no further pages are attempted.
                     if(!ConnectivityTest.CheckConnection())
                         NotificationRecyclerObject.LastPage = true;
+
+                    // `_NotificationsRecyclerAdapter` is still null during the very first load,
+                    // because `PopulateNotificationsRecyclerView` creates it afterwards.
+                    // Redrawn when this page ends the paging too, so that the loading row goes.
+                    if ((newAddedDataCount > 0 || NotificationRecyclerObject.LastPage != wasLastPage) && null != this._NotificationsRecyclerAdapter)
+                        this._NotificationsRecyclerAdapter.NotifyDataSetChanged();
 
                     _CurrentPage++;
                 }

@@ -519,6 +519,13 @@ namespace DrateTix.Droid2.Fragments
             viewHolder.EditTxt.TextSize = 13.3f;
             viewHolder.EditTxt.SetTextColor(Color.Black);
 
+            // A rebound holder drops the handlers of its last bind, so that each field saves once.
+            viewHolder.EditTxt.EditorAction -= HandleFirstName_EditorActionAsync;
+            viewHolder.EditTxt.EditorAction -= HandleLastName_EditorActionAsync;
+            viewHolder.EditTxt.EditorAction -= HandleEmailName_EditorActionAsync;
+            viewHolder.EditTxt.FocusChange -= HandleFirstName_FocusChangeAsync;
+            viewHolder.EditTxt.FocusChange -= HandleLastName_FocusChangeAsync;
+            viewHolder.EditTxt.FocusChange -= HandleEmailName_FocusChangeAsync;
             // Positions 2 and 3 are hard-wired to first and last name, and everything else goes to
             // e-mail. This only holds while the edit rows stay at positions 2 to 4 in
             // GetDetailedTypeView.
@@ -534,21 +541,9 @@ namespace DrateTix.Droid2.Fragments
         {
             viewHolder.Lable.InitCustomTextView(_MainActivity.Assets, Texts.FirstName, false, 11.7f, "#a6a6a6");
             viewHolder.EditTxt.Text = Datas.User.FirstName;
-            // EditorAction and FocusChange are added on every bind and never removed. A recycled
-            // holder therefore carries one more handler each time it is bound, and each one saves
-            // the field.
             viewHolder.EditTxt.EditorAction += HandleFirstName_EditorActionAsync;
 
-            viewHolder.EditTxt.FocusChange += async (sender, e) => {
-                // Saves when the field loses focus. Blank text is skipped here, but the Done key
-                // path does not skip it.
-                if (!e.HasFocus)
-                {
-                    EditText editText = (EditText)sender;
-                    if (!string.IsNullOrWhiteSpace(editText.Text))
-                        await ChangeUserInfoAsync(eProfileEditText.FirstName, editText.Text);
-                }
-            };
+            viewHolder.EditTxt.FocusChange += HandleFirstName_FocusChangeAsync;
 
         }
         public void SetProfileRecyclerCell_WithEditTexts_LastName(ProfileEditTextViewHolder viewHolder)
@@ -557,14 +552,7 @@ namespace DrateTix.Droid2.Fragments
             viewHolder.EditTxt.Text = Datas.User.LastName;
             viewHolder.EditTxt.EditorAction += HandleLastName_EditorActionAsync;
 
-            viewHolder.EditTxt.FocusChange += async (sender, e) => {
-                if (!e.HasFocus)
-                {
-                    EditText editText = (EditText)sender;
-                    if (!string.IsNullOrWhiteSpace(editText.Text))
-                        await ChangeUserInfoAsync(eProfileEditText.LastName, editText.Text);
-                }
-            };
+            viewHolder.EditTxt.FocusChange += HandleLastName_FocusChangeAsync;
 
         }
         public void SetProfileRecyclerCell_WithEditTexts_Email(ProfileEditTextViewHolder viewHolder)
@@ -573,14 +561,7 @@ namespace DrateTix.Droid2.Fragments
             viewHolder.EditTxt.Text = Datas.User.Email;
             viewHolder.EditTxt.EditorAction += HandleEmailName_EditorActionAsync;
 
-            viewHolder.EditTxt.FocusChange += async (sender, e) => {
-                if (!e.HasFocus)
-                {
-                    EditText editText = (EditText)sender;
-                    if (!string.IsNullOrWhiteSpace(editText.Text))
-                        await ChangeUserInfoAsync(eProfileEditText.Email, editText.Text);
-                }
-            };
+            viewHolder.EditTxt.FocusChange += HandleEmailName_FocusChangeAsync;
 
         }
 
@@ -909,6 +890,35 @@ namespace DrateTix.Droid2.Fragments
             dialog.Show();
         }
 
+        // Saves when the field loses focus. Blank text is skipped here, but the Done key
+        // path does not skip it.
+        private async void HandleFirstName_FocusChangeAsync(object sender, View.FocusChangeEventArgs e)
+        {
+            if (!e.HasFocus)
+            {
+                EditText editText = (EditText)sender;
+                if (!string.IsNullOrWhiteSpace(editText.Text))
+                    await ChangeUserInfoAsync(eProfileEditText.FirstName, editText.Text);
+            }
+        }
+        private async void HandleLastName_FocusChangeAsync(object sender, View.FocusChangeEventArgs e)
+        {
+            if (!e.HasFocus)
+            {
+                EditText editText = (EditText)sender;
+                if (!string.IsNullOrWhiteSpace(editText.Text))
+                    await ChangeUserInfoAsync(eProfileEditText.LastName, editText.Text);
+            }
+        }
+        private async void HandleEmailName_FocusChangeAsync(object sender, View.FocusChangeEventArgs e)
+        {
+            if (!e.HasFocus)
+            {
+                EditText editText = (EditText)sender;
+                if (!string.IsNullOrWhiteSpace(editText.Text))
+                    await ChangeUserInfoAsync(eProfileEditText.Email, editText.Text);
+            }
+        }
         private async void HandleEmailName_EditorActionAsync(object sender, TextView.EditorActionEventArgs e)
         {
             // Leaving Handled false lets the default IME action, such as closing the keyboard,

@@ -149,18 +149,21 @@ namespace DrateTix.Droid2.Fragments
                         }
                     }
 
-                    // Skipped while _RecyclerAdapter is still null, because the first load runs
-                    // before the adapter exists.
-                    if (newAddedDataCount > 0 && _RecyclerAdapter != null)
-                    {
-                        _RecyclerAdapter.NotifyDataSetChanged();
-                    }
+                    bool wasLastPage = SearchResultObject.LastPage;
                     // Fewer than 10 new posts is taken as the end of results, which removes the
                     // Loading row. Duplicates count against this, so a page of 10 with 3 already
                     // shown also ends paging. If the list is empty, the flag is left unset.
                     if (newAddedDataCount < 10 && SearchResultObject.PostList.Count != 0)
                     {
                         SearchResultObject.LastPage = true;
+                    }
+
+                    // Skipped while _RecyclerAdapter is still null, because the first load runs
+                    // before the adapter exists.
+                    // Redrawn when this page ends the paging too, so that the loading row goes.
+                    if ((newAddedDataCount > 0 || SearchResultObject.LastPage != wasLastPage) && _RecyclerAdapter != null)
+                    {
+                        _RecyclerAdapter.NotifyDataSetChanged();
                     }
 
                     // The page advances even when the fetch returned null, so the next

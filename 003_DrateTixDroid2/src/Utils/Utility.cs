@@ -134,6 +134,8 @@ namespace DrateTix.Droid2.Utils
             Settings.LanguageId = languageId;
             Settings.LanguageCode = languageCode;
             SetAppSettingsLanguage();
+            // The cache keeps no post's language: it is dropped, as at sign-out.
+            Task.Run(async () => await Api.GetClient<ApiClientMain>().ClearDBSqlite()).Wait();
         }
         #endregion
 
@@ -263,6 +265,8 @@ namespace DrateTix.Droid2.Utils
             {
                 Settings.GlobalTopicId = globalTopicId;
                 await Api.GetClient<ApiClientUser>().ConnectUser(Settings.UserId.Value, true, globalTopicId);
+                // The cache keeps no post's platform: it is dropped, as at sign-out.
+                await Api.GetClient<ApiClientMain>().ClearDBSqlite();
                 await InitPlatformInfos();
 
                 if (restartApplication)

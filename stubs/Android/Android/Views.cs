@@ -165,6 +165,7 @@ namespace Android.Views
         public void AddView(View child, LayoutParams @params) { child.LayoutParameters = @params; AddView(child); }
         public void RemoveView(View view) { if (_Children.Remove(view)) view.Parent = null; }
         public void RemoveViewAt(int index) => RemoveView(_Children[index]);
+        public void RemoveAllViews() { foreach (var view in _Children.ToList()) RemoveView(view); }
 
         public class LayoutParams : Java.Lang.Object
         {

@@ -133,6 +133,7 @@ namespace AndroidX.Fragment.App
 
         public bool PopBackStackImmediate()
         {
+            ExecutePendingTransactions();
             if (_BackStack.Count == 0) return false;
             var t = _BackStack[_BackStack.Count - 1];
             _BackStack.RemoveAt(_BackStack.Count - 1);

@@ -129,7 +129,7 @@ namespace AndroidX.RecyclerView.Widget
     public class ItemTouchHelper : Java.Lang.Object
     {
         public const int Up = 1, Down = 2, Left = 4, Right = 8;
-        public const int ActionStateIdle = 0, ActionStateSwipe = 1, ActionStateDrag = 2;
+        public const int ActionStateSwipe = 1, ActionStateDrag = 2;
         readonly Callback _Callback;
         public ItemTouchHelper(Callback callback) { _Callback = callback; }
         public void AttachToRecyclerView(RecyclerView recyclerView) { if (recyclerView != null) recyclerView.TouchHelper = this; }

@@ -26,7 +26,6 @@ namespace Android.Host
         static readonly List<Activity> _Stack = new List<Activity>();
         static readonly List<object> _Dialogs = new List<object>();
 
-        public static IReadOnlyList<Activity> Stack => _Stack.ToList();
         public static Activity Current => _Stack.LastOrDefault();
         /// <summary>The open dialog on top: an AlertDialog/Dialog or a DialogFragment (its View).</summary>
         public static object CurrentDialog => _Dialogs.LastOrDefault();

@@ -2,6 +2,9 @@
 // Not part of any Android API; the app's code never names it.
 using System;
 using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
 using System.Reflection;
 
 namespace Android.Host
@@ -17,8 +20,32 @@ namespace Android.Host
         /// <summary>Where the app's Resources/ and Assets/ folders are (the build output).</summary>
         public static string ResourceDir { get; set; } = AppContext.BaseDirectory;
 
-        /// <summary>The device's network state (the device's `offline` command).</summary>
+        /// <summary>The device's network state (the device's `offline` command). Offline, every HTTP request of the
+        /// app's process fails to connect, as on a phone in airplane mode.</summary>
         public static bool Online { get; set; } = true;
+
+        static HostState()
+        {
+            HttpClient.DefaultProxy = WebRequest.DefaultWebProxy = new Radio();
+        }
+
+        // The phone's radio: online a request goes straight to its address; offline it goes to a loopback port that
+        // is bound and never listened on, so its connection is refused.
+        class Radio : IWebProxy
+        {
+            readonly Socket _Off = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            readonly Uri _OffAddress;
+
+            public Radio()
+            {
+                _Off.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+                _OffAddress = new Uri("http://" + _Off.LocalEndPoint);
+            }
+
+            public ICredentials Credentials { get; set; }
+            public Uri GetProxy(Uri destination) => _OffAddress;
+            public bool IsBypassed(Uri host) => Online;
+        }
 
         /// <summary>Whether the system settings allow the app's notifications.</summary>
         public static bool NotificationsAllowed { get; set; } = true;
