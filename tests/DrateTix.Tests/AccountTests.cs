@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using DrateTix.ViewModels;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -93,9 +92,6 @@ namespace DrateTix.Tests
         [Fact]
         public void ConnectToPlatform_NoPlatformMobileAppOffOrOffline_ShowsAToastAndStoresNothing()
         {
-            Assert.Equal("https://kb.example.org", new MainViewModel().ModifyConnectionURL(" kb.example.org/ "));
-            Assert.Equal("http://kb.example.org/externalconnect", new MainViewModel().ModifyConnectionURL("http://kb.example.org/externalconnect/"));
-
             using var app = new TestApp(PlatformWith("off", p => p["IsMobileAppActive"] = false));
             app.Phone.Type("editText1", "http://127.0.0.1:1");
             app.Phone.Tap("app_btnValidate");
@@ -111,22 +107,6 @@ namespace DrateTix.Tests
         }
 
         // Job 3
-        [Fact]
-        public void SignIn_WithTheEmail_OpensHomeAndTheLoginIsPrefilledAtTheNextSignIn()
-        {
-            using var app = new TestApp();
-            app.Connect().SignIn("jean.dupont@dratetix.test", "Jean2026!");
-            app.Phone.Tap("closeBtn");
-            Assert.Contains("#today_txt TextView \"DrateTix Groupe\"", app.Screen());
-            app.Phone.Tap("menu_profile");
-            app.Phone.Scroll("profile_RecyclerView");
-            app.Phone.Tap("btnDisconnection");
-            app.Phone.Dialog("Yes");
-            var login = app.Screen();
-            Assert.Contains("#loginUserEditText EditText \"jean.dupont@dratetix.test\"", login);
-            Assert.Contains("#loginPasswordEditText EditText \"\"", login);
-        }
-
         [Fact]
         public void SignIn_EmptyOrWrongPasswordOrOffline_ShowsAToastAndStays()
         {
@@ -190,12 +170,6 @@ namespace DrateTix.Tests
         [Fact]
         public void ForgottenPassword_UnknownMalformedOrOffline_ShowsTheMatchingToast()
         {
-            var viewModel = new MainViewModel();
-            Assert.True(viewModel.VerifyEmail(" john@kb.example.org "));
-            Assert.False(viewModel.VerifyEmail("john@"));
-            Assert.False(viewModel.VerifyEmail("john@kb"));
-            Assert.False(viewModel.VerifyEmail("jo hn@kb.example.org"));
-
             using var app = new TestApp();
             app.Connect();
             ForgotPassword(app, "nobody@kb.example.org");

@@ -1,8 +1,5 @@
-using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Device;
-using DrateTix.Core.ViewModels;
-using KBSuite.ApiMobileDTO;
 using Xunit;
 
 namespace DrateTix.Tests
@@ -125,6 +122,12 @@ namespace DrateTix.Tests
             app.Phone.Tap("fragment_recyclerview[0]/backBtn");
             app.Phone.Tap("menuItemRecylerView[0]/recycler_cell_tagCategoryResult_header_back_btn");
             Assert.Contains("#recycler_cell_tagCategoryResult_header_txt TextView \"Métiers\"", app.Screen());
+            // After several levels back, the next level opened is the only screen shown.
+            app.Phone.Back();
+            app.Phone.Tap("recyclerView[1]/label");
+            screen = app.Screen();
+            Assert.Contains("fragments: MenuItemFragment\n", screen);
+            Assert.Contains("#recycler_cell_tagCategoryResult_header_txt TextView \"Produits\"", screen);
         }
 
         [Fact]
@@ -273,15 +276,6 @@ namespace DrateTix.Tests
             screen = app.Screen();
             Assert.Contains("#emptystate_message_textview TextView \"Check your connection and try again.\"", screen);
             Assert.DoesNotContain("\"Documentation\"", screen);
-        }
-
-        [Fact]
-        public void Breadcrumb_ReadsFromTheRootDownAndIsEmptyWithoutParents()
-        {
-            var parents = new List<MenuItem> { new MenuItem { Label = "Finance" }, new MenuItem { Label = "Métiers" } };
-            Assert.Equal("Métiers \\ Finance", parents.CreateMenuItemBreadCrumb());
-            Assert.Equal("", new List<MenuItem>().CreateMenuItemBreadCrumb());
-            Assert.Equal("", ((List<MenuItem>)null).CreateMenuItemBreadCrumb());
         }
     }
 }

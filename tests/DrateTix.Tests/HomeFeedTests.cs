@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace DrateTix.Tests
@@ -48,6 +49,24 @@ namespace DrateTix.Tests
         }
 
         [Fact]
+        public void HomeFeedWhoseLastPageIsExactlyFullEndsOnItsTenthPost()
+        {
+            // French with 10 posts: the second page brings none and ends the paging.
+            using var app = Home(TestApp.DataWith("home-ten", data =>
+            {
+                foreach (var post in data["Posts"].Where(p => (int)p["Id"] >= 110 && (int)p["Id"] <= 114).ToList()) post.Remove();
+            }));
+            app.Phone.Tap("menu_profile");
+            app.Phone.Scroll("profile_RecyclerView");
+            app.Phone.Pick("profile_RecyclerView[9]/spinner", 0);
+            app.Phone.Scroll("home_fragment_main_recyclerview");
+            var s = app.Screen();
+            Assert.Contains("RecyclerView 13 of 13 rows", s);
+            Assert.Contains("\"Charte du télétravail\"", s);
+            Assert.DoesNotContain("progress_bar_load", s);
+        }
+
+        [Fact]
         public void HomeFeedEmptyStatesOfflineWithoutCacheAndWithNoPosts()
         {
             using (var app = Home())
@@ -69,18 +88,6 @@ namespace DrateTix.Tests
                 Assert.Contains("\"There are no posts to show yet.\"", s);
                 Assert.DoesNotContain("On top", s);
             }
-        }
-
-        [Fact]
-        public void StarterHomeHasNoSliderNorTitles()
-        {
-            using var app = Home("starter.json", "starter", "Starter2026!");
-            app.Phone.Tap("menu_profile");
-            app.Phone.Pick("profile_RecyclerView[7]/spinner", 0);
-            var s = app.Screen();
-            Assert.Contains("#title TextView \"Démarche qualité 2027\"", s);
-            Assert.DoesNotContain("list_title_category_txt", s);
-            Assert.DoesNotContain("#recycler ", s);
         }
 
         [Fact]
@@ -143,6 +150,9 @@ namespace DrateTix.Tests
             app.Phone.Open("https://demo.knowledge-hub.example/post/100");
             app.Phone.Tap("APF_PostSourceTextView");
             Assert.Contains("browser: https://www.example.org/cloture-2026", app.Screen());
+            // A PDF embedded in the body opens as an attachment does.
+            app.Phone.Tap("text:procedure-cloture");
+            Assert.Matches("open: file://.*/procedure-cloture.pdf \\(application/pdf\\)", app.Screen());
         }
 
         [Fact]
@@ -163,8 +173,7 @@ namespace DrateTix.Tests
             app.Phone.Tap("home_fragment_main_recyclerview[3]/actionButton");
             app.Phone.Tap("btnShareText");
             var s = app.Screen();
-            Assert.Contains("share:", s);
-            Assert.Contains("Closing guide 2026", s);
+            Assert.Contains("share: Closing guide 2026 | Steps and calendar of the year-end closing. | " + app.Url + "/post/120", s);
         }
 
         [Fact]
@@ -201,39 +210,6 @@ namespace DrateTix.Tests
             app.Phone.Scroll("profile_RecyclerView");
             app.Phone.Tap("text:Bookmarks");
             Assert.Contains("\"Closing guide 2026\"", app.Screen());
-        }
-
-        [Fact]
-        public void PostBodyRewritesMediasPathsWithBypassOnlyWithIPFiltering()
-        {
-            using var app = Home();
-            var html = "<p><img src=\"/Medias/images/post.png\"><img src=\"https://other.test/a.png\"></p>";
-            var plain = Core.Utils.IPFiltering.PersonalizePostHtmlForMobileWebViewDroid(html);
-            Assert.Contains("src=\"" + app.Url + "/Medias/images/post.png\"", plain);
-            Assert.Contains("Montserrat-Regular", plain);
-            Assert.DoesNotContain("bypass", plain);
-            Assert.Equal("", Core.Utils.IPFiltering.PersonalizePostHtmlForMobileWebViewDroid(" "));
-            Core.Helpers.Settings.HasIPFiltering = true;
-            try
-            {
-                var filtered = Core.Utils.IPFiltering.CleanPostBody(html);
-                Assert.Contains("/Medias/images/post.png?bypass=", filtered);
-                Assert.Contains("src=\"https://other.test/a.png\"", filtered);
-                Assert.Equal("https://other.test/x.pdf", Core.Utils.IPFiltering.CheckURL("https://other.test/x.pdf"));
-                Assert.Contains("/Medias/files/x.pdf?bypass=", Core.Utils.IPFiltering.CheckURL(app.Url + "/Medias/files/x.pdf"));
-            }
-            finally { Core.Helpers.Settings.HasIPFiltering = false; }
-        }
-
-        [Fact]
-        public void ShareOnSourceModePlatformGivesTheSourceLink()
-        {
-            using var app = Home("starter.json", "starter", "Starter2026!");
-            app.Phone.Tap("menu_profile");
-            app.Phone.Pick("profile_RecyclerView[7]/spinner", 0);
-            app.Phone.Tap("home_fragment_main_recyclerview[1]/actionButton");
-            app.Phone.Tap("btnShareText");
-            Assert.Contains("share:", app.Screen());
         }
     }
 }

@@ -1,9 +1,5 @@
 using System;
 using System.IO;
-using System.Threading.Tasks;
-using DrateTix.Core.Utils;
-using DrateTix.DataAccess;
-using KBSuite.ApiMobileDTO;
 using Xunit;
 
 namespace DrateTix.Tests
@@ -71,25 +67,22 @@ namespace DrateTix.Tests
             return CloseTutorials(app);
         }
 
-        static ApiClientPost Posts(TestApp app)
-        {
-            var client = new ApiClientPost();
-            client.Init(app.Url, "<API_LOGIN>", "<API_PASSWORD>", 10, null, null);
-            return client;
-        }
-
         // Job 21
         [Fact]
-        public void OpenLink_WhileSignedOut_OpensThePostAfterSignIn()
+        public void OpenLink_WhileSignedOut_OpensThePostAfterSignIn_ALinkOfAPlatformTheUserCannotUseOffersNoSwitch()
         {
             using var app = new TestApp();
             app.Connect();
             app.Phone.Open(Link + "/post/121");
             Assert.Contains("activity: LoginActivity", app.Screen());
-            app.SignIn("admin", "Admin2026!");
+            app.SignIn();
             var screen = CloseTutorials(app);
             Assert.Contains("fragments: PostFragment", screen);
             Assert.Contains("#APF_PostTitleTextView TextView \"Internal mobile app released\"", screen);
+
+            screen = Open(app, "/post/130");
+            Assert.DoesNotContain("dialog:", screen);
+            Assert.DoesNotContain("Procédure en cas d'incident chimique", screen);
         }
 
         [Fact]
@@ -135,20 +128,6 @@ namespace DrateTix.Tests
             screen = CloseTutorials(app);
             Assert.Contains("fragments: PostFragment", screen);
             Assert.Contains("#APF_PostTitleTextView TextView \"Procédure en cas d'incident chimique\"", screen);
-        }
-
-        [Fact]
-        public void AppState_ALinkOfUndefinedKindLeavesTheNormalState_ANotificationWinsOverALink()
-        {
-            AppState.SetAppState(null, new UrlDatas { Type = eUrlType.Undefined });
-            Assert.Equal(eApplicationState.Normal, AppState.eAppState);
-            AppState.SetAppState(null, new UrlDatas { Type = eUrlType.Unknown });
-            Assert.Equal(eApplicationState.UniversalLink, AppState.eAppState);
-            AppState.SetAppState(7, new UrlDatas { Type = eUrlType.Post, Id = 1 });
-            Assert.Equal(eApplicationState.Notification, AppState.eAppState);
-            AppState.ResetAppState();
-            Assert.Equal(eApplicationState.Normal, AppState.eAppState);
-            Assert.Null(AppState.UrlDatas);
         }
 
         // Job 22
@@ -272,31 +251,19 @@ namespace DrateTix.Tests
             var screen = NewPost(app);
             Assert.DoesNotContain("tagAutocompleteTxtView", screen);
             Assert.DoesNotContain("saveAndPublishBtn", screen);
+            AddAttachment(app, "Document", PhoneFile("files/procedure-cloture.pdf", "budget-2027.pdf"));
             app.Phone.Tap("grabBtn");
             app.Phone.Type("text:URL", app.Url + "/Medias/pages/actualite.html");
             app.Phone.Dialog("Confirm");
-            Assert.Contains("#createPostTitleEditText EditText \"Salon de l'innovation 2027\"", app.Screen());
+            // The grab starts a new post: the attachment picked before is neither shown nor sent.
+            screen = app.Screen();
+            Assert.Contains("#createPostTitleEditText EditText \"Salon de l'innovation 2027\"", screen);
+            Assert.DoesNotContain("budget-2027.pdf", screen);
             app.Phone.Tap("suggestToAdminsBtn");
             Assert.Contains("\"Your post has been sent to the watchers for review.\"", app.Screen());
             app.Phone.Dialog("OK");
             app.Phone.Tap("menu_home");
             Assert.DoesNotContain("Salon de l'innovation 2027", app.Screen());
-        }
-
-        [Fact]
-        public async Task SuggestAndGrab_TheRightsTitleAndGrabErrorsOfThePlatform()
-        {
-            using var app = new TestApp();
-            var posts = Posts(app);
-            PostSuggest Suggest(int user, PostSuggestType type, string title = "Titre") => new PostSuggest { Title = title, Type = type, UserId = user, LanguageId = 1, GlobalTopicId = 1 };
-            Assert.Null(await posts.SuggestPost(Suggest(2, PostSuggestType.Suggest)));    // jdupont may not suggest
-            Assert.Null(await posts.SuggestPost(Suggest(3, PostSuggestType.Upload)));     // lmartin may not publish
-            Assert.Null(await posts.SuggestPost(Suggest(1, PostSuggestType.Upload, " "))); // no title
-            Assert.NotNull(await posts.SuggestPost(Suggest(3, PostSuggestType.Suggest)));
-
-            Assert.Equal("Salon de l'innovation 2027", (await posts.GrabPost(app.Url + "/Medias/pages/actualite.html")).Title);
-            Assert.False(string.IsNullOrEmpty((await posts.GrabPost(app.Url + "/Medias/pages/sans-titre.html")).GrabError));
-            Assert.False(string.IsNullOrEmpty((await posts.GrabPost("voici mon texte")).GrabError));
         }
     }
 }

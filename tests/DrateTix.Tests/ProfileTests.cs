@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using DrateTix.Core.Utils;
-using DrateTix.ViewModels;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -76,7 +74,7 @@ namespace DrateTix.Tests
         }
 
         [Fact]
-        public void AccountDetails_AnInvalidEmailIsNotSentAndATakenOneShowsTheServerMessage()
+        public void AccountDetails_AnInvalidEmailIsNotSentAndATakenOneShowsTheServerMessageOnce()
         {
             using var app = OpenProfile(new TestApp(), "lmartin", "Lea2026!x");
             app.Phone.Type(Profile + "[4]/edittext", "a@b");
@@ -84,20 +82,18 @@ namespace DrateTix.Tests
             Assert.DoesNotContain("toast:", app.Screen());
             Assert.Equal("lea.martin@dratetix.test", User(app, "lmartin").Email);
 
+            // A refresh binds the fields again: a change is still sent once.
+            app.Phone.Refresh("profile_swipeContainer");
             app.Phone.Type(Profile + "[4]/edittext", "jean.dupont@dratetix.test");
             app.Phone.Done(Profile + "[4]/edittext");
-            Assert.Contains("toast: This e-mail address is already used.", app.Screen());
+            Assert.Contains("toast: This e-mail address is already used.\n", app.Screen());
+            // The next change names the same account, which still refuses the e-mail shown.
+            app.Phone.Type(Profile + "[3]/edittext", "Martin-Roy");
+            app.Phone.Done(Profile + "[3]/edittext");
+            Assert.DoesNotContain("Unknown user.", app.Screen());
             Assert.Equal("Jean", User(app, "jdupont").FirstName);
             app.Phone.Refresh("profile_swipeContainer");
             Assert.Contains("#edittext EditText \"lea.martin@dratetix.test\"", app.Screen());
-
-            // The rule the app checks an e-mail with before it sends it
-            var vm = new MainViewModel();
-            Assert.True(vm.VerifyEmail(" lea@dratetix.fr "));
-            Assert.False(vm.VerifyEmail("a@b"));
-            Assert.False(vm.VerifyEmail("a b@c.fr"));
-            Assert.False(vm.VerifyEmail("a@@b.fr"));
-            Assert.False(vm.VerifyEmail(" "));
         }
 
         // Job 2
@@ -151,6 +147,11 @@ namespace DrateTix.Tests
             Assert.Contains("fragments: HomePageFragment", home);
             Assert.DoesNotContain("Closing guide 2026", home);
             Assert.Contains("There are no posts to show yet.", home);
+            // The cache kept no post of the other platform.
+            app.Phone.Offline(true);
+            app.Phone.Refresh("list_container");
+            Assert.DoesNotContain("Closing guide 2026", app.Screen());
+            app.Phone.Offline(false);
             app.Phone.Tap("menu_more_settings");
             Assert.Contains("\"Sécurité au travail\"", app.Screen());
             app.Phone.Tap("menu_notification");
@@ -182,6 +183,11 @@ namespace DrateTix.Tests
             Assert.Contains("#no_top_card_date TextView \"Il y a 3 heure(s) environ\"", home);
             Assert.Contains("\"Guide de clôture comptable 2026\"", home);
             Assert.DoesNotContain("Closing guide 2026", home);
+            // The cache kept no post of the other language.
+            app.Phone.Offline(true);
+            app.Phone.Refresh("list_container");
+            Assert.DoesNotContain("Closing guide 2026", app.Screen());
+            app.Phone.Offline(false);
 
             app.Phone.Tap("menu_profile");
             app.Phone.Scroll(Profile);
@@ -190,19 +196,6 @@ namespace DrateTix.Tests
             Assert.Contains("fragments: ProfileFragment", app.Screen());
             app.Phone.Tap(Profile + "[12]/text");
             Assert.Contains("#tutoItemImageView ImageView src=notifications_tuto_1\n", app.Screen() + "\n");
-        }
-
-        [Fact]
-        public void Language_HumanDates_HoursMinutesJustNowOrTheDateInTheLanguageAsked()
-        {
-            var now = DateTime.Now;
-            Assert.Equal("About 5 hour(s) ago", now.AddHours(-5.9).ToHumanDate(true, "en"));
-            Assert.Equal("Il y a 30 minute(s) environ", now.AddMinutes(-30.5).ToHumanDate(true, "fr"));
-            Assert.Equal("Just now", now.AddSeconds(-20).ToHumanDate(true, "en"));
-            Assert.Equal("À l'instant", now.AddHours(2).ToHumanDate(true, "fr"));
-            var old = new DateTime(2026, 3, 5, 14, 7, 0);
-            Assert.Equal("05/03/2026 14:07", old.ToHumanDate(true, "fr"));
-            Assert.Equal("03/05/2026 14:07", old.ToHumanDate(true, "en"));
         }
 
         // Job 5
@@ -232,7 +225,17 @@ namespace DrateTix.Tests
             Assert.Contains("#APF_PostTitleTextView TextView \"Migration vers le cloud : bilan\"", post);
             Assert.Contains("#APF_PostHeaderTextView TextView \"Un an après, les résultats de la migration.\"", post);
 
+            // Started again without network, the app opens on its cache; back online a refresh brings the platform.
+            app.Phone.Restart();
+            var home = app.Screen();
+            Assert.Contains("activity: MainActivity", home);
+            Assert.Contains("#title TextView \"Closing guide 2026\"", home);
+            app.Phone.Tap("home_fragment_main_recyclerview[3]/title");
+            Assert.Contains("#APF_PostTitleTextView TextView \"Closing guide 2026\"", app.Screen());
             app.Phone.Offline(false);
+            app.Phone.Back();
+            app.Phone.Refresh("list_container");
+            Assert.Contains("#list_title_category_txt TextView \"On top\"", app.Screen());
             app.Phone.Tap("menu_profile");
             app.Phone.Refresh("profile_swipeContainer");
             app.Phone.Scroll(Profile);

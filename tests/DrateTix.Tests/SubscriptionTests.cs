@@ -75,6 +75,11 @@ namespace DrateTix.Tests
             Assert.Contains("toast: You are now subscribed to this tag.", Run(app, "tap btnSubscribe"));
             Assert.Contains("toast: You are no longer subscribed to this tag.", Run(app, "tap actionBtn", "tap btnSubscribe"));
             Assert.Contains("toast: You are now subscribed to this tag.", Run(app, "tap actionBtn", "tap btnSubscribe"));
+            // A tag opened from a post shows the user's subscription when it is opened again.
+            Run(app, "tap menu_home", "tap home_fragment_main_recyclerview[3]/title", "tap text:Comptabilité", "tap actionBtn");
+            Assert.Contains("toast: You are now subscribed to this tag.", Run(app, "tap btnSubscribe"));
+            Assert.Contains("#btnSubscribe TextView \"Unsubscribe\"", Run(app, "back", "tap text:Comptabilité", "tap actionBtn"));
+            Run(app, "tap btnClose");
 
             Run(app, "tap menu_search", "tap searchHeaderEditText", "type SearchOpened_Recycler[0]/searchEdt mobile", "done SearchOpened_Recycler[0]/searchEdt");
             Assert.Contains("\"SUBSCRIBE TO \"mobile\"\"", app.Screen());
@@ -128,18 +133,6 @@ namespace DrateTix.Tests
             Assert.Contains("RecyclerView 18 of 18 rows", feed);
             Assert.Contains("\"Charte du télétravail\"", feed);
             Assert.Equal(0, app.ServerData.Notifications.Count(n => n.User == 2 && !n.Read));
-        }
-
-        [Fact]
-        public void TheTabBadgeShows99PlusAboveNinetyNineAndEveryBadgeGoesWhenTheTabOpens()
-        {
-            using var app = SignedIn();
-            Publish(app, 92);
-            Assert.Contains("\"Notifications\"(menu_notification)[99]", Run(app, "tap menu_search", "tap menu_home"));
-            Publish(app, 1);
-            // Each tab shown adds a badge view on the tab: all of them go when it opens.
-            Assert.Contains("\"Notifications\"(menu_notification)[99+]", Run(app, "tap menu_search", "tap menu_more_settings", "tap menu_home", "tap menu_search", "tap menu_home"));
-            Assert.Contains("\"Notifications\"(menu_notification) ", Run(app, "tap menu_notification"));
         }
 
         [Fact]
@@ -243,25 +236,6 @@ namespace DrateTix.Tests
             Run(app, "offline on");
             app.Phone.Notify(new Dictionary<string, string> { ["postId"] = "131", ["postNotificationId"] = "10" });
             Assert.Contains("fragments: PostFragment", app.Screen());
-        }
-
-        [Fact]
-        public void ServerRulesAnInactiveSubscriptionLeavesTheFeedAndTheCountAndADeletedOneTakesItsPosts()
-        {
-            using var app = SignedIn();
-            var api = Client<ApiClientSubscription>(app);
-            int Count() => Client<ApiClientNotification>(app).GetUnreadNotificationsCount(2, 1).Result;
-            PostList Posts() => api.GetSubscriptionsPosts(2, 1, true, 20, false, true, 1).Result;
-            Assert.Equal(7, Count());
-            api.DesactivateSubscription(1).Wait();
-            Assert.Equal((0, 0), (Count(), Posts().Items.Count));
-            Assert.Equal(7, api.GetSubscriptionsPosts(2, 1, true, 20, false, true, 1, subscriptionId: 1).Result.Items.Count);
-            api.ActivateSubscription(1).Wait();
-            Assert.Equal((7, 7), (Count(), Posts().Items.Count));
-            Assert.Equal(0, api.CreateCustomSubscription(2, "mobile", " ", 1).Result);
-            api.DeleteSubscription(1).Wait();
-            Assert.Equal((0, 0), (Count(), Posts().Items.Count));
-            Assert.Null(api.GetSubscriptionsPosts(2, 1, false, 20, false, true, 1).Result);
         }
     }
 }

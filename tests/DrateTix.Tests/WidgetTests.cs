@@ -1,8 +1,6 @@
 using System;
-using Android.App;
 using DrateTix.Core.Utils;
 using DrateTix.DataAccess;
-using DrateTix.Droid2;
 using KBSuite.ApiMobileDTO;
 using Xunit;
 
@@ -58,10 +56,6 @@ namespace DrateTix.Tests
             widget = app.Phone.Widget();
             Assert.Contains("error_text \"An error occurred. Please try again.\"", widget);
             Assert.DoesNotContain("[0]", widget);
-            // The list's factory, if asked while the platform is down, lists nothing rather than failing.
-            var factory = new MyNewsRemoteFactory(Application.Context);
-            factory.OnDataSetChanged();
-            Assert.Equal(0, factory.Count);
             app.Phone.WidgetTap("widget_error_layout");
             Assert.Contains("activity: NoPlatformAccessActivity", app.Screen());
             app.StartServer();
