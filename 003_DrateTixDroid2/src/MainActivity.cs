@@ -32,7 +32,6 @@ namespace DrateTix.Droid2
         public readonly int REQUEST_CAMERA_VIDEO_ATTACHMENT = 4;
         public readonly int REQUEST_GALLERY_IMAGE_ATTACHMENT = 5;
         public Fragment ActiveFragment;
-        public Fragment PreviousFragment;
         public List<String> MenuFragmentTagLst;
         private BottomNavigationView _BottomNavigationView;
         private Fragment MenuHomeFragment;
@@ -104,10 +103,9 @@ namespace DrateTix.Droid2
             MenuProfileFragment = new ProfileFragment(this);
             MenuCategoryFragment = new GeneralMenuFragment(this);
 
-            // Placeholder instances that are never added to the manager. The first selection of
-            // home replaces them through CheckActiveFragment.
+            // A placeholder instance that is never added to the manager. The first selection of
+            // home replaces it through CheckActiveFragment.
             ActiveFragment = new HomePageFragment(this);
-            PreviousFragment = new HomePageFragment(this);
         }
 
         /// <summary>
@@ -443,7 +441,6 @@ namespace DrateTix.Droid2
                     .AddToBackStack("fragmentTag")
                     .Hide(ActiveFragment).Commit();
 
-            PreviousFragment = ActiveFragment;
             ActiveFragment = fragment;
         }
         #endregion

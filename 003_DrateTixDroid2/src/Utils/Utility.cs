@@ -135,7 +135,7 @@ namespace DrateTix.Droid2.Utils
             Settings.LanguageCode = languageCode;
             SetAppSettingsLanguage();
             // The cache keeps no post's language: it is dropped, as at sign-out.
-            Task.Run(async () => await Api.GetClient<ApiClientMain>().ClearDBSqlite()).Wait();
+            Task.Run(() => Api.GetClient<ApiClientMain>().ClearDBSqlite()).Wait();
         }
         #endregion
 
