@@ -119,6 +119,14 @@ namespace DrateTix.Tests
             Assert.Contains("dialog: \"Produits\"", app.Screen());
             app.Phone.Dialog("No");
             Assert.Contains("#homePageConfigThemeTxt TextView \"Produits\"", app.Screen());
+            // The connection drops before the user confirms: the hide fails and says so.
+            app.Phone.Swipe("HomePagconfigRecyclerView[4]", true);
+            app.Phone.Offline(true);
+            app.Phone.Dialog("Yes");
+            var failed = app.Screen();
+            Assert.Contains("toast: An error occurred. Please try again.", failed);
+            Assert.Contains("#homePageConfigThemeTxt TextView \"Produits\"", failed);
+            app.Phone.Offline(false);
             app.Phone.Swipe("HomePagconfigRecyclerView[4]", true);
             app.Phone.Dialog("Yes");
             Assert.DoesNotContain("homePageConfigThemeTxt", app.Screen());

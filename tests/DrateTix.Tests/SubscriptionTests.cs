@@ -176,6 +176,10 @@ namespace DrateTix.Tests
             var offline = Run(app, "offline on", "swipe " + Subs + "[2] left");
             Assert.Contains("toast: Check your connection and try again.", offline);
             Assert.DoesNotContain("dialog:", offline);
+            // The connection drops before the user confirms: the delete fails and says so.
+            var failed = Run(app, "offline off", "swipe " + Subs + "[2] left", "offline on", "dialog Yes");
+            Assert.Contains("toast: An error occurred. Please try again.", failed);
+            Assert.Contains("\"Finance\"", failed);
             var deleted = Run(app, "offline off", "swipe " + Subs + "[2] left", "dialog Yes");
             Assert.Contains("Subscribe to a category, a tag or a search", deleted);
             Assert.DoesNotContain(app.ServerData.Subscriptions, s => s.User == 2);

@@ -41,15 +41,22 @@ namespace DrateTix.Droid2.Fragments
                         alertDialog.SetTitle(label);
                         alertDialog.SetMessage(Texts.ConfirmHideTheme);
                         // Refresh runs only after the server call completes, so the list never
-                        // shows the theme as still present. This handler is outside the try block,
-                        // so a failing delete is not caught here.
+                        // shows the theme as still present. The handler runs after this method
+                        // returns, so it catches a failing delete itself.
                         alertDialog.SetPositiveButton(Texts.Yes, async (senderAlert, args) =>
                         {
+                            try
+                            {
+                                var apiClient = Api.GetClient<ApiClientHomeThematic>();
+                                await apiClient.DeleteThematic(themeId);
 
-                            var apiClient = Api.GetClient<ApiClientHomeThematic>();
-                            await apiClient.DeleteThematic(themeId);
-
-                            ((HomePageConfigFragment)_Fragment)._SwipeRefreshLayout_RefreshAsync(null, null);
+                                ((HomePageConfigFragment)_Fragment)._SwipeRefreshLayout_RefreshAsync(null, null);
+                            }
+                            catch (Exception ex)
+                            {
+                                Toast.MakeText(_Fragment.Context, Texts.GeneralError, ToastLength.Short).Show();
+                                AppCenterHelper.TrackError("HomePageConfigFragment", "CustomActionOnSwipe", ex);
+                            }
                         });
 
                         // No handles nothing here; the dialog simply closes.

@@ -42,10 +42,18 @@ namespace DrateTix.Droid2.Fragments
                         builder.SetMessage(Texts.ConfirmDeleteSubscription);
                         builder.SetPositiveButton(Texts.Yes, async (senderAlert, args) =>
                         {
-                            // After deleting, the list is reloaded from the server instead of
-                            // removing the row locally.
-                            await Api.GetClient<ApiClientSubscription>().DeleteSubscription(id);
-                            ((SubscriptionsFragment)_Fragment)._SwipeRefreshLayout_RefreshAsync(null, null);
+                            try
+                            {
+                                // After deleting, the list is reloaded from the server instead of
+                                // removing the row locally.
+                                await Api.GetClient<ApiClientSubscription>().DeleteSubscription(id);
+                                ((SubscriptionsFragment)_Fragment)._SwipeRefreshLayout_RefreshAsync(null, null);
+                            }
+                            catch (System.Exception ex)
+                            {
+                                Toast.MakeText(_Fragment.Context, Texts.GeneralError, ToastLength.Short).Show();
+                                AppCenterHelper.TrackError("SubscriptionsFragment", "CustomActionOnSwipe", ex);
+                            }
                         });
                         builder.SetNegativeButton(Texts.No, (senderAlert, args) =>
                         {
