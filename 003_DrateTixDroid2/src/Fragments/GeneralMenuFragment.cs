@@ -87,6 +87,7 @@ namespace DrateTix.Droid2.Fragments
         }
         private async Task LoadMenuItems()
         {
+            bool isLoading = false;
             try
             {
                 HideEmptyState();
@@ -104,18 +105,18 @@ namespace DrateTix.Droid2.Fragments
                     return;
                 }
 
-                // Guards against overlapping loads; the flag is cleared in finally, so a failed
-                // request does not block later loads.
+                // Guards against overlapping loads; the call that set the flag clears it in
+                // finally, so a failed request does not block later loads.
                 if (!_IsRefreshing)
                 {
                     ShowFragmentOverlay();
-                    _IsRefreshing = true;
+                    _IsRefreshing = isLoading = true;
                     // Starter users skip the appearance call, so the flag keeps its previous
                     // value, false on first load, which sends them to the grid or single-item
                     // path.
                     if (!Settings.IsStarter)
                     _isAppearanceMenuSetAsGeneralMenu = await DrateTix.Core.Helpers.Api.GetClient<ApiClientMain>().IsAppearanceMenuSetAsGeneralMenu(Settings.UserId.Value, Settings.GlobalTopicId);
-                    _MenuItems= await DrateTix.Core.Helpers.Api.GetClient<ApiClientMenu>().GetMenu(Settings.UserId.Value, Settings.LanguageId, Settings.GlobalTopicId);
+                    _MenuItems= await DrateTix.Core.Helpers.Api.GetClient<ApiClientMenu>().GetMenu(Settings.UserId.Value, Settings.LanguageId, Settings.GlobalTopicId) ?? new List<KBSuite.ApiMobileDTO.MenuItem>();
                     if (_MenuItems == null || _MenuItems.Count == 0)
                     {
                         // An empty or missing result shows the empty state but still falls
@@ -144,8 +145,11 @@ namespace DrateTix.Droid2.Fragments
             }
             finally
             {
-                _IsRefreshing = false;
-                HideFragmentOverlay();
+                if (isLoading)
+                {
+                    _IsRefreshing = false;
+                    HideFragmentOverlay();
+                }
             }
 
         }
@@ -335,9 +339,11 @@ namespace DrateTix.Droid2.Fragments
                     _SwipeRefreshLayout.Refreshing = true;
                 }
 
-            // Clears the old list first; the adapters hold this same list, so they show nothing
-            // until new data arrives.
+            // Clears the old list first; the adapters may hold this same list, so they are told
+            // at once and show nothing until new data arrives.
             _MenuItems?.Clear();
+            _GeneralMenuRecyclerAdapter?.NotifyDataSetChanged();
+            _GeneralMenuListRecyclerAdapter?.NotifyDataSetChanged();
             await LoadMenuItems();
             SetGeneralMenuSubviewsVisibility(SingleMenuItem);
 

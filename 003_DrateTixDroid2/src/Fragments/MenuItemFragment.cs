@@ -93,13 +93,14 @@ namespace DrateTix.Droid2.Fragments
         /// Method to load the data and put it in the object
         public async System.Threading.Tasks.Task LoadMenuItemObject()
         {
+            bool isLoading = false;
             try
             {
                 //Test internet connexion 
                 if (!ConnectivityTest.CheckConnection())
                 {
                     // The offline check comes before the overlay is shown, so returning here skips
-                    // showing it; the finally block still hides it.
+                    // showing it.
                     MenuItemRecyclerObject.NoResult = true;
                     MenuItemRecyclerObject.EmptyStateType = eTypeEmptyState.NoInternetConnection;
                     return;
@@ -110,10 +111,10 @@ namespace DrateTix.Droid2.Fragments
                 HideEmptyState();
 
                 // If a load is already running, this call returns without fetching, so MenuLevel
-                // keeps its old value.
+                // keeps its old value, and leaves the flag and overlay to that load.
                 if (!_IsRefreshing)
                 {
-                    _IsRefreshing = true;
+                    _IsRefreshing = isLoading = true;
                     //Get the datas
                     MenuLevel menuLevel = await Api.GetClient<ApiClientMenu>().GetMenuLevel(_MenuItem.Type, _MenuItem.Id, _MenuItem.HierarchicalId, Settings.UserId.Value, Settings.LanguageId, Settings.GlobalTopicId);
                     _MenuLevel = menuLevel;
@@ -154,8 +155,11 @@ namespace DrateTix.Droid2.Fragments
             }
             finally
             {
-                _IsRefreshing = false;
-                HideFragmentOverlay();
+                if (isLoading)
+                {
+                    _IsRefreshing = false;
+                    HideFragmentOverlay();
+                }
             }
         }
 
@@ -171,12 +175,13 @@ namespace DrateTix.Droid2.Fragments
                 //Refresh for @First level menu
                 //Set starting value for refreshing.
                 _SwipeRefreshLayout.Refreshing = true;
-                // MenuLevel is set only after a successful load, so a pull to refresh before that
-                // would fail here on null.
+                // MenuLevel starts as an empty level and a load replaces it only with a loaded
+                // one, so it is never null here.
                 if (this.MenuItemRecyclerObject.MenuLevel.Children != null)
                 {
                     //Wipe current data
                     this.MenuItemRecyclerObject.MenuLevel.Children.Clear();
+                    _MenuItemRecyclerAdapter.NotifyDataSetChanged();
                 }
                 //Load @First level menu from the Web Site
                 await LoadMenuItemObject();

@@ -385,6 +385,7 @@ namespace DrateTix.Droid2.Fragments
             // Starts with empty lists and a blank item so ItemCount and the breadcrumb can run
             // before real data arrives.
             MenuLevel = new MenuLevel() { Item = new MenuItem(), Children = new List<MenuItem>(), Parents = new List<MenuItem>() };
+            CurentItem = new MenuItem();
            
             LastPage = false;
         }
