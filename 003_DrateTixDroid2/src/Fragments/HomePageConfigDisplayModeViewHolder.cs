@@ -26,6 +26,19 @@ namespace DrateTix.Droid2.Fragments
             DisplayModeRadioGroup = itemView.FindViewById<RadioGroup>(Resource.Id.displayModeRadioGroup);
             MagazineBtn = itemView.FindViewById<RadioButton>(Resource.Id.magazineDisplayRadioBtn);
             TextOnlyBtn = itemView.FindViewById<RadioButton>(Resource.Id.textOnlyDisplayRadioBtn);
+            // Attached once per holder, so a re-bound row keeps a single pair of handlers. Only
+            // the button that becomes checked writes the setting, so the uncheck event fired on
+            // the other button during a switch changes nothing.
+            MagazineBtn.CheckedChange += (sender, e) =>
+            {
+                if (MagazineBtn.Checked)
+                    Settings.HomePageTextOnly = false;
+            };
+            TextOnlyBtn.CheckedChange += (sender, e) =>
+            {
+                if (TextOnlyBtn.Checked)
+                    Settings.HomePageTextOnly = true;
+            };
         }
 
         #endregion
@@ -39,28 +52,15 @@ namespace DrateTix.Droid2.Fragments
             MagazineBtn.SetTextColor(Colors.Black);
             MagazineBtn.Typeface = Fonts.MediumTextStyle(assets);
             MagazineBtn.ButtonDrawable.SetColorFilter(new PorterDuffColorFilter(Colors.Black, PorterDuff.Mode.SrcAtop));
-            // Only the button that becomes checked writes the setting, so the uncheck event fired
-            // on the other button during a switch changes nothing.
-            MagazineBtn.CheckedChange += (sender, e) =>
-            {
-                if (MagazineBtn.Checked)
-                    Settings.HomePageTextOnly = false;
-            };
 
             TextOnlyBtn.Text = Texts.TextOnly;
             TextOnlyBtn.TextSize = 15;
             TextOnlyBtn.SetTextColor(Colors.Black);
             TextOnlyBtn.Typeface = Fonts.MediumTextStyle(assets);
             TextOnlyBtn.ButtonDrawable.SetColorFilter(new PorterDuffColorFilter(Colors.Black, PorterDuff.Mode.SrcAtop));
-            TextOnlyBtn.CheckedChange += (sender, e) =>
-            {
-                if (TextOnlyBtn.Checked)
-                    Settings.HomePageTextOnly = true;
-            };
 
             // Runs after the handlers are attached, so the initial check also writes the stored
-            // value back, unchanged. Calling Init again on a recycled holder would add a second
-            // pair of handlers.
+            // value back, unchanged.
             this.DisplayModeRadioGroup.Check(Settings.HomePageTextOnly ? TextOnlyBtn.Id : MagazineBtn.Id);
         }
         #endregion

@@ -88,6 +88,7 @@ namespace DrateTix.Droid2.Fragments
 
         public async Task LoadDataForHomePageConfigAsync()
         {
+            bool isLoading = false;
             try
             {
                 // Offline, the screen switches to the no-network empty state without calling the
@@ -106,7 +107,7 @@ namespace DrateTix.Droid2.Fragments
                     ShowFragmentOverlay();
 
                     // Sets it to true
-                    _IsRefreshing = true;
+                    _IsRefreshing = isLoading = true;
 
                     // Settings.UserId must have a value; an empty one throws and ends in the
                     // unknown-error empty state.
@@ -134,11 +135,12 @@ namespace DrateTix.Droid2.Fragments
             }
             finally
             {
-                // Sets it to false
-                _IsRefreshing = false;
-
-                // Hide Fragment overlay
-                HideFragmentOverlay();
+                // Only the call that set it sets it to false and hides the overlay
+                if (isLoading)
+                {
+                    _IsRefreshing = false;
+                    HideFragmentOverlay();
+                }
 
                 // Runs on every exit, including the early returns, so swipe-to-hide matches
                 // whether theme rows exist.
@@ -156,10 +158,12 @@ namespace DrateTix.Droid2.Fragments
         }
 
         /// <summary>
-        /// Each call creates a new helper and attaches it; swipes work only on left swipes.
+        /// Each call detaches the previous helper, then creates a new one and attaches it; swipes
+        /// work only on left swipes.
         /// </summary>
         public void InitDeleteHomeThemeSwipe()
         {
+            _ItemTouchhelper?.AttachToRecyclerView(null);
             _SwipeController = new DeleteHomeThemeSwipe(this, Texts.HideTheme, ItemTouchHelper.Left);
             _SwipeController.EnableSwipe();
             _ItemTouchhelper = new ItemTouchHelper(_SwipeController);
@@ -185,6 +189,7 @@ namespace DrateTix.Droid2.Fragments
                 // Reset parameters
                 if (_HomeThematicsObject != null)
                     _HomeThematicsObject.Thematics.Clear();
+                _HomePageConfigAdapter.NotifyDataSetChanged();
 
                 // Load data
                 await LoadDataForHomePageConfigAsync();
