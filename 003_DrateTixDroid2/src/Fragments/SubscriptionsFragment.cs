@@ -29,8 +29,8 @@ namespace DrateTix.Droid2.Fragments
             private SubscriptionsAdapter _SubscriptionsAdapter;
             private SwipeRefreshLayout _SwipeRefreshLayout;
             /// <summary>
-            /// Guards against a second load starting while one is running; it is reset in the
-            /// finally block of the load.
+            /// Guards against a second load starting while one is running; the load that set it
+            /// resets it in its finally block.
             /// </summary>
             private bool _IsRefreshing = false;
 
@@ -97,10 +97,11 @@ namespace DrateTix.Droid2.Fragments
         /// Methode to get subscription datas and put it in the object
         public async Task LoadDataForSubscriptionsAsync()
         {
+            bool isLoading = false;
             try        
             {
                 // The overlay is hidden in the finally block, so it also goes away on the
-                // no-internet return and on errors.
+                // no-internet return and on errors, unless another call's load still runs.
                 ShowFragmentOverlay();
                 //If the user don't have internet
                 if (!ConnectivityTest.CheckConnection())
@@ -116,7 +117,7 @@ namespace DrateTix.Droid2.Fragments
                 // data unchanged.
                 if (!_IsRefreshing)
                 {
-                    _IsRefreshing = true;
+                    _IsRefreshing = isLoading = true;
                     //Get the subscription
                     _Subscriptions.List = await Api.GetClient<ApiClientSubscription>().GetSubscriptions(Settings.UserId.Value, Settings.LanguageId, Settings.GlobalTopicId);
                     //Test if there is any subscription available for the user on current global topic
@@ -142,8 +143,14 @@ namespace DrateTix.Droid2.Fragments
             }
             finally
             {
-                _IsRefreshing = false;
-                HideFragmentOverlay();
+                if (isLoading)
+                {
+                    _IsRefreshing = false;
+                }
+                if (!_IsRefreshing)
+                {
+                    HideFragmentOverlay();
+                }
             }
         }
 
@@ -157,6 +164,7 @@ namespace DrateTix.Droid2.Fragments
             if (_Subscriptions?.List != null)
             {
                 _Subscriptions.List.Clear();
+                _SubscriptionsAdapter.NotifyDataSetChanged();
             }
             //Reload the subscriptions from server
             await LoadDataForSubscriptionsAsync();
