@@ -88,15 +88,17 @@ namespace DrateTix.Droid2.Fragments
 
         public async System.Threading.Tasks.Task LoadProfileObject()
         {
+            bool isLoading = false;
             try
             {
                 if (ConnectivityTest.CheckConnection())
                 {
                     // Guards against overlapping loads, such as a pull-to-refresh during the first
                     // load. A call that finds a load in progress returns without fetching, so
-                    // RecyclerObject keeps whatever it already holds.
+                    // RecyclerObject keeps whatever it already holds, and leaves the flag and
+                    // overlay to that load.
                     if (_IsRefreshing == false) {
-                        _IsRefreshing = true;
+                        _IsRefreshing = isLoading = true;
                         ShowFragmentOverlay();
                         HideEmptyState();
                         // These calls run one after another. If any of them fails, the fields
@@ -124,10 +126,11 @@ namespace DrateTix.Droid2.Fragments
                 RecyclerObject.EmptyStateType = eTypeEmptyState.Error;
             }
             finally {
-                // Runs on every path, including the no-connection branch. The overlay is hidden
-                // even when it was never shown.
-                _IsRefreshing = false;
-                HideFragmentOverlay();
+                // Only the call that started the load clears the flag and hides its overlay.
+                if (isLoading) {
+                    _IsRefreshing = false;
+                    HideFragmentOverlay();
+                }
             }
         }
 

@@ -134,6 +134,7 @@ namespace DrateTix.Droid2.Fragments
         /// </summary>
         public async Task LoadDataAsync()
         {
+            bool isLoading = false;
             try
             {
                 if (!ConnectivityTest.CheckConnection())
@@ -144,13 +145,13 @@ namespace DrateTix.Droid2.Fragments
                     return;
                 }
 
-                // Skips a second request while one is running; the finally block always clears the
-                // flag.
+                // Skips a second request while one is running; the finally block of the call that
+                // set the flag clears it.
                 if (!_IsRefreshing)
                 {
                     ShowFragmentOverlay();
                     HideEmptyState();
-                    _IsRefreshing = true;
+                    _IsRefreshing = isLoading = true;
                     // Settings.UserId.Value throws if no user id is stored; the catch then shows
                     // the request error state.
                     List<TagCategory> _TabList = await Api.GetClient<ApiClientTag>().GetCategories(Settings.UserId.Value, Settings.LanguageId, Settings.GlobalTopicId);
@@ -165,8 +166,11 @@ namespace DrateTix.Droid2.Fragments
             }
             finally
             {
-                _IsRefreshing = false;
-                HideFragmentOverlay();
+                if (isLoading)
+                {
+                    _IsRefreshing = false;
+                    HideFragmentOverlay();
+                }
             }
         }
 

@@ -62,13 +62,14 @@ namespace DrateTix.Droid2.Fragments
 
         /// <summary>
         /// When the panel is shown again, it refetches the suggestions and reloads only if they
-        /// changed.
+        /// changed. Before the first load has wired the list and the refresh layout, that load
+        /// brings the suggestions and nothing is refetched.
         /// </summary>
         public override async void OnHiddenChanged(bool hidden)
         {
             base.OnHiddenChanged(hidden);
 
-            if (!hidden)
+            if (!hidden && _SwipeRefreshLayout != null)
             {
                 bool needToReload = await NeedToRelaodSearchOpened();
 

@@ -90,6 +90,7 @@ namespace DrateTix.Droid2.Fragments
         /// </summary>
         private async Task<bool> LoadNextTagsAsync()
         {
+            bool isLoading = false;
             try
             {
                 ShowFragmentOverlay();
@@ -98,7 +99,7 @@ namespace DrateTix.Droid2.Fragments
                 // The flag keeps overlapping calls from loading and appending the same tags twice.
                 if (!_IsRefreshing)
                 {
-                    _IsRefreshing = true;
+                    _IsRefreshing = isLoading = true;
 
                     var client = Api.GetClient<ApiClientTag>();
 
@@ -141,10 +142,13 @@ namespace DrateTix.Droid2.Fragments
             }
             finally
             {
-                // Cleared here so that an early return or an exception never leaves loading
-                // blocked.
-                _IsRefreshing = false;
-                HideFragmentOverlay();
+                // Cleared here by the call that set it, so that an early return or an exception
+                // never leaves loading blocked.
+                if (isLoading)
+                {
+                    _IsRefreshing = false;
+                    HideFragmentOverlay();
+                }
             }
 
             return true;
