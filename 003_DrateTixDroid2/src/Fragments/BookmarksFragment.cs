@@ -31,8 +31,8 @@ namespace DrateTix.Droid2.Fragments
         private RecyclerView _BookmarksMainRecyclerView;
         private SwipeRefreshLayout _SwipeRefreshLayout;
         /// <summary>
-        /// Set while a fetch runs. A load requested meanwhile skips the fetch and does not advance
-        /// the page.
+        /// Set while a fetch runs. A load requested meanwhile skips the fetch, does not advance
+        /// the page and leaves the flag to the running fetch.
         /// </summary>
         private bool _IsRefreshing;
         /// <summary>
@@ -101,6 +101,7 @@ namespace DrateTix.Droid2.Fragments
 
         private async Task LoadNextPostsAsync()
         {
+            bool isLoading = false;
             try
             {
                 // The full overlay is used only for the first page. Later pages rely on the list's
@@ -114,7 +115,7 @@ namespace DrateTix.Droid2.Fragments
 
                 if (!_IsRefreshing)
                 {
-                    _IsRefreshing = true;
+                    _IsRefreshing = isLoading = true;
 
                     int newAddedDataCount = 0;
 
@@ -200,9 +201,13 @@ namespace DrateTix.Droid2.Fragments
             }
             finally
             {
-                // Cleared in finally so a failed fetch does not block later loads.
-                _IsRefreshing = false;
-                HideFragmentOverlay();
+                // Cleared in finally so a failed fetch does not block later loads, and only by the
+                // call that set it, so a skipped call leaves the running fetch guarded.
+                if (isLoading)
+                {
+                    _IsRefreshing = false;
+                    HideFragmentOverlay();
+                }
             }
         }
 
@@ -210,6 +215,11 @@ namespace DrateTix.Droid2.Fragments
         {
             // Clears the list and resets LastPage so loading restarts from page 1.
             _SwipeRefreshLayout.Refreshing = true;
+            // A page still being fetched ends first, so that it is not added to the cleared list.
+            while (_IsRefreshing)
+            {
+                await Task.Delay(100);
+            }
             _CurrentPage = 1;
             if (BookmarksRecyclerObj.PostList != null)
             {
@@ -217,10 +227,12 @@ namespace DrateTix.Droid2.Fragments
             }
 
             BookmarksRecyclerObj.LastPage = false;
+            // The cleared list is shown at once, not only after the reload.
+            _BookmarksRecyclerAdapter.NotifyDataSetChanged();
             await LoadNextPostsAsync();
 
-            // Notified unconditionally: the cleared list must be redrawn even when the reload
-            // added nothing.
+            // Notified unconditionally: the reload's outcome, such as its empty state, must be
+            // drawn even when it added nothing.
             _BookmarksRecyclerAdapter.NotifyDataSetChanged();
 
             _SwipeRefreshLayout.Refreshing = false;

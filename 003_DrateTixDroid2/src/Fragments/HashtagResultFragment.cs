@@ -31,8 +31,8 @@ namespace DrateTix.Droid2.Fragments
         RecyclerView _RecyclerView;
         HashtagResultRecyclerAdapter _RecyclerAdapter;
         /// <summary>
-        /// Guards against overlapping loads; a call made while one is in flight does nothing and
-        /// does not advance the page.
+        /// Guards against overlapping loads; a call made while one is in flight does nothing, does
+        /// not advance the page and leaves the guard to the load in flight.
         /// </summary>
         bool _IsRefreshing = false;
         /// <summary>
@@ -105,6 +105,7 @@ namespace DrateTix.Droid2.Fragments
         async Task<bool> LoadNextPostsAsync()
         {
             bool refreshSucceeded = true;
+            bool isLoading = false;
             try
             {
                 // Show fragment overlay
@@ -118,7 +119,7 @@ namespace DrateTix.Droid2.Fragments
                 if (!_IsRefreshing)
                 {
                     // Sets it to true
-                    _IsRefreshing = true;
+                    _IsRefreshing = isLoading = true;
 
                     int newAddedDataCount = 0;
 
@@ -197,11 +198,14 @@ namespace DrateTix.Droid2.Fragments
             }
             finally
             {
-                // Sets it to false
-                _IsRefreshing = false;
+                // Only the call that set it sets it to false
+                if (isLoading)
+                {
+                    _IsRefreshing = false;
 
-                // Hide fragment overlay
-                HideFragmentOverlay();
+                    // Hide fragment overlay
+                    HideFragmentOverlay();
+                }
             }
 
             // Return
@@ -214,6 +218,10 @@ namespace DrateTix.Droid2.Fragments
             // gesture.
             _SwipeRefreshLayout.Refreshing = true;
 
+            // A page still loading ends first, so that it is not added to the cleared list
+            while (_IsRefreshing)
+                await Task.Delay(100);
+
             // Reset parameters
             _CurrentPage = 1;
             // Items, page and end flag are all reset before reloading so page one starts from an
@@ -222,6 +230,8 @@ namespace DrateTix.Droid2.Fragments
                 _RecyclerObject.PostListObject.Items.Clear();
 
             _RecyclerObject.LastPage = false;
+            // The cleared list is shown at once, not only after the reload
+            _RecyclerAdapter.NotifyDataSetChanged();
 
             // Load the next items
             await LoadNextPostsAsync();

@@ -134,6 +134,7 @@ namespace DrateTix.Droid2.Fragments
 
         async Task<bool> LoadNextPostsAsync()
         {
+            bool isLoading = false;
             try
             {
                 // The topics and the slider are loaded only with the first page. Later pages load
@@ -156,10 +157,10 @@ namespace DrateTix.Droid2.Fragments
 
                 // This guard drops a request that arrives while a page is still loading, such as
                 // the adapter asking for more posts during a refresh. The page counter does not
-                // move in that case.
+                // move in that case, and the guard stays with the load in progress.
                 if (!_IsRefreshing)
                 {
-                    _IsRefreshing = true;
+                    _IsRefreshing = isLoading = true;
                     var newAddedDataCount = 0;
 
                     var postListResult = await PostListViewModel.GetPostList(null, ePostListFilter.HomeMain, new SearchCriterium(), _CurrentPage, ConnectivityTest.CheckConnection(), true);
@@ -244,10 +245,13 @@ namespace DrateTix.Droid2.Fragments
             }
             finally
             {
-                // The flag is always reset here, including after an exception, so the next load is
-                // never blocked.
-                _IsRefreshing = false;
-                HideFragmentOverlay();
+                // The load that set the flag always resets it here, including after an exception,
+                // so the next load is never blocked; a dropped request leaves it alone.
+                if (isLoading)
+                {
+                    _IsRefreshing = false;
+                    HideFragmentOverlay();
+                }
             }
         }
 
@@ -259,16 +263,22 @@ namespace DrateTix.Droid2.Fragments
 
                 _SwipeRefreshLayout.Refreshing = true;
 
+                // A page still loading ends first, so that it is not added to the cleared list.
+                while (_IsRefreshing)
+                    await Task.Delay(100);
+
                 // The page counter, the list and the last-page flag are reset together. If the
                 // flag stayed set, paging would stop after page 1.
                 _CurrentPage = 1;
 
                 _HomePageRecyclerObj?.MainPostList?.Clear();
                 _HomePageRecyclerObj.LastPage = false;
+                // The cleared list is shown at once, not only after the reload.
+                _HomePageMainRecyclerAdapter.NotifyDataSetChanged();
 
                 await LoadNextPostsAsync();
-                // This notify is needed even when the load adds nothing, so that clearing the list
-                // shows up on screen.
+                // This notify is needed even when the load adds nothing, so that its outcome, such
+                // as the empty state, shows up on screen.
                 _HomePageMainRecyclerAdapter.NotifyDataSetChanged();
                 _SwipeRefreshLayout.Refreshing = false;
             }

@@ -92,6 +92,7 @@ namespace DrateTix.Droid2.Fragments
         private async Task<bool> LoadNextPostsAsync()
         {
             bool refreshSucceeded = true;
+            bool isLoading = false;
             try
             {
                 if (_CurrentPage == 1)
@@ -99,11 +100,12 @@ namespace DrateTix.Droid2.Fragments
                     ShowFragmentOverlay();
                 }
                 HideEmptyState();
-                // Guard against overlapping loads, for example a refresh while a page is loading;
-                // an ignored call still advances nothing and returns true.
+                // Guard against overlapping loads, for example the list asking again while a page
+                // is loading; an ignored call still advances nothing, leaves the guard to the
+                // running load and returns true.
                 if (!_IsRefreshing)
                 {
-                    _IsRefreshing = true;
+                    _IsRefreshing = isLoading = true;
                     int newAddedDataCount = 0;
                     ePostListFilter postListFilter;
 
@@ -218,9 +220,13 @@ namespace DrateTix.Droid2.Fragments
             }
             finally
             {
-                // Always releases the guard and hides the overlay, including after errors.
-                _IsRefreshing = false;
-                HideFragmentOverlay();
+                // The load that took the guard always releases it and hides the overlay, including
+                // after errors.
+                if (isLoading)
+                {
+                    _IsRefreshing = false;
+                    HideFragmentOverlay();
+                }
             }
 
             return refreshSucceeded;
@@ -233,17 +239,24 @@ namespace DrateTix.Droid2.Fragments
         private async void _SwipeRefreshLayout_RefreshAsync(object sender, System.EventArgs e)
         {
             _SwipeRefreshLayout.Refreshing = true;
+            // A page still loading ends first, so that it is not added to the cleared list.
+            while (_IsRefreshing)
+            {
+                await Task.Delay(100);
+            }
             _CurrentPage = 1;
             if (_RecyclerObject.PostListObject != null)
             {
                 _RecyclerObject.PostListObject.Items.Clear();
             }
             _RecyclerObject.LastPage = false;
+            // The cleared list is shown at once, not only after the reload.
+            _RecyclerAdapter.NotifyDataSetChanged();
 
             await LoadNextPostsAsync();
 
-            // Needed even when nothing new was added, because the list was cleared and
-            // LoadNextPostsAsync notifies only when something was added.
+            // Needed even when nothing new was added, because LoadNextPostsAsync notifies only
+            // when something was added or the paging ended, not for an empty state.
             _RecyclerAdapter.NotifyDataSetChanged();
 
             _SwipeRefreshLayout.Refreshing = false;

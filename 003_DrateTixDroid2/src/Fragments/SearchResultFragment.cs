@@ -96,6 +96,7 @@ namespace DrateTix.Droid2.Fragments
 
         public async System.Threading.Tasks.Task LoadSearchResultObject()
         {
+            bool isLoading = false;
             try
             {
                 // The full overlay is shown only on the first page. Later pages rely on the
@@ -107,10 +108,11 @@ namespace DrateTix.Droid2.Fragments
                 HideEmptyState();
 
                 // Guards against overlapping fetches, for example NeedMorePosts firing again while
-                // a page is still loading. The call is then skipped and no page is consumed.
+                // a page is still loading. The call is then skipped, no page is consumed and the
+                // flag stays with the running fetch.
                 if (!_IsRefreshing)
                 {
-                    _IsRefreshing = true;
+                    _IsRefreshing = isLoading = true;
                     int newAddedDataCount = 0;
                     _PostListResult = await PostListViewModel.GetPostList(null, ePostListFilter.Search, new SearchCriterium { SearchText = SearchString }, page: _CurrentPage, ConnectivityTest.CheckConnection(), true);
 
@@ -180,10 +182,14 @@ namespace DrateTix.Droid2.Fragments
             }
             finally
             {
-                // Cleared in finally so a failed fetch does not block later loads.
-                _IsRefreshing = false;
+                // Cleared in finally so a failed fetch does not block later loads, and only by the
+                // call that set it.
+                if (isLoading)
+                {
+                    _IsRefreshing = false;
 
-                HideFragmentOverlay();
+                    HideFragmentOverlay();
+                }
             }
         }
 
@@ -194,6 +200,12 @@ namespace DrateTix.Droid2.Fragments
         public async void _SwipeRefreshLayout_RefreshAsync(object sender, EventArgs e)
         {
             _SwipeRefreshLayout.Refreshing = true;
+
+            // A page still loading ends first, so that it is not added to the new object below.
+            while (_IsRefreshing)
+            {
+                await Task.Delay(100);
+            }
 
             _CurrentPage = 1;
             if (SearchResultObject?.PostList != null)
