@@ -1,5 +1,7 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using Device;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace DrateTix.Tests
@@ -68,7 +70,8 @@ namespace DrateTix.Tests
             var screen = app.Screen();
             Assert.Contains("#searchEdt EditText \"de\"", screen);
             Assert.Contains("S'ABONNER À \"de\"", screen);
-            Assert.Contains(" of 12 rows", screen);
+            // The header, the subscription row, page 1's 10 posts and the loading row after them.
+            Assert.Contains(" of 13 rows", screen);
             // The first scroll reaches the loading row, which asks for page 2; the second shows its posts.
             app.Phone.Scroll("SearchResultFragment_RecyclerView");
             app.Phone.Scroll("SearchResultFragment_RecyclerView");
@@ -133,7 +136,12 @@ namespace DrateTix.Tests
         [Fact]
         public void PostsOfATagPageByPageThenAHashtagOfOneOfThem()
         {
-            using var app = SignedIn();
+            // 12 French posts carry #finance: two pages.
+            using var app = SignedIn(data: TestApp.DataWith("hashtag-pages", data =>
+            {
+                foreach (var post in data["Posts"].Where(p => (int)p["Id"] >= 101 && (int)p["Id"] <= 110))
+                    post["Hashtags"] = new JArray("finance");
+            }));
             French(app.Phone);
             app.Phone.Tap("menu_more_settings");
             app.Phone.Tap("recyclerView[0]/label");
@@ -150,7 +158,8 @@ namespace DrateTix.Tests
             app.Phone.Tap("text:#finance");
             screen = app.Screen();
             Assert.Contains("#HashtagResultHeaderViewHolder_Label TextView \"#finance\"", screen);
-            Assert.Contains("#hashtagResultRecyclerView RecyclerView 3 of 3 rows", screen);
+            // The header, page 1's 10 posts and the loading row after them.
+            Assert.Contains("#hashtagResultRecyclerView RecyclerView 8 of 12 rows", screen);
             app.Phone.Tap("hashtagResultRecyclerView[0]/HashtagResultHeaderViewHolder_BackBtn");
             Assert.Contains("fragments: PostFragment", app.Screen());
         }

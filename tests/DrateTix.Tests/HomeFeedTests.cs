@@ -1,4 +1,5 @@
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace DrateTix.Tests
@@ -31,14 +32,20 @@ namespace DrateTix.Tests
         }
 
         [Fact]
-        public void HomeFeedPagesToTheLastPageAndScrollsBackToTop()
+        public void HomeFeedAndBookmarksPageByPageAndHomeScrollsBackToTop()
         {
-            using var app = Home();
+            // jdupont gets 9 more bookmarks: 11, two pages.
+            using var app = Home(TestApp.DataWith("bookmark-pages", data =>
+            {
+                for (int id = 106; id <= 114; id++)
+                    data["Bookmarks"].Last.AddAfterSelf(new JObject { ["Id"] = id, ["User"] = 2, ["Post"] = id, ["Date"] = "2026-12-01T00:00:00" });
+            }));
             // French has 15 posts: two pages of 10.
             app.Phone.Tap("menu_profile");
             app.Phone.Scroll("profile_RecyclerView");
             app.Phone.Pick("profile_RecyclerView[9]/spinner", 0);
-            Assert.Contains("RecyclerView 8 of 13 rows", app.Screen());
+            // The header, the slider, the title, page 1's 10 posts and the loading row after them.
+            Assert.Contains("RecyclerView 8 of 14 rows", app.Screen());
             app.Phone.Scroll("home_fragment_main_recyclerview");
             app.Phone.Scroll("home_fragment_main_recyclerview");
             var s = app.Screen();
@@ -46,6 +53,12 @@ namespace DrateTix.Tests
             Assert.Contains("\"Webinaire : lire un bilan\"", s);
             app.Phone.Tap("menu_home");
             Assert.Contains("RecyclerView 8 of 18 rows", app.Screen());
+
+            app.Phone.Tap("menu_profile");
+            app.Phone.Scroll("profile_RecyclerView");
+            app.Phone.Tap("text:Favoris");
+            // The header, page 1's 10 posts and the loading row after them.
+            Assert.Contains("#bookmarks_main_recyclerView RecyclerView 8 of 12 rows", app.Screen());
         }
 
         [Fact]

@@ -20,7 +20,8 @@ namespace DrateTix.Droid2.Fragments
 {
     /// <summary>
     /// Position 0 is always the header. Post rows at positions 1..Count map to PostList[position -
-    /// 1]. When NoResult is set, a single empty-state row replaces all posts.
+    /// 1], followed by a loading row while more pages remain. When NoResult is set, a single
+    /// empty-state row replaces all posts.
     /// </summary>
     public class BookmarksRecyclerAdapter : RecyclerView.Adapter, IPostViewHolderClicks, IBookmarksHeaderViewHolderClick
     {
@@ -68,9 +69,9 @@ namespace DrateTix.Droid2.Fragments
                 return;
             }
 
-            // Binding the second-to-last row asks the fragment for the next page. With 20 posts,
-            // ItemCount is 21 and the request fires at position 19. Repeats during a fetch are
-            // dropped by the fragment.
+            // Binding the second-to-last row asks the fragment for the next page. With 20 posts and
+            // more to come, ItemCount is 22 and the request fires at position 20, the last post.
+            // Repeats during a fetch are dropped by the fragment.
             if (position == ItemCount - 2)
             {
                 NeedMorePosts?.Invoke(this, EventArgs.Empty);
@@ -151,9 +152,9 @@ namespace DrateTix.Droid2.Fragments
                     return (int)eTypeView.EmptyState;
                 }
 
-                // On the last position, while more pages are expected, a loading placeholder is
-                // shown instead of a post. With 20 posts that is position 20.
-                if (position == Datas.PostList.Count && !Datas.LastPage)
+                // While more pages are expected, a loading placeholder follows the last post. With
+                // 20 posts that is position 21.
+                if (position == Datas.PostList.Count + 1 && !Datas.LastPage)
                 {
                     return (int)eTypeView.Loading;
                 }
@@ -192,7 +193,8 @@ namespace DrateTix.Droid2.Fragments
                     return 2;
                 }
 
-                return Datas.PostList.Count + 1;
+                // Header, posts, and the loading row while more pages remain.
+                return Datas.PostList.Count + 1 + (Datas.LastPage ? 0 : 1);
             }
         }
 

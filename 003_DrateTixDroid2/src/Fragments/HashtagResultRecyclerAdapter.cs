@@ -15,8 +15,8 @@ using DrateTix.Droid2.Components.ViewHolders;
 namespace DrateTix.Droid2.Fragments
 {
     /// <summary>
-    /// Post list for one hashtag: position 0 is the header, then posts at position - 1, or a single
-    /// empty-state row when there are no results.
+    /// Post list for one hashtag: position 0 is the header, then posts at position - 1 and a loading
+    /// row while more pages remain, or a single empty-state row when there are no results.
     /// </summary>
     public class HashtagResultRecyclerAdapter : RecyclerView.Adapter, IPostViewHolderClicks, IMenuItemHeaderViewHolder
     {
@@ -153,8 +153,8 @@ namespace DrateTix.Droid2.Fragments
                 if (Datas.NoResult)
                     return (int)eTypeView.EmptyState;
 
-                // Loading
-                if (position == Datas.PostListObject.Items.Count && !Datas.LastPage)
+                // Loading, after the last post
+                if (position == Datas.PostListObject.Items.Count + 1 && !Datas.LastPage)
                     return (int)eTypeView.Loading;
 
                 // Init viewholder
@@ -182,9 +182,9 @@ namespace DrateTix.Droid2.Fragments
             {
                 // 2 = header + empty-state row.
                 if (Datas.NoResult) return 2;
-                // The header adds 1 to the post count; the loading row reuses the last post
-                // position rather than adding a row.
-                return Datas.PostListObject.Items.Count + 1;
+                // The header adds 1 to the post count, and the loading row 1 more while more pages
+                // remain.
+                return Datas.PostListObject.Items.Count + 1 + (Datas.LastPage ? 0 : 1);
             }
         }
         public void OnPostViewHolder_CellClick(View view) => CustomTextView.OnClickPostCell(view, _MainActivity);

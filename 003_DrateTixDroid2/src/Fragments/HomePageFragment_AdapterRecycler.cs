@@ -201,8 +201,8 @@ namespace DrateTix.Droid2.Fragments
                 if (position == 2 && hasOnTopList && !Settings.IsStarter)
                     return (int)eTypeView.AllNewsTitle;
 
-                //Loading
-                if (position - 1 == Datas.MainPostList.Count && !Datas.LastPage)
+                //Loading, the row after the last post
+                if (position == ItemCount - 1 && !Datas.LastPage)
                     return (int)eTypeView.Loading;
 
                 //PostCell
@@ -229,11 +229,11 @@ namespace DrateTix.Droid2.Fragments
         /// <summary>
         /// Row count by mode. No result gives 2 rows (header and empty state). Starter mode gives
         /// posts + 1 (header only). Otherwise it is posts + 3 with a slider (header, slider block,
-        /// all-news title) or posts + 2 without one. For example, 10 posts with a slider gives 13
-        /// rows.
+        /// all-news title) or posts + 2 without one. The loading row adds 1 while more pages
+        /// remain. For example, 10 posts with a slider and more to come gives 14 rows.
         /// </summary>
-        public override int ItemCount => Datas.NoResult ? 2 : Settings.IsStarter ? Datas.MainPostList.Count + 1 :
-                                    (Datas.SliderPostList != null && Datas.SliderPostList.Count > 0 ? Datas.MainPostList.Count + 3 : Datas.MainPostList.Count + 2);
+        public override int ItemCount => Datas.NoResult ? 2 : (Settings.IsStarter ? Datas.MainPostList.Count + 1 :
+                                    (Datas.SliderPostList != null && Datas.SliderPostList.Count > 0 ? Datas.MainPostList.Count + 3 : Datas.MainPostList.Count + 2)) + (Datas.LastPage ? 0 : 1);
 
         public void OnPostViewHolder_CellClick(View view)
         {

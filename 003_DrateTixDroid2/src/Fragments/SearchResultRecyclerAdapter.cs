@@ -21,8 +21,8 @@ namespace DrateTix.Droid2.Fragments
 {
     /// <summary>
     /// Row layout: position 0 is the header, position 1 is the subscription row (only when not
-    /// Settings.IsStarter), then the posts, then a Loading row. Post index = position - 1 for
-    /// starter users, or position - 2 otherwise.
+    /// Settings.IsStarter), then the posts, then a Loading row while more pages remain. Post index =
+    /// position - 1 for starter users, or position - 2 otherwise.
     /// </summary>
     public class SearchResultRecyclerAdapter : RecyclerView.Adapter, IPostViewHolderClicks, ISearchResultSubscriptionViewHolderClicks, ISearchHeaderViewHolderClicks
     {
@@ -178,7 +178,7 @@ namespace DrateTix.Droid2.Fragments
                 {
                     return (int)eTypeView.EmptyState;
                 }
-                else if (position == (_Data.PostList.Count + 1) && !_Data.LastPage)
+                else if (position == (ItemCount - 1) && !_Data.LastPage)
                 {
                     return (int)eTypeView.Loading;
                 }
@@ -223,11 +223,10 @@ namespace DrateTix.Droid2.Fragments
                     return 3;
                 }
 
-                // No row is added for Loading. The Loading row takes the last index only when that
-                // index is not a post.
+                // One row is added for Loading while more pages remain; it follows the last post.
                 if (!Settings.IsStarter)
-                    return _Data.PostList.Count + 2;
-                return _Data.PostList.Count + 1;
+                    return _Data.PostList.Count + 2 + (_Data.LastPage ? 0 : 1);
+                return _Data.PostList.Count + 1 + (_Data.LastPage ? 0 : 1);
             }
         }
 
