@@ -36,7 +36,7 @@ namespace DrateTix.Droid2.Fragments
 
         /// <summary>
         /// Set while a page request is in flight. Loads requested in the meantime skip the fetch
-        /// entirely rather than queueing.
+        /// entirely rather than queueing, and leave the flag to the request in flight.
         /// </summary>
         bool _IsRefreshing = false;
 
@@ -107,7 +107,9 @@ namespace DrateTix.Droid2.Fragments
                     {
                         PostList mostRecentPosts = await PostListViewModel.GetPostList(_Id, ePostListFilter.Notification, null, 1, ConnectivityTest.CheckConnection(), true);
                         if (null != mostRecentPosts && mostRecentPosts.Items?.Count > 0)
-                            if (null != this.NotificationRecyclerObject)
+                            // Until the first population has wired the list and its swipe layout,
+                            // that population is the refresh.
+                            if (null != this.NotificationRecyclerObject && null != this._SwipeRefreshLayout)
                             {
                                 // Only index 0 is compared, which relies on the list being ordered
                                 // newest first.
@@ -183,6 +185,7 @@ namespace DrateTix.Droid2.Fragments
         /// </summary>
         private async Task<bool> LoadNextPostsAsync()
         {
+            bool isLoading = false;
             try
             {
                 // The full-screen overlay is shown only for the first page; later pages rely on
@@ -193,7 +196,7 @@ namespace DrateTix.Droid2.Fragments
                 HideEmptyState();
                 if (!_IsRefreshing)
                 {
-                    _IsRefreshing = true;
+                    _IsRefreshing = isLoading = true;
                     int newAddedDataCount = 0;
 
                     PostList result = await PostListViewModel.GetPostList(_Id, ePostListFilter.Notification, null, _CurrentPage, ConnectivityTest.CheckConnection(), true);
@@ -263,10 +266,13 @@ namespace DrateTix.Droid2.Fragments
             }
             finally
             {
-                // Always clears the guard and hides the overlay, including after an early return
-                // or an exception.
-                _IsRefreshing = false;
-                HideFragmentOverlay();
+                // The call that set the guard always clears it and hides the overlay, including
+                // after an early return or an exception.
+                if (isLoading)
+                {
+                    _IsRefreshing = false;
+                    HideFragmentOverlay();
+                }
             }
             return true;
         }
@@ -290,6 +296,10 @@ namespace DrateTix.Droid2.Fragments
         {
             this._SwipeRefreshLayout.Refreshing = true;
 
+            // A page still in flight ends first, so that it is not added to the cleared list.
+            while (_IsRefreshing)
+                await Task.Delay(100);
+
             // The page, the list and `LastPage` are all reset before loading, so page 1 is fetched
             // fresh. Otherwise the `_CurrentPage == 1` empty-state and overlay logic would not
             // apply.
@@ -297,10 +307,12 @@ namespace DrateTix.Droid2.Fragments
             if (null != NotificationRecyclerObject.PostList)
                 NotificationRecyclerObject.PostList.Clear();
             NotificationRecyclerObject.LastPage = false;
+            // The cleared list is shown at once, not only after the reload.
+            this._NotificationsRecyclerAdapter.NotifyDataSetChanged();
             await LoadNextPostsAsync();
 
-            // Notifies unconditionally because the list was cleared, even if the load then added
-            // nothing.
+            // Notifies unconditionally so the load's outcome, such as an empty state, is shown even
+            // if it added nothing.
             this._NotificationsRecyclerAdapter.NotifyDataSetChanged();
 
             this._SwipeRefreshLayout.Refreshing = false;
@@ -325,8 +337,9 @@ namespace DrateTix.Droid2.Fragments
     }
 
     /// <summary>
-    /// Row layout: position 0 is always the header, and post `i` sits at position `i + 1`. With
-    /// `NoResult` there are exactly 2 rows: the header and one empty-state row.
+    /// Row layout: position 0 is always the header, and post `i` sits at position `i + 1`, then the
+    /// loading row while more pages may come. With `NoResult` there are exactly 2 rows: the header
+    /// and one empty-state row.
     /// </summary>
     public class NotificationsRecyclerAdapter : RecyclerView.Adapter, IPostViewHolderClicks, IRecyclerHeaderButtonViewHolderClick
     {
@@ -471,11 +484,11 @@ namespace DrateTix.Droid2.Fragments
                     if (Datas.NoResult)
                         return (int)eTypeView.EmptyState;
 
-                    // While more pages may come, the row at position `PostList.Count` is the
-                    // loading row instead of a post. With 20 posts that is position 20, which
-                    // holds the last post otherwise. `OnBindViewHolder` requests more posts when
-                    // binding position 19 (`ItemCount - 2`).
-                    if (position == Datas.PostList.Count && Datas.LastPage == false)
+                    // While more pages may come, the row after the last post, at position
+                    // `PostList.Count + 1`, is the loading row. With 20 posts that is position 21.
+                    // `OnBindViewHolder` requests more posts when binding position 20
+                    // (`ItemCount - 2`), the last post.
+                    if (position == Datas.PostList.Count + 1 && Datas.LastPage == false)
                         return (int)eTypeView.Loading;
 
                     PostListItem item = Datas.PostList[position - 1];
@@ -494,7 +507,8 @@ namespace DrateTix.Droid2.Fragments
         }
 
         /// <summary>
-        /// Header plus one row per post, or header plus the empty-state row.
+        /// Header plus one row per post and the loading row while more pages may come, or header
+        /// plus the empty-state row.
         /// </summary>
         public override int ItemCount
         {
@@ -503,7 +517,7 @@ namespace DrateTix.Droid2.Fragments
                 if (Datas.NoResult)
                     return 2;
                 else
-                    return Datas.PostList.Count + 1;
+                    return Datas.PostList.Count + 1 + (Datas.LastPage ? 0 : 1);
             }
         }
 
