@@ -284,7 +284,7 @@ namespace DrateTix.Droid2.Fragments
             CustomTextView.OnClickTagTextView(tagTextView, _MainActivity);
         }
 
-        public void OnSubscriptionClick(View view)
+        public async void OnSubscriptionClick(View view)
         {
             if (!ConnectivityTest.CheckConnection())
             {
@@ -305,9 +305,9 @@ namespace DrateTix.Droid2.Fragments
             try
             {
                 if (!_Data.Subscription.IsActive)
-                    System.Threading.Tasks.Task.Run(async () => await Api.GetClient<DataAccess.ApiClientSubscription>().ActivateSubscription(_Data.Subscription.Id)).Wait();
+                    await Api.GetClient<DataAccess.ApiClientSubscription>().ActivateSubscription(_Data.Subscription.Id);
                 else
-                    System.Threading.Tasks.Task.Run(async () => await Api.GetClient<DataAccess.ApiClientSubscription>().DesactivateSubscription(_Data.Subscription.Id)).Wait();
+                    await Api.GetClient<DataAccess.ApiClientSubscription>().DesactivateSubscription(_Data.Subscription.Id);
 
                 _Data.Subscription.IsActive = !_Data.Subscription.IsActive;
 
@@ -361,7 +361,7 @@ namespace DrateTix.Droid2.Fragments
                         }
                         else
                         {
-                            System.Threading.Tasks.Task.Run(async () => await Api.GetClient<DataAccess.ApiClientSubscription>().ActivateSubscription(_Data.Subscription.Id)).Wait();
+                            await Api.GetClient<DataAccess.ApiClientSubscription>().ActivateSubscription(_Data.Subscription.Id);
                         }
                     }
                     catch (Exception e)
