@@ -61,8 +61,8 @@ namespace DrateTix.Droid2.Components
 
         /// <summary>
         /// Shows the tag label upper-cased, tints its background with the primary colour and stores
-        /// the id for OnClickTagTextView. A null tag gives empty text but throws when its Id is
-        /// read.
+        /// the id for OnClickTagTextView. A null tag gives empty text and the id 0, which a tap
+        /// ignores.
         /// </summary>
         public static void InitPostCell_TagTextView(this TextView textView, AssetManager assets, PostSubData tag)
         {
@@ -73,7 +73,7 @@ namespace DrateTix.Droid2.Components
             // SrcAtop tints only the drawn pixels of the background, keeping its shape.
             drawable.SetColorFilter(new Android.Graphics.PorterDuffColorFilter(Colors.Primary, Android.Graphics.PorterDuff.Mode.SrcAtop));
             textView.Visibility = Android.Views.ViewStates.Visible;
-            textView.Tag = tag.Id;
+            textView.Tag = tag?.Id ?? 0;
 
         }
 

@@ -329,6 +329,8 @@ namespace DrateTix.Droid2.Fragments
 
                         PostSourceTextView.MovementMethod = LinkMovementMethod.Instance;
                     }
+                    else
+                        PostSourceTextView.Text = sourceLabel;
 
                     // Separate it between post Publish date
                     // ({Date} , {Source})
@@ -410,7 +412,7 @@ namespace DrateTix.Droid2.Fragments
             {
                 LinearLayout PLF_PostBody_ScrollView_LinearLayout = _Fragment.FindViewById<LinearLayout>(Resource.Id.APF_PostTagsLinearLayout);
 
-                if (_Post.Tags?.Count != 0)
+                if (_Post.Tags?.Count > 0)
                 {
                     PLF_PostBody_ScrollView_LinearLayout.Visibility = ViewStates.Visible;
 
@@ -926,7 +928,7 @@ namespace DrateTix.Droid2.Fragments
                 });
 
                 // Download and open the file
-                var client = new System.Net.WebClient();
+                using var client = new System.Net.WebClient();
                 var documentsFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
                 string filePath = System.IO.Path.Combine(documentsFolder, System.IO.Path.GetFileName(fileUrl));
 
@@ -971,8 +973,10 @@ namespace DrateTix.Droid2.Fragments
                         break;
                     case ".jpg":
                     case ".jpeg":
-                    case ".png":
                         mimeType = "image/jpeg";
+                        break;
+                    case ".png":
+                        mimeType = "image/png";
                         break;
                     default:
                         mimeType = "*/*";
@@ -984,7 +988,7 @@ namespace DrateTix.Droid2.Fragments
                 Intent intent = new Intent(Intent.ActionView);
                 intent.SetDataAndType(fileUri, mimeType);
                 intent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTop);
-                intent.SetFlags(ActivityFlags.GrantReadUriPermission);
+                intent.AddFlags(ActivityFlags.GrantReadUriPermission);
                 StartActivity(intent);
             }
             catch (Exception ex)
