@@ -245,6 +245,20 @@ namespace DrateTix.Tests
         }
 
         [Fact]
+        public void WritePost_TagSuggestionsNarrowAsTheUserTypesOn_EvenWithoutNetwork()
+        {
+            using var app = SignedIn("admin", "Admin2026!");
+            NewPost(app);
+            app.Phone.Type("tagAutocompleteTxtView", "Fi");
+            Assert.Contains("suggestion 1: \"Fiscalité Métiers\"", app.Screen());
+            app.Phone.Offline(true);
+            app.Phone.Type("tagAutocompleteTxtView", "Fis");
+            var screen = app.Screen();
+            Assert.Contains("\"Fis\" suggestion 0: \"Fiscalité Métiers\"\n", screen);
+            Assert.DoesNotContain("Finance", screen);
+        }
+
+        [Fact]
         public void WritePost_APlainUserSuggestsAGrabbedPageWithoutTags_AndItStaysOffHome()
         {
             using var app = SignedIn("lmartin", "Lea2026!x");

@@ -317,7 +317,7 @@ namespace DrateTix.Droid2.Fragments
                 _GrabUrl.SetTextColor(Android.Graphics.Color.Black);
                 _GrabUrl.Typeface = Utils.Fonts.RegularTextStyle(_MainActivity.Assets);
                 _GrabUrl.TextSize = 15;
-                _GrabUrl.InputType = Android.Text.InputTypes.TextVariationUri;
+                _GrabUrl.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationUri;
 
                 var alert = new AlertDialog.Builder(_MainActivity);
                 alert.SetView(_GrabUrl);
@@ -643,12 +643,12 @@ namespace DrateTix.Droid2.Fragments
                     {
                         string searchTxt = TagEditTxt.Text;
                         // Lookups start at two characters and ask for at most 5 tags, leaving out
-                        // the ids already selected. An empty result leaves the earlier suggestions
-                        // in place.
+                        // the ids already selected. An empty or missing result leaves the earlier
+                        // suggestions in place.
                         if (searchTxt?.Length >= 2)
                         {
                             var tagList = await Api.GetClient<ApiClientTag>().AutoCompleteTags(searchTxt, Settings.LanguageId, Settings.GlobalTopicId, SelecetedTags.Select(x => x.TagId).ToList(), 5);
-                            if (tagList?.Count != 0)
+                            if (tagList?.Count > 0)
                             {
                                 List<TagAutoCompleteJavaObject> newList = new List<TagAutoCompleteJavaObject>();
                                 foreach (var item in tagList)
@@ -1443,6 +1443,9 @@ namespace DrateTix.Droid2.Fragments
             public void UpdateItems(List<TagAutoCompleteJavaObject> lst)
             {
                 Items = lst;
+                // The filter narrows these fetched suggestions as the user types on.
+                if (filterr != null)
+                    filterr.OriginalData = lst.ToArray();
 
                 NotifyDataSetChanged();
             }
@@ -1454,7 +1457,7 @@ namespace DrateTix.Droid2.Fragments
                 get
                 {
                     // The filter is created once, and OriginalData is a snapshot of Items at that
-                    // moment; later UpdateItems calls do not change it.
+                    // moment; each UpdateItems call takes the new suggestions into it.
                     if (filterr == null)
                     {
                         filterr = new ArrayFilterr();
@@ -1489,20 +1492,19 @@ namespace DrateTix.Droid2.Fragments
                 }
                 else
                 {
-                    // The array is sized to every item. Unmatched slots stay null, and the
-                    // reported count is the full length, not the number of matches.
-                    string[] NewObject = new string[originalData.Length];
+                    // The array is sized to every item; only the i matches are returned.
+                    TagAutoCompleteJavaObject[] NewObject = new TagAutoCompleteJavaObject[originalData.Length];
                     int i = 0;
                     foreach (var unit in originalData)
                     {
                         if (unit.Label.ToUpperInvariant().StartsWith(constraint.ToString().ToUpperInvariant()))
                         {
-                            NewObject[i] = unit.Label;
+                            NewObject[i] = unit;
                             i++;
                         }
                     }
-                    returnObj.Values = NewObject;
-                    returnObj.Count = NewObject.Length;
+                    returnObj.Values = NewObject.Take(i).ToArray();
+                    returnObj.Count = i;
                 }
 
                 return returnObj;
