@@ -87,7 +87,7 @@ namespace DrateTix.Tests
             app.Phone.Type(Profile + "[4]/edittext", "jean.dupont@dratetix.test");
             app.Phone.Done(Profile + "[4]/edittext");
             Assert.Contains("toast: This e-mail address is already used.\n", app.Screen());
-            // The next change names the same account, which still refuses the e-mail shown.
+            // The next change names the same account, with the e-mail it has saved.
             app.Phone.Type(Profile + "[3]/edittext", "Martin-Roy");
             app.Phone.Done(Profile + "[3]/edittext");
             Assert.DoesNotContain("Unknown user.", app.Screen());

@@ -584,7 +584,7 @@ namespace DrateTix.Droid2.Fragments
                 _MainActivity.StartActivity(intent);
             }
         }
-        private void GlobalTopicsSpinner_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
+        private async void GlobalTopicsSpinner_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
         {
             // Same guard as the language spinner, so the initial selection does not trigger a
             // platform switch.
@@ -592,12 +592,8 @@ namespace DrateTix.Droid2.Fragments
             if (previousGlobalTopic != e.Position)
             {
                 GlobalTopicResume selectedGlobalTopic = Datas.GlobalTopics[e.Position];
-                // Runs the async switch on a pool thread and blocks the calling thread until it
-                // completes.
-                Task.Run(async () =>
-                {
-                    await Utility.ChangePlatform(selectedGlobalTopic.Id, true, _ProfilesFragment.Context, _MainActivity);
-                }).Wait();
+                // Awaits the switch, so the UI thread is not blocked during its calls.
+                await Utility.ChangePlatform(selectedGlobalTopic.Id, true, _ProfilesFragment.Context, _MainActivity);
             }
         }
 
@@ -950,15 +946,16 @@ namespace DrateTix.Droid2.Fragments
         }
 
         /// <summary>
-        /// The user object is edited in place before saving. Datas.User is assigned again only on
-        /// success, but it is the same object, so the edit stays even when the save fails. An
-        /// invalid e-mail returns before any save.
+        /// A copy of the user object is edited and saved. Datas.User takes the edit only on
+        /// success, so a failed save leaves it with the saved values. An invalid e-mail returns
+        /// before any save.
         /// </summary>
         public async Task ChangeUserInfoAsync(eProfileEditText eProfileEditText, string text)
         {
             try
             {
-                User user = Datas.User;
+                User user = new User() { Id = Datas.User.Id, IsPostAdmin = Datas.User.IsPostAdmin, CanSuggestPost = Datas.User.CanSuggestPost,
+                    CanDeleteAccountFromMobile = Datas.User.CanDeleteAccountFromMobile, FirstName = Datas.User.FirstName, LastName = Datas.User.LastName, Email = Datas.User.Email };
 
                 switch (eProfileEditText)
                 {
