@@ -72,9 +72,8 @@ namespace DrateTix.Droid2.Fragments
 
         public void UpdateAdapter(List<Tag> newData)
         {    
-            // Clears the list currently held, which may be the list the fragment passed in, before
-            // switching to the new one.
-            Data.Clear();  
+            // Switches to the new list; the one held before, which may be the list the fragment
+            // passed in, is left as it is.
             Data = newData;
    
             NotifyDataSetChanged();
