@@ -226,10 +226,13 @@ namespace DrateTix.Droid2
 
         /// <summary>
         /// Shared by the button click and the keyboard Done action. The button is disabled while
-        /// the call runs, to block a second submit from the button; the Done action is not blocked.
+        /// the call runs, and a second submit from the button or the Done action is dropped.
         /// </summary>
         private async Task Connection()
         {
+            if (!_LoginBtn.Enabled)
+                return;
+
             // AppCenter
             DrateTix.Core.Utils.AppCenterHelper.TrackEvent("Try to connect with login & password", "LoginActivity", "Connection");
 
@@ -389,7 +392,7 @@ namespace DrateTix.Droid2
             _EmailPasswordRecovery.SetTextColor(Color.Black);
             _EmailPasswordRecovery.Typeface = Fonts.RegularTextStyle(Assets);
             _EmailPasswordRecovery.TextSize = 15;
-            _EmailPasswordRecovery.InputType = InputTypes.TextVariationEmailAddress;
+            _EmailPasswordRecovery.InputType = InputTypes.ClassText | InputTypes.TextVariationEmailAddress;
 
             var alert = new AlertDialog.Builder(this);
             alert.SetView(_EmailPasswordRecovery);
