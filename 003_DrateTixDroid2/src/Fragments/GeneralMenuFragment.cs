@@ -24,7 +24,8 @@ namespace DrateTix.Droid2.Fragments
     /// </summary>
     public class GeneralMenuFragment: BaseFragment
     {
-        private List<KBSuite.ApiMobileDTO.MenuItem> _MenuItems;
+        // Starts empty, so the adapters bind an empty menu when the first load fails.
+        private List<KBSuite.ApiMobileDTO.MenuItem> _MenuItems = new List<KBSuite.ApiMobileDTO.MenuItem>();
       
         private KBSuite.ApiMobileDTO.MenuLevel _MenuLevel;
         private bool _isAppearanceMenuSetAsGeneralMenu;

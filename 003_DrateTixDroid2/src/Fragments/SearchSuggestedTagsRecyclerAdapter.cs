@@ -25,9 +25,9 @@ namespace DrateTix.Droid2.Fragments
         {
             _TagId = tagId;
             _MainFragment = mainFragment;
-            // Keeps the caller's list itself, so tags added to it before binding show up without a
-            // copy.
-            Data = data;
+            // Keeps a copy of the caller's list, which holds the loaded tags, so clearing it here
+            // leaves the caller's data alone.
+            Data = new List<Tag>(data);
             _MainActivity = activity;
         }
 
@@ -72,9 +72,10 @@ namespace DrateTix.Droid2.Fragments
 
         public void UpdateAdapter(List<Tag> newData)
         {    
-            // Switches to the new list; the one held before, which may be the list the fragment
-            // passed in, is left as it is.
-            Data = newData;
+            // Clears the adapter's own copy before switching to a copy of the new list, so the
+            // lists the fragment passed in stay as they are.
+            Data.Clear();  
+            Data = new List<Tag>(newData);
    
             NotifyDataSetChanged();
         }

@@ -159,9 +159,9 @@ namespace DrateTix.Droid2.Fragments
                 if (position == 0) return (int)eTypeView.Header;
                 if (Datas.NoResult) return (int)eTypeView.EmptyState;
 
-                // With N posts there are N + 1 rows, so position N is the last post. When more
-                // pages remain, that row is shown as a loading view instead of the post.
-                if (position == Datas.PostListObject.Items.Count && !Datas.LastPage) return (int)eTypeView.Loading;
+                // With N posts, position N is the last post. When more pages remain, the row after
+                // it, position N + 1, is the loading view.
+                if (position == Datas.PostListObject.Items.Count + 1 && !Datas.LastPage) return (int)eTypeView.Loading;
 
                 var post = Datas.PostListObject.Items[position - 1];
 
@@ -180,14 +180,14 @@ namespace DrateTix.Droid2.Fragments
 
         /// <summary>
         /// With NoResult the list is header plus empty state, so 2 rows; otherwise 1 header row
-        /// plus one row per post.
+        /// plus one row per post, and the loading row while more pages remain.
         /// </summary>
         public override int ItemCount
         {
             get
             {
                 if (Datas.NoResult) return 2;
-                return Datas.PostListObject.Items.Count + 1;
+                return Datas.PostListObject.Items.Count + 1 + (Datas.LastPage ? 0 : 1);
             }
         }
 
