@@ -18,8 +18,8 @@ namespace DrateTix.DataAccess
                 { "password", password }
             };
 
-            // The login and password go as GET parameters of the request.
-            var result = await Get<int?>("mobile", "CheckUser", parameters);
+            // The login and password go in the request body, not in the URL.
+            var result = await Post<Dictionary<string, object>, int?>("mobile", "CheckUser", parameters);
 
             return result;
         }
@@ -130,7 +130,7 @@ namespace DrateTix.DataAccess
         public async Task<PasswordResult> IsPasswordValid(string password, int languageId)
         {
             Dictionary<string, object> parameters = new Dictionary<string, object> { { "password", password }, { "languageId", languageId } };
-            var result = await Get<PasswordResult>("mobile", "IsPasswordValid", parameters);
+            var result = await Post<Dictionary<string, object>, PasswordResult>("mobile", "IsPasswordValid", parameters);
 
             return result;
         }

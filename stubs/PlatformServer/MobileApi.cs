@@ -17,7 +17,7 @@ namespace PlatformServer
     public class MobileApi
     {
         public static readonly JsonSerializerSettings Json = new() { Converters = { new StringEnumConverter() } };
-        static readonly string[] PostMethods = { "IdentifyUrl", "UpdateUser", "CreateUser", "SuggestPost", "AutoCompleteTags" };
+        static readonly string[] PostMethods = { "IdentifyUrl", "UpdateUser", "CreateUser", "SuggestPost", "AutoCompleteTags", "CheckUser", "IsPasswordValid" };
         const StringComparison Ci = StringComparison.OrdinalIgnoreCase;
 
         readonly Data d;

@@ -11,6 +11,7 @@ using Microsoft.Extensions.FileProviders;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace PlatformServer
 {
@@ -59,7 +60,7 @@ namespace PlatformServer
         }
     }
 
-    // The query (form-decoded by ASP.NET: '+' is a space) and the JSON body of one call.
+    // The query (form-decoded by ASP.NET: '+' is a space) and the JSON body of one call; a value missing from the query is read from the body's field.
     public class Req
     {
         readonly IQueryCollection q;
@@ -67,7 +68,7 @@ namespace PlatformServer
 
         public Req(IQueryCollection query, string body) { q = query; Body = body; }
 
-        public string S(string key) => q.TryGetValue(key, out var v) ? v.ToString() : null;
+        public string S(string key) => q.TryGetValue(key, out var v) ? v.ToString() : Body != null ? (string)JObject.Parse(Body)[key] : null;
         public int? N(string key) => int.TryParse(S(key), out var v) ? v : null;
         public int I(string key) => N(key) ?? 0;
         public bool B(string key) => bool.TryParse(S(key), out var v) && v;
