@@ -188,6 +188,13 @@ namespace DrateTix.Tests
         }
 
         [Fact]
+        public void IpFilteringKeepsThePlatformPortInMediaUrls()
+        {
+            using var app = Home(TestApp.DataWith("home-ip-filtering", data => data["Platform"]["HasIPFiltering"] = true));
+            Assert.Contains("#background ImageView src=" + app.Url + "/Medias/images/post.png?bypass=", app.Screen());
+        }
+
+        [Fact]
         public void BookmarkFromPostThenListInProfileAndOfflineChangesNothing()
         {
             using var app = Home(login: "lmartin", password: "Lea2026!x");

@@ -69,9 +69,10 @@ namespace DrateTix.Core.Utils
                     // The collection's ToString url-encodes the values, so characters in the
                     // encrypted value do not break the query string.
                     uriBuilder.Query = list.ToString();
-                    // Setting the port to -1 makes the builder leave the port out of the resulting
-                    // string, so the link keeps the host form used by the platform url.
-                    uriBuilder.Port = -1;
+                    // Setting the port to -1 makes the builder leave a default port out of the
+                    // resulting string, so the link keeps the host form used by the platform url;
+                    // an explicit port (e.g. :8080) stays.
+                    if (uriBuilder.Uri.IsDefaultPort) uriBuilder.Port = -1;
                     url = uriBuilder.ToString();
 
                     return url;
