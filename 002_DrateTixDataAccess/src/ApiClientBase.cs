@@ -64,7 +64,7 @@ namespace DrateTix.DataAccess
         /// </summary>
         protected async Task<T> Get<T>(string controllerName, string methodName, string query)
         {
-            var httpResponseMessage = await Get(controllerName, methodName, query).ConfigureAwait(false);
+            using var httpResponseMessage = await Get(controllerName, methodName, query).ConfigureAwait(false);
             var result = await httpResponseMessage.Content.ReadAsStringAsync().ConfigureAwait(false);
             return JsonConvert.DeserializeObject<T>(result);
         }
@@ -81,7 +81,7 @@ namespace DrateTix.DataAccess
 
             var authData = Convert.ToBase64String(Encoding.UTF8.GetBytes($"{_ApiLogin}:{_ApiPassword}"));
 
-            var client = new HttpClient();
+            using var client = new HttpClient();
             client.DefaultRequestHeaders.Add("Accept", "application/json");
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", authData);
             return await client.GetAsync(url);
@@ -89,7 +89,7 @@ namespace DrateTix.DataAccess
 
         protected async Task<R> Post<T, R>(string controllerName, string methodName, T model)
         {
-            var httpResponseMessage = await Post(controllerName, methodName, model).ConfigureAwait(false);
+            using var httpResponseMessage = await Post(controllerName, methodName, model).ConfigureAwait(false);
             var result = await httpResponseMessage.Content.ReadAsStringAsync().ConfigureAwait(false);
             return JsonConvert.DeserializeObject<R>(result);
         }
@@ -100,7 +100,7 @@ namespace DrateTix.DataAccess
 
             var authData = Convert.ToBase64String(Encoding.UTF8.GetBytes($"{_ApiLogin}:{_ApiPassword}"));
 
-            var client = new HttpClient();
+            using var client = new HttpClient();
             client.DefaultRequestHeaders.Add("Accept", "application/json");
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", authData);
 
@@ -108,7 +108,7 @@ namespace DrateTix.DataAccess
             // from the body.
             var jsonString = JsonConvert.SerializeObject(model);
 
-            var httpContent = new ByteArrayContent(Encoding.UTF8.GetBytes(jsonString));
+            using var httpContent = new ByteArrayContent(Encoding.UTF8.GetBytes(jsonString));
             httpContent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
 
             return await client.PostAsync(url, httpContent).ConfigureAwait(false);
@@ -135,7 +135,7 @@ namespace DrateTix.DataAccess
                     if (queryParameters[queryKey] is DateTime)
                     {
                         var date = (DateTime)queryParameters[queryKey];
-                        valueToString = $"{date:yyyy-MM-dd HH:mm:ss}";
+                        valueToString = date.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else if (queryParameters[queryKey] is string)
                     {

@@ -107,7 +107,7 @@ namespace DrateTix.DataAccess
                 
                 var result = await Get<PostList>("mobile", "GetHomeMainPosts", parameters);
 
-                if(dbSqliteAccess != null)
+                if(dbSqliteAccess != null && result != null)
                 {
                     // A null Items list would throw here, after the request has already succeeded.
                     foreach (var postInfo in result.Items)
@@ -151,7 +151,7 @@ namespace DrateTix.DataAccess
                 
                 var result = await Get<PostList>("mobile", "GetHomeSliderPosts", parameters);
 
-                if (dbSqliteAccess != null)
+                if (dbSqliteAccess != null && result != null)
                 {
                     foreach (var postInfo in result.Items)
                     {
@@ -246,8 +246,8 @@ namespace DrateTix.DataAccess
                 if(startDate.HasValue)
                 {
                     DateTime s = startDate.Value;
-                    s = DateTime.ParseExact(s.ToString("dd/MM/yyyy"), "dd/MM/yyyy", CultureInfo.InvariantCulture);
-                    startDateStr = s.ToString("yyyy-MM-dd HH:mm:ss");
+                    s = DateTime.ParseExact(s.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), "dd/MM/yyyy", CultureInfo.InvariantCulture);
+                    startDateStr = s.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
                 }
                 
                 var parameters = new Dictionary<string, object>

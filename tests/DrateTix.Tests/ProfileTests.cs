@@ -198,6 +198,18 @@ namespace DrateTix.Tests
             Assert.Contains("#tutoItemImageView ImageView src=notifications_tuto_1\n", app.Screen() + "\n");
         }
 
+        [Fact]
+        public void Language_ThaiDatesStillLetAPasswordChangedElsewhereEndTheSessionOnRestart()
+        {
+            using var app = OpenProfile(new TestApp(DataWith("thai", d =>
+                ((JArray)d["Languages"]).Add(new JObject { ["Id"] = 3, ["Code"] = "th", ["Label"] = "ไทย" }))), "jdupont", "Jean2026!");
+            app.Phone.Scroll(Profile);
+            app.Phone.Pick(Profile + "[9]/spinner", 2);
+            User(app, "jdupont").PasswordChanged = DateTime.Now;
+            app.Phone.Restart();
+            Assert.Contains("activity: LoginActivity", app.Screen());
+        }
+
         // Job 5
         [Fact]
         public void OfflineMode_HomeBookmarksNotificationsAndTheirPostsOpenFromTheCache_SwitchingItOffDropsIt()

@@ -78,6 +78,8 @@ namespace DrateTix.Tests
         {
             Phone.Quit();
             StopServer();
+            // The app sets the process's default culture from its language (e.g. Thai); the next test starts without it.
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentUICulture = null;
             try { Directory.Delete(DataDir, true); } catch (IOException) { }
         }
     }
