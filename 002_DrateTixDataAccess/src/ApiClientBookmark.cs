@@ -79,7 +79,7 @@ namespace DrateTix.DataAccess
 
                 var result = await Get<PostList>("mobile", "GetBookmarksPosts", parameters);
 
-                if(dbSqliteAccess != null && dbSqliteAccess != null)
+                if(dbSqliteAccess != null && result != null)
                 {
                     // Each listed post is queued with the bookmark flag, then the queue is
                     // processed against this client without awaiting, so caching runs in the

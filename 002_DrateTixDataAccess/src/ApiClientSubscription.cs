@@ -112,7 +112,7 @@ namespace DrateTix.DataAccess
                 };
                 var postList = await Get<PostList>("mobile", "GetSubscriptionsPosts", parameters);
 
-                if (dbSqliteAccess != null)
+                if (dbSqliteAccess != null && postList != null)
                 {
                     // Each post is queued first and the whole batch is written afterwards by
                     // ProcessInsertPostsAsync, which also receives the count limit

@@ -279,6 +279,38 @@ namespace DrateTix.Tests
             Assert.DoesNotContain("app error", home);
         }
 
+        [Fact]
+        public void OfflineMode_ABookmarkPushedOutOfTheTwentyHomePostsKeptStaysInTheBookmarks()
+        {
+            // 21 English posts on the home page; the oldest, bookmarked, is the one past the 20 kept.
+            using var app = OpenProfile(new TestApp(DataWith("home-overflow", d =>
+            {
+                foreach (var p in d["Posts"]) p["Lang"] = 2;
+                for (int i = 0; i < 2; i++)
+                {
+                    var post = d["Posts"].First(p => (int)p["Id"] == 103).DeepClone();
+                    post["Id"] = 140 + i;
+                    post["Date"] = "2026-12-1" + (5 + i) + "T09:00:00";
+                    ((JArray)d["Posts"]).Add(post);
+                }
+                ((JArray)d["Bookmarks"]).Add(new JObject { ["Id"] = 3, ["User"] = 2, ["Post"] = 114, ["Date"] = "2026-12-12T08:00:00" });
+            })), "jdupont", "Jean2026!");
+            app.Phone.Scroll(Profile);
+            app.Phone.Tap(Profile + "[15]/text");
+            Assert.Equal(3, Cached(app, "IsBookmarked", 3));
+            app.Phone.Tap("menu_home");
+            for (int i = 0; i < 3; i++)
+                app.Phone.Scroll("home_fragment_main_recyclerview");
+            Assert.Equal(20, Cached(app, "IsHome", 20));
+            Assert.Equal(3, Cached(app, "IsBookmarked", 3));
+
+            app.Phone.Offline(true);
+            app.Phone.Tap("menu_profile");
+            app.Phone.Refresh("profile_swipeContainer");
+            app.Phone.Tap(Profile + "[1]/text");
+            Assert.Contains("\"Webinaire : lire un bilan\"", app.Screen());
+        }
+
         // Job 6
         [Fact]
         public void Tutorials_PrivacyPolicyAndAppInfo_RowsOpenTheirPagesAndTheBrowser()

@@ -33,7 +33,7 @@ namespace DrateTix.DataAccess.Cache
 
                 // WAL mode lets the app and the extension read and write the same file with fewer
                 // lock conflicts.
-                Task.Factory.StartNew(() => SetJournalMode("WAL")).Wait();
+                Task.Factory.StartNew(() => SetJournalMode("WAL")).Unwrap().Wait();
 
                 long? userVersion = null;
                 var task = Task.Factory.StartNew(() => GetUserVersionAsync());
@@ -50,7 +50,7 @@ namespace DrateTix.DataAccess.Cache
 
                     // Written only after the table is recreated, so an interrupted upgrade is
                     // retried on next open.
-                    Task.Factory.StartNew(() => SetUserVersionAsync(_UserDbVersion)).Wait();
+                    Task.Factory.StartNew(() => SetUserVersionAsync(_UserDbVersion)).Unwrap().Wait();
                 }
 
                 //check if Vacuum is not in process
@@ -58,9 +58,10 @@ namespace DrateTix.DataAccess.Cache
             }
             catch (Exception ex)
             {
-                // Construction errors are swallowed; the object may then exist with a
+                // Construction errors are logged and rethrown, so no object exists with a
                 // half-prepared database.
                 Console.WriteLine(ex.Message);
+                throw;
             }
         }
 
@@ -77,7 +78,8 @@ namespace DrateTix.DataAccess.Cache
         public async Task SetJournalMode(string mode)
         {
             if (string.IsNullOrEmpty(mode) || !mode.All(char.IsLetter)) return;
-            await _Database.ExecuteAsync("PRAGMA journal_mode = " + mode);
+            // The pragma answers with a row (the mode now in use), so it is read as a scalar.
+            await _Database.ExecuteScalarAsync<string>("PRAGMA journal_mode = " + mode);
         }
 
         public async Task Vacuum()

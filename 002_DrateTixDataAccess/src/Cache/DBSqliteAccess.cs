@@ -42,7 +42,7 @@ namespace DrateTix.DataAccess.Cache
 
                 // WAL journaling lets readers keep working while a writer commits. It is set
                 // before any schema work so the migration below already runs in that mode.
-                Task.Factory.StartNew(() => SetJournalMode("WAL")).Wait();
+                Task.Factory.StartNew(() => SetJournalMode("WAL")).Unwrap().Wait();
 
                 long? userVersion = null;
                 // StartNew around an async method yields a Task<Task<long>>, so the outer wait
@@ -69,7 +69,7 @@ namespace DrateTix.DataAccess.Cache
                     // The version is written only after the tables are recreated, so a failure
                     // part way through leaves the old number and the rebuild runs again on the
                     // next start.
-                    Task.Factory.StartNew(() => SetUserVersionAsync(_UserDbVersion)).Wait();
+                    Task.Factory.StartNew(() => SetUserVersionAsync(_UserDbVersion)).Unwrap().Wait();
                 }
 
                 // Vacuum is started without being awaited, so construction can return while it is
@@ -102,7 +102,8 @@ namespace DrateTix.DataAccess.Cache
             if (mode != null && !mode.All(char.IsLetter))
                 return;
 
-            await _Database.ExecuteAsync("PRAGMA journal_mode = " + mode);
+            // The pragma answers with a row (the mode now in use), so it is read as a scalar.
+            await _Database.ExecuteScalarAsync<string>("PRAGMA journal_mode = " + mode);
         }
 
         /// <summary>
@@ -271,7 +272,11 @@ namespace DrateTix.DataAccess.Cache
                         // Only one pass runs at a time, and a limit of zero or less turns the pass
                         // off. The loop takes the first unprocessed entry each round, so entries
                         // queued while it runs are picked up in the same pass.
-                        PostInfos nextPostForInsert = _LstPostInfosForInsert.Where(p => !p.IsProcessed).ToList().FirstOrDefault();
+                        PostInfos nextPostForInsert;
+                        lock (_LstPostInfosAddItemLock)
+                        {
+                            nextPostForInsert = _LstPostInfosForInsert.Where(p => !p.IsProcessed).ToList().FirstOrDefault();
+                        }
 
                         while (nextPostForInsert != null)
                         {
@@ -349,13 +354,22 @@ namespace DrateTix.DataAccess.Cache
                                 }
 
                                 // The query lists the matching view newest first, so every row
-                                // past the limit is the oldest and gets deleted. For example, 25
-                                // bookmarked rows with a limit of 20 lose the last 5.
+                                // past the limit is the oldest and leaves this view. For example, 25
+                                // bookmarked rows with a limit of 20 lose the last 5. A row that
+                                // another view still lists only loses this view's flag; the others
+                                // are deleted.
                                 if (lstCachePost != null && lstCachePost.Count > nbPostSavedInCache)
                                 {
                                     for (int i = nbPostSavedInCache; i < lstCachePost.Count; i++)
                                     {
-                                        await DeletePostAsync(lstCachePost[i]);
+                                        CachePost cachePost = lstCachePost[i];
+                                        cachePost.IsBookmarked &= !nextPostForInsert.IsBookmarked;
+                                        cachePost.IsNotification &= !nextPostForInsert.IsNotification;
+                                        cachePost.IsHome &= !nextPostForInsert.IsHome;
+                                        if (cachePost.IsBookmarked || cachePost.IsNotification || cachePost.IsHome)
+                                            await _Database.UpdateAsync(cachePost);
+                                        else
+                                            await DeletePostAsync(cachePost);
                                     }
                                 }
                                 lstCachePost = null;
@@ -377,7 +391,10 @@ namespace DrateTix.DataAccess.Cache
                                 // ClearLstPostInfosForInsert is called, which is what keeps the
                                 // duplicate check in InsertPostInfosForNextInsert working across
                                 // passes.
-                                nextPostForInsert = _LstPostInfosForInsert.Where(p => !p.IsProcessed).ToList().FirstOrDefault();
+                                lock (_LstPostInfosAddItemLock)
+                                {
+                                    nextPostForInsert = _LstPostInfosForInsert.Where(p => !p.IsProcessed).ToList().FirstOrDefault();
+                                }
                             }
                         }
                     }
@@ -560,7 +577,10 @@ DELETE FROM PostSubscription WHERE PostSubscription.CachePostId IN (
         /// </summary>
         public void ClearLstPostInfosForInsert()
         {
-            _LstPostInfosForInsert.Clear();
+            lock (_LstPostInfosAddItemLock)
+            {
+                _LstPostInfosForInsert.Clear();
+            }
         }
 
         private async Task<List<PostLink>> GetPostLinksAsync(int cachePostId, bool isSource)

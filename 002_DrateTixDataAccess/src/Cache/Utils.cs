@@ -41,7 +41,8 @@ namespace DrateTix.DataAccess.Cache
             {
                 try
                 {
-                    Stream stream = ((HttpWebResponse)await WebRequest.Create(url).GetResponseAsync()).GetResponseStream();
+                    using HttpWebResponse response = (HttpWebResponse)await WebRequest.Create(url).GetResponseAsync();
+                    Stream stream = response.GetResponseStream();
 
                     byte[] byteBuffer = new byte[256];
 
@@ -61,6 +62,8 @@ namespace DrateTix.DataAccess.Cache
                 catch (Exception ex)
                 {
                     ex.ToString();
+                    // A download cut short caches no image rather than a truncated one.
+                    responseStream = null;
                 }
             }
 
@@ -158,6 +161,7 @@ namespace DrateTix.DataAccess.Cache
                 HeaderImage = post.Datas.HeaderImage,
                 HeaderImageStream = await GetStreamInStringAsync(post.Datas.HeaderImage),
                 PostId = post.Datas.Id,
+                Code = post.Datas.Code,
                 HeaderText = post.Datas.RawHeaderText,
                 IsBookmarked = isBookmarked,
                 IsNotification = isNotification,
