@@ -48,7 +48,7 @@ namespace DrateTix.Tests
                 Assert.NotNull(Client<ApiClientPost>(app).SuggestPost(new PostSuggest { Title = "Note " + i, Text = "<p>note</p>", UserId = 1, LanguageId = 1, GlobalTopicId = 1, TagsIds = new List<int> { 20 }, Type = PostSuggestType.Upload }).Result);
         }
 
-        // Tokens are sent without being awaited by the app: the server gets them a moment later.
+        // A token's delete is sent without being awaited by the app: the server gets it a moment later.
         static void Eventually(Func<bool> condition)
         {
             for (int i = 0; i < 50 && !condition(); i++)
@@ -207,6 +207,17 @@ namespace DrateTix.Tests
             var post = app.Screen();
             Assert.Contains("fragments: PostFragment", post);
             Assert.Contains("#APF_PostTitleTextView TextView \"Réforme de la TVA : ce qui change\"", post);
+        }
+
+        [Fact]
+        public void ATokenThatCouldNotBeSentOfflineIsSentAtTheNextLaunch()
+        {
+            using var app = SignedIn();
+            Eventually(() => app.ServerData.Tokens.Any(t => t.User == 2));
+            Run(app, "tap menu_profile", "scroll profile_RecyclerView end", "check profile_RecyclerView[8]/customSwitch off");
+            Eventually(() => !app.ServerData.Tokens.Any(t => t.User == 2));
+            Run(app, "offline on", "check profile_RecyclerView[8]/customSwitch on", "offline off", "restart");
+            Eventually(() => app.ServerData.Tokens.Any(t => t.User == 2 && t.Id == Settings.Token));
         }
 
         [Fact]

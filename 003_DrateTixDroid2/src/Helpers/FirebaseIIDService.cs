@@ -66,9 +66,9 @@ namespace DrateTix.Droid2.Helpers
             }
         }
 
-        // This runs synchronously despite its name. The NotificationsTokenSent flag decides
-        // whether a server call happens at all.
-        void SendRegistrationToServerAsync(string token)
+        // async void, so OnTokenRefresh does not wait for the server. The NotificationsTokenSent
+        // flag decides whether a server call happens at all.
+        async void SendRegistrationToServerAsync(string token)
         {
             //test if notification token has changed
             if (token != Settings.Token)
@@ -91,7 +91,7 @@ namespace DrateTix.Droid2.Helpers
                     try
                     {
                         AppCenterHelper.TrackEvent("FirebaseIIDService", "SendRegistrationToServerAsync", "Try to Create New Token and sent to server KB", null);
-                        Api.GetClient<ApiClientUser>().RefreshMobileToken(Settings.UserId.Value, token, true).ConfigureAwait(false);
+                        await Api.GetClient<ApiClientUser>().RefreshMobileToken(Settings.UserId.Value, token, true).ConfigureAwait(false);
                         Settings.NotificationsTokenSent = true;
                         AppCenterHelper.TrackEvent("FirebaseIIDService", "SendRegistrationToServerAsync", "New Token Created and sent to server KB", null);
                     }
@@ -108,8 +108,8 @@ namespace DrateTix.Droid2.Helpers
         }
 
         // Does nothing when no token is stored. Otherwise it unregisters the token on the server
-        // and clears the token and both notification flags, so OnTokenRefresh stops sending. It
-        // then deletes the instance ID.
+        // (when a user is set) and clears the token and both notification flags, so OnTokenRefresh
+        // stops sending. It then deletes the instance ID.
         public void DeleteFireBaseInstance()
         {
             try
@@ -117,7 +117,8 @@ namespace DrateTix.Droid2.Helpers
                 if (!string.IsNullOrWhiteSpace(Settings.Token))
                 {
                     AppCenterHelper.TrackEvent("FirebaseIIDService", "DeleteFireBaseInstance", "Try to delete FireBase notification token", null);
-                    Api.GetClient<ApiClientUser>().DeleteMobileToken(Settings.UserId.Value, Settings.Token).ConfigureAwait(false);
+                    if (Settings.UserId.HasValue)
+                        Api.GetClient<ApiClientUser>().DeleteMobileToken(Settings.UserId.Value, Settings.Token).ConfigureAwait(false);
                     Settings.Token = null;
                     Settings.NotificationsTokenSent = false;
                     Settings.NotificationsActivated = false;
