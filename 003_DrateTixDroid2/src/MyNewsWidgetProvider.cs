@@ -79,17 +79,19 @@ namespace DrateTix.Droid2
 
             SetWidgetState(views, context);
             
+            // Mutable, so that each row's fill-in intent (its post id) is merged into the template.
             var popupIntent = new Intent(context, typeof(ApplicationLaunchActivity));
-            PendingIntent pendingPopupIntent = PendingIntent.GetActivity(context, 0, popupIntent, PendingIntentFlags.Immutable | PendingIntentFlags.UpdateCurrent);
+            PendingIntent pendingPopupIntent = PendingIntent.GetActivity(context, 0, popupIntent, PendingIntentFlags.Mutable | PendingIntentFlags.UpdateCurrent);
             views.SetPendingIntentTemplate(Resource.Id.empty_view, pendingPopupIntent);
 
             Intent intentUpdate = new Intent(context, typeof(MyNewsWidgetProvider));
             intentUpdate.SetAction(AppWidgetManager.ActionAppwidgetUpdate);
             // The refresh button sends an update broadcast for this widget only, handled in
-            // OnReceive.
+            // OnReceive. The widget id as request code keeps one pending intent per widget, which
+            // UpdateCurrent would otherwise overwrite with the last widget's id.
             intentUpdate.PutExtra(AppWidgetManager.ExtraAppwidgetIds, new int[] { widgetId });
 
-            var refreshPendingIntent = PendingIntent.GetBroadcast(context, 0, intentUpdate, PendingIntentFlags.Immutable | PendingIntentFlags.UpdateCurrent);
+            var refreshPendingIntent = PendingIntent.GetBroadcast(context, widgetId, intentUpdate, PendingIntentFlags.Immutable | PendingIntentFlags.UpdateCurrent);
             views.SetOnClickPendingIntent(Resource.Id.btn_news_header_refresh, refreshPendingIntent);
 
             appWidgetManager.UpdateAppWidget(widgetId, views);

@@ -238,13 +238,13 @@ namespace Device
             Send(_WidgetViews.ClickIntents[id.Value], null);
         }
 
-        // A pending intent sent (with a row's fill-in extras): an activity started, or a broadcast after which the
-        // launcher shows the widget's new views.
+        // A pending intent sent (with a row's fill-in extras, which an immutable one ignores): an activity started, or
+        // a broadcast after which the launcher shows the widget's new views.
         void Send(PendingIntent template, Intent fillIn)
         {
             var intent = new Intent { Action = template.Intent.Action, Component = template.Intent.Component };
             if (template.Intent.Extras != null) intent.PutExtras(template.Intent.Extras);
-            if (fillIn?.Extras != null) intent.PutExtras(fillIn.Extras);
+            if (fillIn?.Extras != null && !template.Flags.HasFlag(PendingIntentFlags.Immutable)) intent.PutExtras(fillIn.Extras);
             if (template.IsBroadcast)
             {
                 var receiver = (AppWidgetProvider)Activator.CreateInstance(intent.Component);
