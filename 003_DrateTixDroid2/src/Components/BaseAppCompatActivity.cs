@@ -84,7 +84,9 @@ namespace DrateTix.Droid2.Components
                 string label = (Settings.NotificationBadgeNumber > 99) ? "99+" : Settings.NotificationBadgeNumber.ToString();
                 CustomTextView.InitNotificationBadgeTextView(text, Assets, label);
 
-                // A new badge view is added on every call with a non-zero count.
+                // The badge of an earlier call is replaced, not left stacked under the new one.
+                View oldBadge = menu.FindViewById(Resource.Id.notifications_badge);
+                if (oldBadge != null) menu.RemoveView(oldBadge);
                 menu.AddView(badge);
             }
             else
