@@ -437,8 +437,8 @@ namespace DrateTix.Droid2
         public void NavigateToFragment(Fragment fragment, string fragmentTag)
         {
             SupportFragmentManager.BeginTransaction()
-                    .Add(Resource.Id.container, fragment, "fragmentTag")
-                    .AddToBackStack("fragmentTag")
+                    .Add(Resource.Id.container, fragment, fragmentTag)
+                    .AddToBackStack(fragmentTag)
                     .Hide(ActiveFragment).Commit();
 
             ActiveFragment = fragment;
@@ -458,32 +458,23 @@ namespace DrateTix.Droid2
         }
 
         /// <summary>
-        /// Both calls block the UI thread until they finish. Nothing happens while offline, and a
-        /// failure is only reported if the connection is still up.
+        /// Both calls are awaited on the UI thread, which stays free meanwhile. Nothing happens
+        /// while offline, and a failure is only reported if the connection is still up.
         /// </summary>
-        public void ResetNotificationCount()
+        public async void ResetNotificationCount()
         {
             try
             {
                 if (ConnectivityTest.CheckConnection())
                 {
-                    // Running the call on the thread pool and waiting avoids awaiting on the UI
-                    // context, which the blocking Wait would otherwise deadlock.
-                    Task.Run(async () =>
-                    {
-                        // SET ALL NOTIFICATIN AS READ
-                        await Api.GetClient<ApiClientNotification>().SetAllNotificationsAsRead(Settings.UserId.Value, Settings.GlobalTopicId);
-                    }).Wait();
+                    // SET ALL NOTIFICATIN AS READ
+                    await Api.GetClient<ApiClientNotification>().SetAllNotificationsAsRead(Settings.UserId.Value, Settings.GlobalTopicId);
 
                     // REMOVE ALL BADGE NOTIFICATION
                     RemoveNotificationBadge();
 
                     // UPDATE MAIN MENU DATAS
-                    Task.Run(async () =>
-                    {
-                        await UpdateMainMenuDatas();
-
-                    }).Wait();
+                    await UpdateMainMenuDatas();
                 }
             }
             catch (Exception ex)
