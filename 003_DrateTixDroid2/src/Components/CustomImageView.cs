@@ -22,8 +22,8 @@ namespace DrateTix.Droid2.Components
 
                 if (!string.IsNullOrWhiteSpace(thumbnailUrl))
                 {
-                    // centerCrop chooses CenterCrop over CenterInside. FitCenter is applied after
-                    // either one.
+                    // centerCrop chooses CenterCrop over CenterInside. Glide keeps only the last
+                    // of these transformations, so no other one follows.
                     if (centerCrop)
                     {
                         Glide.With(imageView.Context)
@@ -31,7 +31,6 @@ namespace DrateTix.Droid2.Components
                             .Placeholder(placeHolder)
                             .Error(placeHolder)
                             .CenterCrop()
-                            .FitCenter()
                             .Into(imageView);
                     }
                     else
@@ -41,7 +40,6 @@ namespace DrateTix.Droid2.Components
                             .Placeholder(placeHolder)
                             .Error(placeHolder)
                             .CenterInside()
-                            .FitCenter()
                             .Into(imageView);
                     }
                 }

@@ -64,7 +64,7 @@ namespace DrateTix.Droid2.Utils
         {
             // A single empty state set matches every state, so the list yields this one colour
             // whatever the view's state.
-            return new ColorStateList(new int[][] { new int[] { } }, new int[] { (int)White });
+            return new ColorStateList(new int[][] { new int[] { } }, new int[] { (int)Primary });
         }
 
         public static ColorStateList GetDangerColorStateList()
