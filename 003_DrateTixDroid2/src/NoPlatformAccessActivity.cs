@@ -35,7 +35,8 @@ namespace DrateTix.Droid2
         }
 
         /// <summary>
-        /// The views are wired in OnStart, which runs each time the screen becomes visible.
+        /// The views are wired in OnStart, which runs each time the screen becomes visible; each
+        /// handler is removed before it is added, so it stays attached once.
         /// </summary>
         protected override void OnStart()
         {
@@ -54,6 +55,7 @@ namespace DrateTix.Droid2
         public void InitSwipeRefreshLayout()
         {
             _SwipeRefreshLayout = FindViewById<SwipeRefreshLayout>(Resource.Id.refresher);
+            _SwipeRefreshLayout.Refresh -= Refresh_RefreshAsync;
             _SwipeRefreshLayout.Refresh += Refresh_RefreshAsync;
         }
 
@@ -96,6 +98,7 @@ namespace DrateTix.Droid2
 
             TextView txtNoAccessUrl = FindViewById<TextView>(Resource.Id.txtPlatformNoAccessUrl);
             CustomTextView.InitCustomTextView(txtNoAccessUrl, Assets, Settings.KBPlatformUrl, true, 15, "#ffffff", "Montserrat-Medium.ttf");
+            txtNoAccessUrl.Click -= UrlTxt_Click;
             txtNoAccessUrl.Click += UrlTxt_Click;
         }
 
@@ -103,9 +106,11 @@ namespace DrateTix.Droid2
         {
             Button btnRefresh = FindViewById<Button>(Resource.Id.btnRefresh);
             CustomButton.InitCustomButton(btnRefresh, Assets, Texts.Refresh, "Montserrat-Medium.ttf", 13, "#00355e", false);
+            btnRefresh.Click -= RefreshBtn_Click;
             btnRefresh.Click += RefreshBtn_Click;
             Button btnInitialUrl = FindViewById<Button>(Resource.Id.btnInitialUrl);
             CustomButton.InitCustomButton(btnInitialUrl, Assets, Texts.ResetURL, "Montserrat-Medium.ttf", 13, "#00355e", false);
+            btnInitialUrl.Click -= ReInitUrlBtn_Click;
             btnInitialUrl.Click += ReInitUrlBtn_Click;
         }
         #region CLICK EVENT
