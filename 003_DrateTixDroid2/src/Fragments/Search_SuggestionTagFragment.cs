@@ -39,6 +39,12 @@ namespace DrateTix.Droid2.Fragments
         private SearchSuggestedTagsRecyclerAdapter _SearchRecyclerAdapter;
         List<Tag> Datas = new List<Tag>();
 
+        /// <summary>
+        /// The system recreates a page through this constructor; the activity then comes from the
+        /// host in OnCreateView.
+        /// </summary>
+        public Search_SuggestionTagFragment() { }
+
         public Search_SuggestionTagFragment(MainActivity mainActivity)
         {
             _MainActivity = mainActivity;
@@ -64,7 +70,7 @@ namespace DrateTix.Droid2.Fragments
             TagId = Arguments.GetInt(SEARCH_SUGGESTION_TAGID, 0);
             _SearchViewpagerFragment = inflater.Inflate(Resource.Layout.search_suggestionTagFragment, container, false);
 
-            SetViewParent(_SearchViewpagerFragment, _MainActivity);
+            SetViewParent(_SearchViewpagerFragment, _MainActivity ?? (MainActivity)Activity);
 
             return _SearchViewpagerFragment;
         }
