@@ -13,30 +13,29 @@ using Xamarin.Essentials;
 namespace DrateTix.Droid2.Utils
 {
     /// <summary>
-    /// Post data and the context are kept in static fields rather than fragment arguments, so a new
-    /// NewInstance call overwrites those of any dialog still open.
+    /// Post data is kept in the fragment's arguments, which the system gives back when it recreates
+    /// the sheet; the assets come from the context the sheet is attached to.
     /// </summary>
     public class PostShareBottomDialog : BottomSheetDialogFragment
     {
-        public static string PostTitle;
-        public static string PostHeaderText;
-        public static string PostUrl;
-        public static Context MenuContext;
+        string PostTitle => Arguments.GetString(nameof(PostTitle));
+        string PostHeaderText => Arguments.GetString(nameof(PostHeaderText));
+        string PostUrl => Arguments.GetString(nameof(PostUrl));
         public static PostShareBottomDialog NewInstance(string postTitle, string postHeaderText, string postUrl, Context context)
         {
-            PostTitle = postTitle;
-            PostHeaderText = postHeaderText;
-            PostUrl = postUrl;
-            MenuContext = context;
+            Bundle args = new Bundle();
+            args.PutString(nameof(PostTitle), postTitle);
+            args.PutString(nameof(PostHeaderText), postHeaderText);
+            args.PutString(nameof(PostUrl), postUrl);
 
-            return new PostShareBottomDialog();
+            return new PostShareBottomDialog { Arguments = args };
         }
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             var view = inflater.Inflate(Resource.Layout.post_share_menu, container, false);
 
             var shareText = view.FindViewById<TextView>(Resource.Id.btnShareText);
-            CustomTextView.InitCustomTextView(shareText, MenuContext.Assets, Texts.Share, true, 15f, "#ffffff");
+            CustomTextView.InitCustomTextView(shareText, Context.Assets, Texts.Share, true, 15f, "#ffffff");
             shareText.Click += async (c, d) =>
              {
                  // The sheet is dismissed before the system share sheet opens, so it isn't left
@@ -52,7 +51,7 @@ namespace DrateTix.Droid2.Utils
              };
 
             var closeText = view.FindViewById<TextView>(Resource.Id.btnCloseText);
-            CustomTextView.InitCustomTextView(closeText, MenuContext.Assets, Texts.Close, true, 15f, "#ffffff");
+            CustomTextView.InitCustomTextView(closeText, Context.Assets, Texts.Close, true, 15f, "#ffffff");
             closeText.Click += (c, d) => { Dismiss(); };
 
             return view;

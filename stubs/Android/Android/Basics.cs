@@ -37,6 +37,8 @@ namespace Android.OS
         public void PutInt(string key, int value) => Values[key] = value;
         public int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
         public int[] GetIntArray(string key) => Get<int[]>(key, null);
+        public void PutString(string key, string value) => Values[key] = value;
+        public string GetString(string key) => Get<string>(key, null);
     }
 
     public enum BuildVersionCodes { Tiramisu = 33 }
