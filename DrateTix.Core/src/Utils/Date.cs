@@ -97,10 +97,7 @@ namespace DrateTix.Core.Utils
                 // viewed at 08:00 today shows Yesterday; future dates keep the short date.
                 if (dif >= 0 && dif < 24)
                 {
-                    int date1Day = date.Day;
-                    int date2Day = DateTime.Now.Day;
-
-                    if (date1Day == date2Day)
+                    if (date.Day == DateTime.Now.Day)
                     {
                         res = Texts.ResourceManager.GetString("Today", culture);
                     }

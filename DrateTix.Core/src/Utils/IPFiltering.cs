@@ -28,9 +28,7 @@ namespace DrateTix.Core.Utils
             if (!Settings.HasIPFiltering) return url;
 
             // Create Url with bypas
-            url = CreateUrlWithBELSABEXByPass(url);
-
-            return url;
+            return CreateUrlWithBELSABEXByPass(url);
         }
 
         /// <summary>
@@ -62,20 +60,18 @@ namespace DrateTix.Core.Utils
                         bypass = Platform.Security.Encryption.Encrypt(DateTime.Now.ToUniversalTime().ToString(), false);
 
                     UriBuilder uriBuilder = new UriBuilder(url);
-                    NameValueCollection list = HttpUtility.ParseQueryString(uriBuilder.Query);
+                    NameValueCollection queryParameters = HttpUtility.ParseQueryString(uriBuilder.Query);
                     // The indexer replaces an existing bypass value instead of adding a second
                     // one, and the other query parameters are kept.
-                    list["bypass"] = bypass;
+                    queryParameters["bypass"] = bypass;
                     // The collection's ToString url-encodes the values, so characters in the
                     // encrypted value do not break the query string.
-                    uriBuilder.Query = list.ToString();
+                    uriBuilder.Query = queryParameters.ToString();
                     // Setting the port to -1 makes the builder leave a default port out of the
                     // resulting string, so the link keeps the host form used by the platform url;
                     // an explicit port (e.g. :8080) stays.
                     if (uriBuilder.Uri.IsDefaultPort) uriBuilder.Port = -1;
-                    url = uriBuilder.ToString();
-
-                    return url;
+                    return uriBuilder.ToString();
                 }
 
                 return url;
@@ -192,8 +188,7 @@ namespace DrateTix.Core.Utils
                         {
                             var src = Settings.KBPlatformUrl + match.Value.Replace("\"", "");
                             src = CreateUrlWithBELSABEXByPass(src);
-                            var newHtmlTag = m.Value;
-                            newHtmlTag = newHtmlTag.Replace(match.Value.Replace("\"", ""), src);
+                            var newHtmlTag = m.Value.Replace(match.Value.Replace("\"", ""), src);
                             // Replace changes every identical tag in the html at once. A repeated
                             // tag found later in the loop no longer matches and is left as already
                             // rewritten.
@@ -207,7 +202,7 @@ namespace DrateTix.Core.Utils
                
                 // Without IP filtering, relative media paths only need the platform url prepended;
                 // no bypass is added.
-                html = html?.Replace("src=\"/Medias/", "src=\"" + DrateTix.Core.Helpers.Settings.KBPlatformUrl + "/Medias/");
+                html = html?.Replace("src=\"/Medias/", "src=\"" + Settings.KBPlatformUrl + "/Medias/");
 
                 return html;
                 
@@ -220,7 +215,7 @@ namespace DrateTix.Core.Utils
                 
                 // If the rewrite fails, this falls back to the plain prefixing so images still
                 // resolve.
-                html = html?.Replace("src=\"/Medias/", "src=\"" + DrateTix.Core.Helpers.Settings.KBPlatformUrl + "/Medias/");
+                html = html?.Replace("src=\"/Medias/", "src=\"" + Settings.KBPlatformUrl + "/Medias/");
 
                 return html;
             }
