@@ -200,9 +200,7 @@ namespace DrateTix.DataAccess
                     { "globalTopicId", globalTopicId }
                 };
 
-                var result = await Get<PostList>("mobile", "GetTagCategoryPosts", parameters);
-                
-                return result;
+                return await Get<PostList>("mobile", "GetTagCategoryPosts", parameters);
             }
             else
             {
@@ -225,9 +223,7 @@ namespace DrateTix.DataAccess
                     { "globalTopicId", globalTopicId }
                 };
                 
-                var result = await Get<PostList>("mobile", "GetTagPosts", parameters);
-
-                return result;
+                return await Get<PostList>("mobile", "GetTagPosts", parameters);
             }
             else
             {
@@ -245,9 +241,9 @@ namespace DrateTix.DataAccess
                 string startDateStr = null;
                 if(startDate.HasValue)
                 {
-                    DateTime s = startDate.Value;
-                    s = DateTime.ParseExact(s.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), "dd/MM/yyyy", CultureInfo.InvariantCulture);
-                    startDateStr = s.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+                    DateTime startDay = startDate.Value;
+                    startDay = DateTime.ParseExact(startDay.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), "dd/MM/yyyy", CultureInfo.InvariantCulture);
+                    startDateStr = startDay.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
                 }
                 
                 var parameters = new Dictionary<string, object>

@@ -31,8 +31,7 @@ namespace DrateTix.DataAccess
         {
             try
             {
-                var result = await GetShareDBSqliteAccess().GetAllShareExtensionFiles();
-                return result;
+                return await GetShareDBSqliteAccess().GetAllShareExtensionFiles();
             }
             catch (Exception ex)
             {

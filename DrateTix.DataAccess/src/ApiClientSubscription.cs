@@ -18,9 +18,7 @@ namespace DrateTix.DataAccess
                 { "globalTopicId", globalTopicId }
             };
 
-            var result = await Get<List<SubscriptionResume>>("mobile", "GetSubscriptions", parameters);
-
-            return result;
+            return await Get<List<SubscriptionResume>>("mobile", "GetSubscriptions", parameters);
         }
 
         public async Task<int> CreateTagSubscription(int userId, int tagId, int languageId, int? globalTopicId)
@@ -31,9 +29,7 @@ namespace DrateTix.DataAccess
             {"languageId", languageId},
             {"globalTopicId", globalTopicId  }};
 
-            var result = await Get<int>("mobile", "CreateTagSubscription", parameters);
-
-            return result;
+            return await Get<int>("mobile", "CreateTagSubscription", parameters);
         }
 
         public async Task<int> CreateTagCategorySubscription(int userId, int tagCategoryId, int languageId, int? globalTopicId)
@@ -44,18 +40,14 @@ namespace DrateTix.DataAccess
             {"languageId", languageId},
              {"globalTopicId", globalTopicId  }};
 
-            var result = await Get<int>("mobile", "CreateTagCategorySubscription", parameters);
-
-            return result;
+            return await Get<int>("mobile", "CreateTagCategorySubscription", parameters);
         }
 
         public async Task<int> CreateCustomSubscription(int userId, string search, string label, int languageId)
         {
             Dictionary<string, object> parameters = new Dictionary<string, object> { { "userId", userId }, { "search", search }, { "label", label }, { "languageId", languageId } };
 
-            var result = await Get<int>("mobile", "CreateCustomSubscription", parameters);
-
-            return result;
+            return await Get<int>("mobile", "CreateCustomSubscription", parameters);
         }
 
         public async Task ActivateSubscription(int subscriptionId)
@@ -133,8 +125,7 @@ namespace DrateTix.DataAccess
                 {
                     // The cached list ignores userId, page and subscriptionId, so offline every
                     // page request returns the same cached set.
-                    var postList = await dbSqliteAccess.GetPostListAsync(false, true, false, false);
-                    return postList;
+                    return await dbSqliteAccess.GetPostListAsync(false, true, false, false);
                 }
                 else
                 {
@@ -156,9 +147,7 @@ namespace DrateTix.DataAccess
                     { "languageId", languageId }
                 };
 
-                var post = await Get<Post>("mobile", "GetPost", parameters);
-
-                return post;
+                return await Get<Post>("mobile", "GetPost", parameters);
             }
             else
             {
@@ -166,8 +155,7 @@ namespace DrateTix.DataAccess
                 if (dbSqliteAccess != null)
                 {
                     // Offline lookup finds only posts that an earlier list call stored.
-                    var post = await dbSqliteAccess.GetPostAsync(postId);
-                    return post;
+                    return await dbSqliteAccess.GetPostAsync(postId);
                 }
                 else
                 {

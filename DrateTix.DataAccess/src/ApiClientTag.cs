@@ -20,9 +20,7 @@ namespace DrateTix.DataAccess
                 GlobalTopicId = globalTopicId
             };
 
-            var result = await Post<TagAutoCompleteSearch, List<TagAutoComplete>>("mobile", "AutoCompleteTags", parameters);
-
-            return result;
+            return await Post<TagAutoCompleteSearch, List<TagAutoComplete>>("mobile", "AutoCompleteTags", parameters);
         }
 
         public async Task<List<TagCategory>> GetCategories(int userId, int languageId, int? globalTopicId)
@@ -35,9 +33,7 @@ namespace DrateTix.DataAccess
 
             };
 
-            var result = await Get<List<TagCategory>>("mobile", "GetCategories", parameters);
-
-            return result;
+            return await Get<List<TagCategory>>("mobile", "GetCategories", parameters);
         }
 
         /// <summary>
@@ -56,9 +52,7 @@ namespace DrateTix.DataAccess
                 { "globalTopicId", globalTopicId }
             };
 
-            var result = await Get<TagsLevel>("mobile", "GetTagsLevel", parameters);
-
-            return result;
+            return await Get<TagsLevel>("mobile", "GetTagsLevel", parameters);
         }
     }
 }

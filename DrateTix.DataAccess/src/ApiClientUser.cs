@@ -19,9 +19,7 @@ namespace DrateTix.DataAccess
             };
 
             // The login and password go in the request body, not in the URL.
-            var result = await Post<Dictionary<string, object>, int?>("mobile", "CheckUser", parameters);
-
-            return result;
+            return await Post<Dictionary<string, object>, int?>("mobile", "CheckUser", parameters);
         }
 
         public async Task<bool> ConnectUser(int userId, bool isAndroid, int? globalTopicId = null)
@@ -39,9 +37,7 @@ namespace DrateTix.DataAccess
                 parameters.Add("globalTopicId", globalTopicId.Value);
             }
 
-            var result = await Get<bool>("mobile", "ConnectUser", parameters);
-
-            return result;
+            return await Get<bool>("mobile", "ConnectUser", parameters);
         }
 
         /// <summary>
@@ -62,9 +58,7 @@ namespace DrateTix.DataAccess
                 parameters.Add("globalTopicId", globalTopicId.Value);
             }
 
-            var result = await Get<bool>("mobile", "VerifyUser", parameters);
-
-            return result;
+            return await Get<bool>("mobile", "VerifyUser", parameters);
         }
 
         public async Task<User> GetUser(int userId)
@@ -74,9 +68,7 @@ namespace DrateTix.DataAccess
                 { "userId", userId }
             };
 
-            var result = await Get<User>("mobile", "GetUser", parameters);
-
-            return result;
+            return await Get<User>("mobile", "GetUser", parameters);
         }
 
         public async Task<bool?> DeleteUserAccount(int userId)
@@ -87,23 +79,17 @@ namespace DrateTix.DataAccess
             };
 
             // Nullable so a missing answer can be told apart from an explicit false.
-            var result = await Get<bool?>("mobile", "DeleteUserAccount", parameters);
-
-            return result;
+            return await Get<bool?>("mobile", "DeleteUserAccount", parameters);
         }
 
         public async Task<string> UpdateUser(UserUpdate user)
         {
-            var result = await Post<UserUpdate, string>("mobile", "UpdateUser", user);
-
-            return result;
+            return await Post<UserUpdate, string>("mobile", "UpdateUser", user);
         }
 
         public async Task<UserCreateResult> CreateUser(UserCreate user)
         {
-            var result = await Post<UserCreate, UserCreateResult>("mobile", "CreateUser", user);
-
-            return result;
+            return await Post<UserCreate, UserCreateResult>("mobile", "CreateUser", user);
         }
 
         public async Task<int> GetUnreadNotificationsCount(int userId, int? globalTopicId)
@@ -114,33 +100,25 @@ namespace DrateTix.DataAccess
                 { "globalTopicId", globalTopicId }
             };
 
-            var result = await Get<int>("mobile", "GetUnreadNotificationsCount", parameters);
-
-            return result;
+            return await Get<int>("mobile", "GetUnreadNotificationsCount", parameters);
         }
 
         public async Task<bool> IsEmailAlreadyUsed(string email)
         {
             Dictionary<string, object> parameters = new Dictionary<string, object> { { "email", email } };
-            var result = await Get<bool>("mobile", "IsEmailAlreadyUsed", parameters);
-
-            return result;
+            return await Get<bool>("mobile", "IsEmailAlreadyUsed", parameters);
         }
 
         public async Task<PasswordResult> IsPasswordValid(string password, int languageId)
         {
             Dictionary<string, object> parameters = new Dictionary<string, object> { { "password", password }, { "languageId", languageId } };
-            var result = await Post<Dictionary<string, object>, PasswordResult>("mobile", "IsPasswordValid", parameters);
-
-            return result;
+            return await Post<Dictionary<string, object>, PasswordResult>("mobile", "IsPasswordValid", parameters);
         }
 
         public async Task<string> SendPasswordForgottenEmail(string email, int languageId)
         {
             Dictionary<string, object> parameters = new Dictionary<string, object> { { "email", email }, { "languageId", languageId } };
-            var result = await Get<string>("mobile", "SendPasswordForgottenEmail", parameters);
-
-            return result;
+            return await Get<string>("mobile", "SendPasswordForgottenEmail", parameters);
         }
 
         public async Task RefreshMobileToken(int userId, string token, bool isAndroid)

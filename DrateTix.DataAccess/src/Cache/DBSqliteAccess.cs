@@ -230,27 +230,27 @@ namespace DrateTix.DataAccess.Cache
         /// </summary>
         private string SqlGetAllCachePostFilteredAndSorted(bool isBookmarked, bool isNotification, bool isHome, bool onTopPostsOnly = false)
         {
-            string requestFilterDate = string.Format("[IsHome] = {0}", Convert.ToInt32(isHome));
+            string requestFilter = string.Format("[IsHome] = {0}", Convert.ToInt32(isHome));
 
             string orderBy = "PublicDate";
 
             if (isNotification)
             {
-                requestFilterDate = string.Format("[IsNotification] = {0}", Convert.ToInt32(isNotification));
+                requestFilter = string.Format("[IsNotification] = {0}", Convert.ToInt32(isNotification));
                 orderBy = "NotificationDate";
             }
             if (isBookmarked)
             {
-                requestFilterDate = string.Format("[IsBookmarked] = {0}", Convert.ToInt32(isBookmarked));
+                requestFilter = string.Format("[IsBookmarked] = {0}", Convert.ToInt32(isBookmarked));
                 orderBy = "BookmarkDate";
             }
 
             if (onTopPostsOnly)
             {
-                requestFilterDate += string.Format(" AND [OnTop] = {0} ", Convert.ToInt32(onTopPostsOnly));
+                requestFilter += string.Format(" AND [OnTop] = {0} ", Convert.ToInt32(onTopPostsOnly));
             }
 
-            string sqlGetCachePost = "SELECT * FROM [Post] WHERE " + requestFilterDate + " ORDER BY [Post]." + orderBy + " DESC";
+            string sqlGetCachePost = "SELECT * FROM [Post] WHERE " + requestFilter + " ORDER BY [Post]." + orderBy + " DESC";
 
             return sqlGetCachePost;
         }
@@ -617,10 +617,10 @@ DELETE FROM PostSubscription WHERE PostSubscription.CachePostId IN (
         /// <summary>
         /// The argument is the cache row Id, not the server PostId.
         /// </summary>
-        private async Task<List<PostTag>> GetPostTagsAsync(int postId)
+        private async Task<List<PostTag>> GetPostTagsAsync(int cachePostId)
         {
             var result = new List<PostTag>();
-            var cachePostTags = await GetCachePostTag(postId);
+            var cachePostTags = await GetCachePostTag(cachePostId);
 
             foreach(var cachePostTag in cachePostTags)
             {

@@ -14,7 +14,7 @@ namespace DrateTix.DataAccess.Cache
     {
         public static string FormatStringForDB(this DateTime date)
         {
-            return date.ToString().Replace("'", "''"); ;
+            return date.ToString().Replace("'", "''");
         }
 
         public static async Task<string> GetStreamInStringAsync(string url)
@@ -27,7 +27,7 @@ namespace DrateTix.DataAccess.Cache
                 byte[] bytes = new byte[result.Length];
                 result.Position = 0;
                 result.Read(bytes, 0, (int)result.Length);
-                text = Encoding.UTF8.GetString(bytes, 0, bytes.Length); ;
+                text = Encoding.UTF8.GetString(bytes, 0, bytes.Length);
             }
 
             return text;
@@ -81,10 +81,10 @@ namespace DrateTix.DataAccess.Cache
                     HeaderImage = cachePost.HeaderImage,
                     HeaderText = cachePost.HeaderText,
                     OnTop = cachePost.OnTop,
-                    PublicDate = Convert.ToDateTime(cachePost.PublicDate),
+                    PublicDate = cachePost.PublicDate,
                     Text = cachePost.Text,
                     Title = cachePost.Title,
-                    VersionDate = Convert.ToDateTime(cachePost.VersionDate),
+                    VersionDate = cachePost.VersionDate,
                     ReleaseDate = cachePost.ReleaseDate,
                     RawHeaderText = cachePost.HeaderText
                 },
@@ -103,10 +103,10 @@ namespace DrateTix.DataAccess.Cache
                 HeaderTextOrSummary = cachePost.HeaderText,
                 RawHeaderTextOrSummary = cachePost.HeaderText,
                 OnTop = cachePost.OnTop,
-                PublicDate = Convert.ToDateTime(cachePost.PublicDate),
-                SortDate = Convert.ToDateTime(cachePost.PublicDate),
+                PublicDate = cachePost.PublicDate,
+                SortDate = cachePost.PublicDate,
                 Title = cachePost.Title,
-                VersionDate = Convert.ToDateTime(cachePost.VersionDate),
+                VersionDate = cachePost.VersionDate,
                 IsBookmarked = cachePost.IsBookmarked,
                 Url = cachePost.Url
 
