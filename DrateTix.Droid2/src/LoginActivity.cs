@@ -147,7 +147,7 @@ namespace DrateTix.Droid2
             _LoginBtn = FindViewById<Button>(Resource.Id.loginConnexionBtn);
             Drawable background = _LoginBtn.Background;
             background.SetColorFilter(new PorterDuffColorFilter(Utils.Colors.Primary, PorterDuff.Mode.SrcAtop));
-            Components.CustomButton.InitCustomButton(_LoginBtn, Assets, Texts.Login, "Montserrat-Medium.ttf", 15);
+            Components.CustomButton.InitCustomButton(_LoginBtn, Assets, Texts.Login, Fonts.MontserratMediumFont, 15);
             _LoginBtn.Click += Connection_Click;
 
             _LoginProgressBar = FindViewById<ProgressBar>(Resource.Id.connectionProgressBar);
@@ -183,7 +183,7 @@ namespace DrateTix.Droid2
                 Button loginCreateUserBtn = FindViewById<Button>(Resource.Id.loginCreateUserBtn);
                 Drawable background = loginCreateUserBtn.Background;
                 background.SetColorFilter(new PorterDuffColorFilter(Utils.Colors.WarmGrey, PorterDuff.Mode.SrcAtop));
-                Components.CustomButton.InitCustomButton(loginCreateUserBtn, Assets, Texts.CreateAccount, "Montserrat-Medium.ttf", 15);
+                Components.CustomButton.InitCustomButton(loginCreateUserBtn, Assets, Texts.CreateAccount, Fonts.MontserratMediumFont, 15);
                 loginCreateUserBtn.Click += CreateUser_Click;
                 loginCreateUserBtn.Visibility = ViewStates.Visible;
             }

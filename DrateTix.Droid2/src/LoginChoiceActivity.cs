@@ -69,14 +69,14 @@ namespace DrateTix.Droid2
             Drawable background = loginSSOBtn.Background;
             background.SetColorFilter(new PorterDuffColorFilter(Utils.Colors.Primary, PorterDuff.Mode.SrcAtop));
             // The SetPadding call below gives it 50 horizontal and 20 vertical pixels.
-            Components.CustomButton.InitCustomButton(loginSSOBtn, Assets, Texts.AuthenticationWithCompanyAccount.ToUpper(), "Montserrat-Medium.ttf", 15);
+            Components.CustomButton.InitCustomButton(loginSSOBtn, Assets, Texts.AuthenticationWithCompanyAccount.ToUpper(), Fonts.MontserratMediumFont, 15);
             loginSSOBtn.SetPadding(50, 20, 50, 20);
             loginSSOBtn.Click += SSOConnectionBtnClick;
 
             Button loginPlatformBtn = FindViewById<Button>(Resource.Id.loginChoicePlatformBtn);
             background = loginPlatformBtn.Background;
             background.SetColorFilter(new PorterDuffColorFilter(Utils.Colors.Primary, PorterDuff.Mode.SrcAtop));
-            Components.CustomButton.InitCustomButton(loginPlatformBtn, Assets, Texts.ExternalAuthentication.ToUpper(), "Montserrat-Medium.ttf", 15);
+            Components.CustomButton.InitCustomButton(loginPlatformBtn, Assets, Texts.ExternalAuthentication.ToUpper(), Fonts.MontserratMediumFont, 15);
             loginPlatformBtn.SetPadding(50, 20, 50, 20);
             loginPlatformBtn.Click += PlatformConnectionBtnClick;
         }

@@ -94,10 +94,10 @@ namespace DrateTix.Droid2
             TextView txtNoAccess = FindViewById<TextView>(Resource.Id.txtPlatformNoAccess);
             // The message has the current platform address inserted through string.Format, so the
             // translated text must contain a {0} placeholder.
-            CustomTextView.InitCustomTextView(txtNoAccess, Assets, string.Format(Texts.NoPlatformAccessMessage, Settings.KBPlatformUrl), true, 15, "#ffffff", "Montserrat-Medium.ttf");
+            CustomTextView.InitCustomTextView(txtNoAccess, Assets, string.Format(Texts.NoPlatformAccessMessage, Settings.KBPlatformUrl), true, 15, Utils.Colors.WhiteColorCode, Utils.Fonts.MontserratMediumFont);
 
             TextView txtNoAccessUrl = FindViewById<TextView>(Resource.Id.txtPlatformNoAccessUrl);
-            CustomTextView.InitCustomTextView(txtNoAccessUrl, Assets, Settings.KBPlatformUrl, true, 15, "#ffffff", "Montserrat-Medium.ttf");
+            CustomTextView.InitCustomTextView(txtNoAccessUrl, Assets, Settings.KBPlatformUrl, true, 15, Utils.Colors.WhiteColorCode, Utils.Fonts.MontserratMediumFont);
             txtNoAccessUrl.Click -= UrlTxt_Click;
             txtNoAccessUrl.Click += UrlTxt_Click;
         }
@@ -105,11 +105,11 @@ namespace DrateTix.Droid2
         public void InitButtons()
         {
             Button btnRefresh = FindViewById<Button>(Resource.Id.btnRefresh);
-            CustomButton.InitCustomButton(btnRefresh, Assets, Texts.Refresh, "Montserrat-Medium.ttf", 13, "#00355e", false);
+            CustomButton.InitCustomButton(btnRefresh, Assets, Texts.Refresh, Utils.Fonts.MontserratMediumFont, 13, Utils.Colors.MainBELSABEXColorCode, false);
             btnRefresh.Click -= RefreshBtn_Click;
             btnRefresh.Click += RefreshBtn_Click;
             Button btnInitialUrl = FindViewById<Button>(Resource.Id.btnInitialUrl);
-            CustomButton.InitCustomButton(btnInitialUrl, Assets, Texts.ResetURL, "Montserrat-Medium.ttf", 13, "#00355e", false);
+            CustomButton.InitCustomButton(btnInitialUrl, Assets, Texts.ResetURL, Utils.Fonts.MontserratMediumFont, 13, Utils.Colors.MainBELSABEXColorCode, false);
             btnInitialUrl.Click -= ReInitUrlBtn_Click;
             btnInitialUrl.Click += ReInitUrlBtn_Click;
         }

@@ -198,7 +198,7 @@ namespace DrateTix.Droid2
             _SignUp_ValidateBtn = FindViewById<Button>(Resource.Id.signup_validate_btn);
             var signUpValidateBtnBackground = _SignUp_ValidateBtn.Background;
             signUpValidateBtnBackground.SetColorFilter(new Android.Graphics.PorterDuffColorFilter(Colors.Primary, Android.Graphics.PorterDuff.Mode.SrcAtop));
-            CustomButton.InitCustomButton(_SignUp_ValidateBtn, Assets, Texts.Validate, "Montserrat-Medium.ttf");
+            CustomButton.InitCustomButton(_SignUp_ValidateBtn, Assets, Texts.Validate, Fonts.MontserratMediumFont);
             _SignUp_ValidateBtn.Click += Validation_Click;
 
             _SignUp_ProgressBar = FindViewById<ProgressBar>(Resource.Id.signup_progressbar_marker);

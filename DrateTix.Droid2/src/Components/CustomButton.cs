@@ -11,7 +11,7 @@ namespace DrateTix.Droid2.Components
     public static class CustomButton
     {
         public static void InitCustomButton(this Button button, AssetManager assets, string text,
-            string fontName = "Montserrat-Medium.ttf", float textSize = 15, string textColor = null, bool upperCase = true)
+            string fontName = Fonts.MontserratMediumFont, float textSize = 15, string textColor = null, bool upperCase = true)
         {
             // Null or blank text becomes empty, so ToUpper is never called on null.
             button.Text = string.IsNullOrWhiteSpace(text) ? string.Empty : upperCase ? text.ToUpper() : text;

@@ -40,7 +40,7 @@ namespace DrateTix.Droid2.Fragments
         {
             // Sets the text at size 30 in dark grey. The bold typeface is applied afterwards so it
             // takes effect.
-            CustomTextView.InitCustomTextView(Label, assets, Texts.Bookmarks, true, 30f, "#333333", null);
+            CustomTextView.InitCustomTextView(Label, assets, Texts.Bookmarks, true, 30f, Colors.BlackColorCode, null);
             Label.Typeface = Fonts.BoldTextStyle(assets);
         }
 

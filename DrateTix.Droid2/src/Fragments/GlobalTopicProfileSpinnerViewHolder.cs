@@ -32,7 +32,7 @@ namespace DrateTix.Droid2.Fragments
 
         public void Init(List<GlobalTopicResume> globalTopics, MainActivity mainActivity)
         {
-            Lable.InitCustomTextView(mainActivity.Assets, Texts.MyPlatforms, false, 11.7f, "#a6a6a6");
+            Lable.InitCustomTextView(mainActivity.Assets, Texts.MyPlatforms, false, 11.7f, Utils.Colors.GreyishColorCode);
             // A null label becomes an empty string so the adapter gets no null entries.
             List<string> _Lables = globalTopics.Select(x => x.Label ?? string.Empty).ToList();
             ArrayAdapter arrayAdapter = new ArrayAdapter(mainActivity, Resource.Layout.layout_spinner_item, _Lables);

@@ -48,7 +48,7 @@ namespace DrateTix.Droid2.Fragments
 
         public void Init(string text, int themeId, AssetManager assets)
         {
-           CustomTextView.InitCustomTextView(this.ThemeTxt, assets, text, true, 18,"#333333");
+           CustomTextView.InitCustomTextView(this.ThemeTxt, assets, text, true, 18,Colors.BlackColorCode);
             // The id is also stored on the view's tag because the listener receives only the
             // TextView.
             ThemeTxt.Tag = themeId;

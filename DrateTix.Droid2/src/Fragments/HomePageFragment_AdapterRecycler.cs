@@ -304,7 +304,7 @@ namespace DrateTix.Droid2.Fragments
         public void Init(AssetManager assets)
         {
             // Falls back to the translated "today" text when no platform name is set.
-            CustomTextView.InitCustomTextView(TodayTextView, assets, string.IsNullOrWhiteSpace(Settings.PlatformName) ? Texts.Today : Settings.PlatformName, true, 30, "#333333");
+            CustomTextView.InitCustomTextView(TodayTextView, assets, string.IsNullOrWhiteSpace(Settings.PlatformName) ? Texts.Today : Settings.PlatformName, true, 30, Colors.BlackColorCode);
             TodayTextView.Typeface = Fonts.BoldTextStyle(assets);
         }
     }
@@ -330,12 +330,12 @@ namespace DrateTix.Droid2.Fragments
         /// </summary>
         public void Init(AssetManager assets, int themesCount, bool hasOnTopPosts, string sliderLabel)
         {
-            CustomTextView.InitCustomTextView(OnTopTextView, assets, string.IsNullOrWhiteSpace(sliderLabel) ? Texts.OnTop : sliderLabel, true, 15, "#333333");
+            CustomTextView.InitCustomTextView(OnTopTextView, assets, string.IsNullOrWhiteSpace(sliderLabel) ? Texts.OnTop : sliderLabel, true, 15, Colors.BlackColorCode);
             OnTopTextView.Typeface = Fonts.SemiBoldTextStyle(assets);
 
             if (themesCount > 0)
             {
-                CustomTextView.InitCustomTextView(OnTopTextViewThemeTxt, assets, "(" + Texts.OnYourThemes + ")", true, 10, "#333333");
+                CustomTextView.InitCustomTextView(OnTopTextViewThemeTxt, assets, "(" + Texts.OnYourThemes + ")", true, 10, Colors.BlackColorCode);
                 OnTopTextViewThemeTxt.Typeface = Fonts.SemiBoldTextStyle(assets);
                 OnTopTextViewThemeTxt.Visibility = ViewStates.Visible;
             }
@@ -370,12 +370,12 @@ namespace DrateTix.Droid2.Fragments
 
         public void Init(AssetManager assets, int themesCount, string mainPostListLabel)
         {
-            CustomTextView.InitCustomTextView(AllNewsTextView, assets, !string.IsNullOrWhiteSpace(mainPostListLabel) ? mainPostListLabel : Texts.AllNews, true, 15, "#333333");
+            CustomTextView.InitCustomTextView(AllNewsTextView, assets, !string.IsNullOrWhiteSpace(mainPostListLabel) ? mainPostListLabel : Texts.AllNews, true, 15, Colors.BlackColorCode);
             AllNewsTextView.Typeface = Fonts.SemiBoldTextStyle(assets);
 
             if (themesCount > 0)
             {
-                CustomTextView.InitCustomTextView(AllNewsTextViewThemeTxt, assets, "(" + Texts.OnYourThemes + ")", true, 10, "#333333");
+                CustomTextView.InitCustomTextView(AllNewsTextViewThemeTxt, assets, "(" + Texts.OnYourThemes + ")", true, 10, Colors.BlackColorCode);
                 AllNewsTextViewThemeTxt.Typeface = Fonts.SemiBoldTextStyle(assets);
                 AllNewsTextViewThemeTxt.Visibility = ViewStates.Visible;
             }

@@ -29,7 +29,7 @@ namespace DrateTix.Droid2.Fragments
 
         public void Init(List<Language> languages, MainActivity mainActivity)
         {
-            Lable.InitCustomTextView(mainActivity.Assets, Texts.Languages, false, 11.7f, "#a6a6a6");
+            Lable.InitCustomTextView(mainActivity.Assets, Texts.Languages, false, 11.7f, Utils.Colors.GreyishColorCode);
             List<string> _Lables = languages.Select(x => x.Label).ToList();
             ArrayAdapter arrayAdapter = new ArrayAdapter(mainActivity, Resource.Layout.layout_spinner_item, _Lables);
             Spinner.Adapter = arrayAdapter;

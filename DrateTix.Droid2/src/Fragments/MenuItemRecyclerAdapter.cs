@@ -258,7 +258,7 @@ namespace DrateTix.Droid2.Fragments
         }
         public void Init(Android.Content.Res.AssetManager assets)
         {
-            LabelTxt.InitCustomTextView(assets, Texts.SeeAllPosts, true, 20f, "#333333", null);
+            LabelTxt.InitCustomTextView(assets, Texts.SeeAllPosts, true, 20f, Colors.BlackColorCode, null);
             LabelTxt.Typeface = Fonts.SemiBoldTextStyle(assets);
         }
     }
@@ -286,7 +286,7 @@ namespace DrateTix.Droid2.Fragments
         }
         public void Init(MenuItem menuItem, int position, Android.Content.Res.AssetManager assets)
         {
-            LabelTxt.InitCustomTextView(assets, menuItem.Label, true, 16.7f, "#333333", null);
+            LabelTxt.InitCustomTextView(assets, menuItem.Label, true, 16.7f, Colors.BlackColorCode, null);
             LabelTxt.Tag = position;
             // The marker needs an active subscription and a subscription id; either alone hides
             // it.
@@ -347,11 +347,11 @@ namespace DrateTix.Droid2.Fragments
         public void Init(MenuItem menuItem, Android.Content.Res.AssetManager assets, bool withoutBackBtn, string parentsBreadCrumb)
         {
             TopImageView.InitCustomImageView(menuItem.Image, Resource.Drawable.default_medias, true);
-            TxtView.InitCustomTextView(assets, menuItem.Label, true, 23f, "#ffffff", null);
+            TxtView.InitCustomTextView(assets, menuItem.Label, true, 23f, Colors.WhiteColorCode, null);
             TxtView.Typeface = Fonts.BoldTextStyle(assets);
 
             MenuItemPathTxt.Visibility = ViewStates.Visible;
-            MenuItemPathTxt.InitCustomTextView(assets, parentsBreadCrumb, true, 12f, "#ffffff", null);
+            MenuItemPathTxt.InitCustomTextView(assets, parentsBreadCrumb, true, 12f, Colors.WhiteColorCode, null);
             MenuItemPathTxt.Typeface = Fonts.SemiBoldTextStyle(assets);
             if (withoutBackBtn)
             {

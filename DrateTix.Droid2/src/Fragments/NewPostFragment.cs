@@ -207,7 +207,7 @@ namespace DrateTix.Droid2.Fragments
         public void InitHeader()
         {
             HeaderTxt = _Fragment.FindViewById<TextView>(Resource.Id.headerTextView);
-            CustomTextView.InitCustomTextView(HeaderTxt, _MainActivity.Assets, Texts.NewPost, true, 20, "#333333");
+            CustomTextView.InitCustomTextView(HeaderTxt, _MainActivity.Assets, Texts.NewPost, true, 20, Colors.BlackColorCode);
             HeaderTxt.Typeface = Utils.Fonts.BoldTextStyle(_MainActivity.Assets);
 
             CloseBtn = _Fragment.FindViewById<ImageButton>(Resource.Id.closeBtn);
@@ -224,7 +224,7 @@ namespace DrateTix.Droid2.Fragments
         public void InitSource()
         {
             SourceLabelTxt = _Fragment.FindViewById<TextView>(Resource.Id.createPostSourceTextView);
-            CustomTextView.InitCustomTextView(SourceLabelTxt, _MainActivity.Assets, Texts.Source, false, 15, "#a6a6a6", "Montserrat-SemiBold.ttf");
+            CustomTextView.InitCustomTextView(SourceLabelTxt, _MainActivity.Assets, Texts.Source, false, 15, Colors.GreyishColorCode, Fonts.MontserratSemiBoldFont);
 
             SourceUrlTextView = _Fragment.FindViewById<TextView>(Resource.Id.sourceUrlTextView);
 
@@ -245,7 +245,7 @@ namespace DrateTix.Droid2.Fragments
                 SourceUrlTextView.Visibility = ViewStates.Visible;
 
                 SourceUrlTextView.TextSize = 10;
-                SourceUrlTextView.SetTextColor(Colors.FromHex("#999999"));
+                SourceUrlTextView.SetTextColor(Colors.WarmGrey);
                 SourceUrlTextView.Typeface = Utils.Fonts.BoldTextStyle(_MainActivity.Assets);
 
                 // The url is put raw into an HTML anchor. If FromHtml throws, the error is only
@@ -378,14 +378,14 @@ namespace DrateTix.Droid2.Fragments
         private void InitTitle()
         {
             TitleLabelTxt = _Fragment.FindViewById<TextView>(Resource.Id.createPostTitleLabelTextView);
-            CustomTextView.InitCustomTextView(TitleLabelTxt, _MainActivity.Assets, Texts.Title, false, 15, "#a6a6a6", "Montserrat-SemiBold.ttf");
+            CustomTextView.InitCustomTextView(TitleLabelTxt, _MainActivity.Assets, Texts.Title, false, 15, Colors.GreyishColorCode, Fonts.MontserratSemiBoldFont);
 
             TitleErrorMessage = _Fragment.FindViewById<TextView>(Resource.Id.createPostTitleErrorMessageTextView);
-            CustomTextView.InitCustomTextView(TitleErrorMessage, _MainActivity.Assets, Texts.TitleIsMandatory, true, 10, "#e35b4b", "Montserrat-Medium.ttf");
+            CustomTextView.InitCustomTextView(TitleErrorMessage, _MainActivity.Assets, Texts.TitleIsMandatory, true, 10, Colors.PaleRedColorCode, Fonts.MontserratMediumFont);
             TitleErrorMessage.Visibility = ViewStates.Gone;
 
             TitleEditTxt = _Fragment.FindViewById<EditText>(Resource.Id.createPostTitleEditText);
-            CustomEditText.InitCustomEditText(TitleEditTxt, _MainActivity.Assets, Texts.Title, 12, "#333333", "Montserrat-Regular.ttf");
+            CustomEditText.InitCustomEditText(TitleEditTxt, _MainActivity.Assets, Texts.Title, 12, Colors.BlackColorCode, Fonts.MontserratRegularFont);
             SetTitelText();
             TitleEditTxt.FocusChange += TitleEditTxt_FocusChange;
             TitleEditTxt.EditorAction += TitleEditTxt_EditorAction;
@@ -437,10 +437,10 @@ namespace DrateTix.Droid2.Fragments
         private void InitHeaderText()
         {
             HeaderTextLabelTxt = _Fragment.FindViewById<TextView>(Resource.Id.createPostHearderTextTextView);
-            CustomTextView.InitCustomTextView(HeaderTextLabelTxt, _MainActivity.Assets, Texts.HeaderText, false, 15, "#a6a6a6", "Montserrat-SemiBold.ttf");
+            CustomTextView.InitCustomTextView(HeaderTextLabelTxt, _MainActivity.Assets, Texts.HeaderText, false, 15, Colors.GreyishColorCode, Fonts.MontserratSemiBoldFont);
 
             HeaderTextEditTxt = _Fragment.FindViewById<EditText>(Resource.Id.createPostHearderTextEditText);
-            CustomEditText.InitCustomEditText(HeaderTextEditTxt, _MainActivity.Assets, "", 12, "#333333", "Montserrat-Regular.ttf");
+            CustomEditText.InitCustomEditText(HeaderTextEditTxt, _MainActivity.Assets, "", 12, Colors.BlackColorCode, Fonts.MontserratRegularFont);
             HeaderTextEditTxt.Text = Post.HeaderText;
         }
         #endregion
@@ -449,10 +449,10 @@ namespace DrateTix.Droid2.Fragments
         private void InitHeaderImage()
         {
             HeaderImageLabelTxt = _Fragment.FindViewById<TextView>(Resource.Id.createPostHeaderImageTextView);
-            CustomTextView.InitCustomTextView(HeaderImageLabelTxt, _MainActivity.Assets, Texts.HeaderImage, false, 15, "#a6a6a6", "Montserrat-SemiBold.ttf");
+            CustomTextView.InitCustomTextView(HeaderImageLabelTxt, _MainActivity.Assets, Texts.HeaderImage, false, 15, Colors.GreyishColorCode, Fonts.MontserratSemiBoldFont);
 
             HeaderImageEditTxt = _Fragment.FindViewById<EditText>(Resource.Id.createPostHeaderImageEditText);
-            CustomEditText.InitCustomEditText(HeaderImageEditTxt, _MainActivity.Assets, Texts.HeaderImageURL, 12, "#333333", "Montserrat-Regular.ttf");
+            CustomEditText.InitCustomEditText(HeaderImageEditTxt, _MainActivity.Assets, Texts.HeaderImageURL, 12, Colors.BlackColorCode, Fonts.MontserratRegularFont);
 
             HeaderImageEditTxt.FocusChange += HeaderImageEditTxt_FocusChange;
             HeaderImageEditTxt.EditorAction += HeaderImageEditTxt_EditorAction;
@@ -604,10 +604,10 @@ namespace DrateTix.Droid2.Fragments
         private void InitText()
         {
             TextLabelTxt = _Fragment.FindViewById<TextView>(Resource.Id.createPostTextTextView);
-            CustomTextView.InitCustomTextView(TextLabelTxt, _MainActivity.Assets, Texts.Text, false, 15, "#a6a6a6", "Montserrat-SemiBold.ttf");
+            CustomTextView.InitCustomTextView(TextLabelTxt, _MainActivity.Assets, Texts.Text, false, 15, Colors.GreyishColorCode, Fonts.MontserratSemiBoldFont);
 
             TextEditTxt = _Fragment.FindViewById<EditText>(Resource.Id.createPostTextEditText);
-            CustomEditText.InitCustomEditText(TextEditTxt, _MainActivity.Assets, "", 12, "#333333", "Montserrat-Regular.ttf");
+            CustomEditText.InitCustomEditText(TextEditTxt, _MainActivity.Assets, "", 12, Colors.BlackColorCode, Fonts.MontserratRegularFont);
 
             SetTextInEditTextAsHtml();
         }
@@ -629,12 +629,12 @@ namespace DrateTix.Droid2.Fragments
                 TagLinearLayout.Visibility = ViewStates.Visible;
 
                 TagLabelTxt = _Fragment.FindViewById<TextView>(Resource.Id.createPostTagsTextView);
-                CustomTextView.InitCustomTextView(TagLabelTxt, _MainActivity.Assets, Texts.Tags, false, 15, "#a6a6a6", "Montserrat-SemiBold.ttf");
+                CustomTextView.InitCustomTextView(TagLabelTxt, _MainActivity.Assets, Texts.Tags, false, 15, Colors.GreyishColorCode, Fonts.MontserratSemiBoldFont);
 
                 TagZoneLinearLayout = _Fragment.FindViewById<LinearLayout>(Resource.Id.tagZoneLinearLayout);
 
                 TagEditTxt = _Fragment.FindViewById<AutoCompleteTextView>(Resource.Id.tagAutocompleteTxtView);
-                CustomEditText.InitCustomEditText(TagEditTxt, _MainActivity.Assets, Texts.Tags, 12, "#333333", "Montserrat-Regular.ttf");
+                CustomEditText.InitCustomEditText(TagEditTxt, _MainActivity.Assets, Texts.Tags, 12, Colors.BlackColorCode, Fonts.MontserratRegularFont);
                 _TagAdapter = new TagAdapter(_MainActivity);
                 TagEditTxt.Adapter = _TagAdapter;
                 TagEditTxt.TextChanged += async (sender, e) =>
@@ -729,7 +729,7 @@ namespace DrateTix.Droid2.Fragments
 
             //set text
             TextView TagItemTxt = TagView.FindViewById<TextView>(Resource.Id.customTagTextView);
-            CustomTextView.InitCustomTextView(TagItemTxt, _MainActivity.Assets, curTag.Label, true, 14, "#ffffff", "Montserrat-Medium.ttf");
+            CustomTextView.InitCustomTextView(TagItemTxt, _MainActivity.Assets, curTag.Label, true, 14, Colors.WhiteColorCode, Fonts.MontserratMediumFont);
 
             //set remove button image ressources
             ImageButton removeTagBtn = TagView.FindViewById<ImageButton>(Resource.Id.customTagImageBtn);
@@ -770,7 +770,7 @@ namespace DrateTix.Droid2.Fragments
         private void InitAttachments()
         {
             AttachmentLabelTxt = _Fragment.FindViewById<TextView>(Resource.Id.createPostAttachmentsTextView);
-            CustomTextView.InitCustomTextView(AttachmentLabelTxt, _MainActivity.Assets, Texts.Attachments, false, 15, "#a6a6a6", "Montserrat-SemiBold.ttf");
+            CustomTextView.InitCustomTextView(AttachmentLabelTxt, _MainActivity.Assets, Texts.Attachments, false, 15, Colors.GreyishColorCode, Fonts.MontserratSemiBoldFont);
 
             AddAttachmentsBtn = _Fragment.FindViewById<ImageButton>(Resource.Id.addAttachmentBtn);
             AddAttachmentsBtn.Click += AddAttachmentsBtn_Click;
@@ -816,7 +816,7 @@ namespace DrateTix.Droid2.Fragments
             var attachmentView = Android.Views.View.Inflate(Context, Resource.Layout.custom_textview_with_delete_btn, null);
 
             TextView attachmentTxt = attachmentView.FindViewById<TextView>(Resource.Id.customTextViewWithDeleteBtnTextView);
-            CustomTextView.InitCustomTextView(attachmentTxt, _MainActivity.Assets, attachment.FileName, true, 14, "#ffffff", "Montserrat-Medium.ttf");
+            CustomTextView.InitCustomTextView(attachmentTxt, _MainActivity.Assets, attachment.FileName, true, 14, Colors.WhiteColorCode, Fonts.MontserratMediumFont);
 
             ImageButton removeAttachmentBtn = attachmentView.FindViewById<ImageButton>(Resource.Id.customTextViewWithDeleteBtnImageBtn);
             removeAttachmentBtn.Tag = _AttachmentCounter;
@@ -870,19 +870,19 @@ namespace DrateTix.Droid2.Fragments
         private void InitSaveButtons()
         {
             SaveAndPublishBtn = _Fragment.FindViewById<Button>(Resource.Id.saveAndPublishBtn);
-            CustomButton.InitCustomButton(SaveAndPublishBtn, _MainActivity.Assets, Texts.SaveAndPublish, "Montserrat-Medium.ttf", 16.7f, Settings.MainAndroidColor, false);
+            CustomButton.InitCustomButton(SaveAndPublishBtn, _MainActivity.Assets, Texts.SaveAndPublish, Fonts.MontserratMediumFont, 16.7f, Settings.MainAndroidColor, false);
 
             GradientDrawable drawableSaveAndPublish = (GradientDrawable)SaveAndPublishBtn.Background;
             drawableSaveAndPublish.SetStroke(3, Colors.Primary);
 
             SaveAsDraftBtn = _Fragment.FindViewById<Button>(Resource.Id.saveAsDraftBtn);
-            CustomButton.InitCustomButton(SaveAsDraftBtn, _MainActivity.Assets, Texts.SaveAsDraft, "Montserrat-Medium.ttf", 16.7f, Settings.MainAndroidColor, false);
+            CustomButton.InitCustomButton(SaveAsDraftBtn, _MainActivity.Assets, Texts.SaveAsDraft, Fonts.MontserratMediumFont, 16.7f, Settings.MainAndroidColor, false);
 
             GradientDrawable drawableSaveAsDraft = (GradientDrawable)SaveAsDraftBtn.Background;
             drawableSaveAsDraft.SetStroke(3, Colors.Primary);
 
             SuggestToAdminsBtn = _Fragment.FindViewById<Button>(Resource.Id.suggestToAdminsBtn);
-            CustomButton.InitCustomButton(SuggestToAdminsBtn, _MainActivity.Assets, Texts.SuggestToWatchers, "Montserrat-Medium.ttf", 16.7f, Settings.MainAndroidColor, false);
+            CustomButton.InitCustomButton(SuggestToAdminsBtn, _MainActivity.Assets, Texts.SuggestToWatchers, Fonts.MontserratMediumFont, 16.7f, Settings.MainAndroidColor, false);
 
             GradientDrawable drawableSuggestToAdmins = (GradientDrawable)SuggestToAdminsBtn.Background;
             drawableSuggestToAdmins.SetStroke(3, Colors.Primary);
@@ -1237,7 +1237,7 @@ namespace DrateTix.Droid2.Fragments
                 Overlay = _Fragment.FindViewById<RelativeLayout>(Resource.Id.createPostLoadingOverlay);
 
                 TextView overlayTextView = Overlay.FindViewById<TextView>(Resource.Id.overlayTextView);
-                CustomTextView.InitCustomTextView(overlayTextView, _MainActivity.Assets, Texts.PleaseWait, false, 15, "#a6a6a6", "Montserrat-Medium.ttf");
+                CustomTextView.InitCustomTextView(overlayTextView, _MainActivity.Assets, Texts.PleaseWait, false, 15, Colors.GreyishColorCode, Fonts.MontserratMediumFont);
                 overlayTextView.SetTextColor(Colors.Primary);
 
                 ProgressBar loadingSpinner = Overlay.FindViewById<ProgressBar>(Resource.Id.overlayloadingSpinner);
@@ -1425,10 +1425,10 @@ namespace DrateTix.Droid2.Fragments
                     var item = Items[position];
 
                     var mainTextView = convertView.FindViewById<TextView>(Resource.Id.listCellTagMainTextView);
-                    CustomTextView.InitCustomTextView(mainTextView, Context.Assets, item.Label, true, 15, "#333333", "Montserrat-Regular.ttf");
+                    CustomTextView.InitCustomTextView(mainTextView, Context.Assets, item.Label, true, 15, Colors.BlackColorCode, Fonts.MontserratRegularFont);
 
                     var subTextView = convertView.FindViewById<TextView>(Resource.Id.listCellTagSubTextView);
-                    CustomTextView.InitCustomTextView(subTextView, Context.Assets, item.TagCategoryLabel, true, 8, "#333333", "Montserrat-SemiBold.ttf");
+                    CustomTextView.InitCustomTextView(subTextView, Context.Assets, item.TagCategoryLabel, true, 8, Colors.BlackColorCode, Fonts.MontserratSemiBoldFont);
 
                     return convertView;
                 }

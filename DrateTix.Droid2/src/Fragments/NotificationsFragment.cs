@@ -610,10 +610,10 @@ namespace DrateTix.Droid2.Fragments
         /// </summary>
         public void Init(Android.Content.Res.AssetManager assets, bool isGeneralNotification, string headerLabel)
         {
-            CustomTextView.InitCustomTextView(HeaderTextView, assets, headerLabel, true, 30, "#333333");
+            CustomTextView.InitCustomTextView(HeaderTextView, assets, headerLabel, true, 30, Colors.BlackColorCode);
             HeaderTextView.Typeface = Fonts.BoldTextStyle(assets);
 
-            CustomTextView.InitCustomTextView(HeaderSubtitleTextView, assets, Texts.Subscription, true, 10, "#333333");
+            CustomTextView.InitCustomTextView(HeaderSubtitleTextView, assets, Texts.Subscription, true, 10, Colors.BlackColorCode);
             HeaderSubtitleTextView.Typeface = Fonts.SemiBoldTextStyle(assets);
 
             if (isGeneralNotification)

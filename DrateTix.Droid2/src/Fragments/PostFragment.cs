@@ -256,7 +256,7 @@ namespace DrateTix.Droid2.Fragments
             CustomTextView.InitCustomTextView(
                 PostDateTextView, _MainActivity.Assets,
                 Core.Utils.Date.ToHumanDate(_Post.Datas.PublicDate, true),
-                noUpperCase: true, 10, "#999999");
+                noUpperCase: true, 10, Colors.WarmGreyColorCode);
 
             PostDateTextView.Typeface = Fonts.BoldTextStyle(_MainActivity.Assets);
         }
@@ -269,7 +269,7 @@ namespace DrateTix.Droid2.Fragments
             (
                 PostTitleTextView, _MainActivity.Assets,
                 _Post.Datas.Title,
-                noUpperCase: true, 20, "#333333"
+                noUpperCase: true, 20, Colors.BlackColorCode
             );
         }
 
@@ -283,7 +283,7 @@ namespace DrateTix.Droid2.Fragments
                 (
                     PostHeaderTextView, _MainActivity.Assets,
                     _Post.Datas.RawHeaderText,
-                    noUpperCase: true, 12, "#333333"
+                    noUpperCase: true, 12, Colors.BlackColorCode
                 );
 
                 PostHeaderTextView.Typeface = Fonts.RegularTextStyle(_MainActivity.Assets);
@@ -312,7 +312,7 @@ namespace DrateTix.Droid2.Fragments
                         sourceLabel = Core.Translations.Texts.Source;
 
                     PostSourceTextView.TextSize = 10;
-                    PostSourceTextView.SetTextColor(Colors.FromHex("#999999"));
+                    PostSourceTextView.SetTextColor(Colors.WarmGrey);
                     PostSourceTextView.Typeface = Fonts.BoldTextStyle(_MainActivity.Assets);
 
                     if (!string.IsNullOrWhiteSpace(_Post.Sources[0].Url))
@@ -727,7 +727,7 @@ namespace DrateTix.Droid2.Fragments
                 attachmentsTitle.LayoutParameters = Layoutparams;
                 CustomTextView.InitCustomTextView(attachmentsTitle, _MainActivity.Assets, 
                     _Post.Attachments.Count == 1 ? Core.Translations.Texts.Attachment : Core.Translations.Texts.Attachments,
-                    noUpperCase: false, 15, "#333333");
+                    noUpperCase: false, 15, Colors.BlackColorCode);
 
                 PLF_PostBody_ScrollView_LinearLayout.AddView(attachmentsTitle);
 

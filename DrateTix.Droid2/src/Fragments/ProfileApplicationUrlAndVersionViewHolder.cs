@@ -25,7 +25,7 @@ namespace DrateTix.Droid2.Fragments
         {
             // Texts.AppVersion is used as a format string, so it must contain a {0} placeholder
             // for the version.
-            ApplicationUrlAndVersionNumberTxtV.InitCustomTextView(assets, Settings.KBPlatformUrl + "\n" + string.Format(Texts.AppVersion, VersionTracking.CurrentVersion), true, 10f, "#999999");
+            ApplicationUrlAndVersionNumberTxtV.InitCustomTextView(assets, Settings.KBPlatformUrl + "\n" + string.Format(Texts.AppVersion, VersionTracking.CurrentVersion), true, 10f, Utils.Colors.WarmGreyColorCode);
             ApplicationUrlAndVersionNumberTxtV.TextAlignment = Android.Views.TextAlignment.Center;
         }
     }

@@ -42,10 +42,10 @@ namespace DrateTix.Droid2.Fragments
 
         public void Init(AssetManager assets)
         {
-            Lable.InitCustomTextView(assets, Texts.Password, false, 11f, "#a6a6a6");
+            Lable.InitCustomTextView(assets, Texts.Password, false, 11f, Colors.GreyishColorCode);
             // Only a fixed mask is shown, never the real password, so its length reveals nothing.
-            Password.InitCustomTextView(assets, "*****", false, 15f, "#333333");
-            EditBtn.InitCustomButton(assets, Texts.Edit, "Montserrat-Medium.ttf", 15f, null, true);
+            Password.InitCustomTextView(assets, "*****", false, 15f, Colors.BlackColorCode);
+            EditBtn.InitCustomButton(assets, Texts.Edit, Fonts.MontserratMediumFont, 15f, null, true);
             Drawable _Drawable = EditBtn.Background;
             // Tints the button background black over its opaque pixels, keeping its shape.
             _Drawable.SetColorFilter(new PorterDuffColorFilter(Colors.Black, PorterDuff.Mode.SrcAtop));

@@ -539,7 +539,7 @@ namespace DrateTix.Droid2.Fragments
 
         public void SetProfileRecyclerCell_WithEditTexts_FirstName(ProfileEditTextViewHolder viewHolder)
         {
-            viewHolder.Lable.InitCustomTextView(_MainActivity.Assets, Texts.FirstName, false, 11.7f, "#a6a6a6");
+            viewHolder.Lable.InitCustomTextView(_MainActivity.Assets, Texts.FirstName, false, 11.7f, Colors.GreyishColorCode);
             viewHolder.EditTxt.Text = Datas.User.FirstName;
             viewHolder.EditTxt.EditorAction += HandleFirstName_EditorActionAsync;
 
@@ -548,7 +548,7 @@ namespace DrateTix.Droid2.Fragments
         }
         public void SetProfileRecyclerCell_WithEditTexts_LastName(ProfileEditTextViewHolder viewHolder)
         {
-            viewHolder.Lable.InitCustomTextView(_MainActivity.Assets, Texts.LastName, false, 11.7f, "#a6a6a6");
+            viewHolder.Lable.InitCustomTextView(_MainActivity.Assets, Texts.LastName, false, 11.7f, Colors.GreyishColorCode);
             viewHolder.EditTxt.Text = Datas.User.LastName;
             viewHolder.EditTxt.EditorAction += HandleLastName_EditorActionAsync;
 
@@ -557,7 +557,7 @@ namespace DrateTix.Droid2.Fragments
         }
         public void SetProfileRecyclerCell_WithEditTexts_Email(ProfileEditTextViewHolder viewHolder)
         {
-            viewHolder.Lable.InitCustomTextView(_MainActivity.Assets, Texts.Email, false, 11.7f, "#a6a6a6");
+            viewHolder.Lable.InitCustomTextView(_MainActivity.Assets, Texts.Email, false, 11.7f, Colors.GreyishColorCode);
             viewHolder.EditTxt.Text = Datas.User.Email;
             viewHolder.EditTxt.EditorAction += HandleEmailName_EditorActionAsync;
 
@@ -771,7 +771,7 @@ namespace DrateTix.Droid2.Fragments
             // Records the state shown so that the change handler can ignore events that do not
             // differ from it.
             NotificationOldState = viewHolder.NotificationSwitch.Checked;
-            viewHolder.Lable.InitCustomTextView(_MainActivity.Assets, Texts.Notifications, false, 11f, "#a6a6a6");
+            viewHolder.Lable.InitCustomTextView(_MainActivity.Assets, Texts.Notifications, false, 11f, Colors.GreyishColorCode);
         }
 
         private void NotificationSwitch_CheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
@@ -803,7 +803,7 @@ namespace DrateTix.Droid2.Fragments
             // never doubles the handler.
             viewHolder.CacheSwitch.CheckedChange -= CacheSwitch_CheckedChangeAsync;
             viewHolder.CacheSwitch.CheckedChange += CacheSwitch_CheckedChangeAsync;
-            viewHolder.Lable.InitCustomTextView(_MainActivity.Assets, Texts.OfflineMode, false, 11f, "#a6a6a6");
+            viewHolder.Lable.InitCustomTextView(_MainActivity.Assets, Texts.OfflineMode, false, 11f, Colors.GreyishColorCode);
         }
         /// <summary>
         /// Turning the cache on sets the saved-post count to 20. Turning it off clears the local

@@ -81,7 +81,7 @@ namespace DrateTix.Droid2.Fragments
             //Add the string to the search edit text
             SearchEditText.Text = searchString;
             //Init the custom text view of the cancel btn
-            CustomTextView.InitCustomTextView(CancelTxt, assets, Texts.Cancel, true, 13.3f, "#cccccc");
+            CustomTextView.InitCustomTextView(CancelTxt, assets, Texts.Cancel, true, 13.3f, Colors.PinkishGreyColorCode);
         }
         #endregion
     }

@@ -96,7 +96,7 @@ namespace DrateTix.Droid2.Fragments
 
                 viewHolder.SearchEditText.RequestFocus();
 
-                CustomTextView.InitCustomTextView(viewHolder.CancelTxt, _MainActivity.Assets, Texts.Cancel, true, 13.3f, "#cccccc");
+                CustomTextView.InitCustomTextView(viewHolder.CancelTxt, _MainActivity.Assets, Texts.Cancel, true, 13.3f, Colors.PinkishGreyColorCode);
 
                 return;
 
@@ -195,7 +195,7 @@ namespace DrateTix.Droid2.Fragments
             }
 
             OpenedSearchViewHolder viewHolder2 = holder as OpenedSearchViewHolder;
-            CustomTextView.InitCustomTextView(viewHolder2.Label, _MainActivity.Assets, searchText, true, 16.7f, "#333333");
+            CustomTextView.InitCustomTextView(viewHolder2.Label, _MainActivity.Assets, searchText, true, 16.7f, Colors.BlackColorCode);
             // The text is stored in the Tag so a tap can read it back.
             viewHolder2.Label.Tag = searchText;
 

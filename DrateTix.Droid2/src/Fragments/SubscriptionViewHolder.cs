@@ -68,7 +68,7 @@ namespace DrateTix.Droid2.Fragments
             // The id on the label area and the position on the alert button are what the adapter
             // handlers read back from the views.
             SubscriptionTextLinearLayout.Tag = subscription.Id;
-            CustomTextView.InitCustomTextView(SubscriptionLable, assets, subscription.Label, true, 16.7f, "#333333");
+            CustomTextView.InitCustomTextView(SubscriptionLable, assets, subscription.Label, true, 16.7f, Colors.BlackColorCode);
             //If the subscription belongs to a global topic
             if (subscription.GlobalTopicId != null)
             {

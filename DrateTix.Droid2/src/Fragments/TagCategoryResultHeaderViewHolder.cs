@@ -54,7 +54,7 @@ namespace DrateTix.Droid2.Fragments
 
         public void Init(MenuItem menuItem, AssetManager assets)
         {
-            CustomTextView.InitCustomTextView(Label, assets, menuItem.Label, true, textSize: 23, textColor: "#333333");
+            CustomTextView.InitCustomTextView(Label, assets, menuItem.Label, true, textSize: 23, textColor: Colors.BlackColorCode);
             Label.Typeface = Fonts.BoldTextStyle(assets);
 
             // The action button is hidden for starter users and for search results; every other

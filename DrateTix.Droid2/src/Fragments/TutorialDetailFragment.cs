@@ -79,11 +79,11 @@ namespace DrateTix.Droid2.Fragments
                 else
                 {
                     titleTextView.Visibility = ViewStates.Visible;
-                    CustomTextView.InitCustomTextView(titleTextView, _MainActivity.Assets, tutoObject.Title, true, textSize: 24, textColor: "#333333");
+                    CustomTextView.InitCustomTextView(titleTextView, _MainActivity.Assets, tutoObject.Title, true, textSize: 24, textColor: Colors.BlackColorCode);
                     titleTextView.Typeface = Fonts.SemiBoldTextStyle(_MainActivity.Assets);
                 }
 
-                CustomTextView.InitCustomTextView(descriptionTextView, _MainActivity.Assets, tutoObject.Description, true, textSize: 18, textColor: "#333333");
+                CustomTextView.InitCustomTextView(descriptionTextView, _MainActivity.Assets, tutoObject.Description, true, textSize: 18, textColor: Colors.BlackColorCode);
                 descriptionTextView.Typeface = Fonts.MediumTextStyle(_MainActivity.Assets);
 
                 // GetIdentifier returns 0 when no drawable has that name; Glide then shows the app

@@ -35,7 +35,7 @@ namespace DrateTix.Droid2.Utils
             var view = inflater.Inflate(Resource.Layout.post_share_menu, container, false);
 
             var shareText = view.FindViewById<TextView>(Resource.Id.btnShareText);
-            CustomTextView.InitCustomTextView(shareText, Context.Assets, Texts.Share, true, 15f, "#ffffff");
+            CustomTextView.InitCustomTextView(shareText, Context.Assets, Texts.Share, true, 15f, Colors.WhiteColorCode);
             shareText.Click += async (c, d) =>
              {
                  // The sheet is dismissed before the system share sheet opens, so it isn't left
@@ -51,7 +51,7 @@ namespace DrateTix.Droid2.Utils
              };
 
             var closeText = view.FindViewById<TextView>(Resource.Id.btnCloseText);
-            CustomTextView.InitCustomTextView(closeText, Context.Assets, Texts.Close, true, 15f, "#ffffff");
+            CustomTextView.InitCustomTextView(closeText, Context.Assets, Texts.Close, true, 15f, Colors.WhiteColorCode);
             closeText.Click += (c, d) => { Dismiss(); };
 
             return view;
