@@ -260,7 +260,7 @@ namespace DrateTix.Droid2
                 }
 
                 //we ensure that token was sent corretly if not needed
-                FirebaseIIDService notificationsManager2 = new FirebaseIIDService();
+                FirebaseIIDService iidService = new FirebaseIIDService();
 
                 // A token never sent, or never received, is requested again, but only when
                 // notifications are on and Play Services are present; the support result is saved
@@ -274,7 +274,7 @@ namespace DrateTix.Droid2
                         if (Settings.NotificationsAndroidSupport)
                         {
                             //if allowed then refresh token
-                            notificationsManager2.OnTokenRefresh();
+                            iidService.OnTokenRefresh();
                         }
                     }
                 }
@@ -284,7 +284,7 @@ namespace DrateTix.Droid2
                 if (Settings.NotificationsActivated && Settings.Token != FirebaseInstanceId.Instance.Token)
                 {
                     //maybe a token expiration then we need to refeshing the actual token
-                    notificationsManager2.OnTokenRefresh();
+                    iidService.OnTokenRefresh();
                 }
             }
             catch (Exception ex)

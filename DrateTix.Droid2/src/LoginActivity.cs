@@ -209,8 +209,8 @@ namespace DrateTix.Droid2
         public override bool DispatchTouchEvent(MotionEvent ev)
         {
             var inputMethodeManager = (InputMethodManager)GetSystemService(InputMethodService);
-            inputMethodeManager.HideSoftInputFromWindow(_PasswordEditText.WindowToken, 0);
-            inputMethodeManager.HideSoftInputFromWindow(_LoginEditText.WindowToken, 0);
+            inputMethodeManager.HideSoftInputFromWindow(_PasswordEditText.WindowToken, HideSoftInputFlags.None);
+            inputMethodeManager.HideSoftInputFromWindow(_LoginEditText.WindowToken, HideSoftInputFlags.None);
             return base.DispatchTouchEvent(ev);
         }
 
@@ -318,7 +318,7 @@ namespace DrateTix.Droid2
             await viewModel.CheckAndSetGlobalTopicAsync();
 
             // Set websiteInfos parameters & set the GlobalTopic in settings
-            WebsiteInfos websiteInfos = await viewModel.GetAndSetWebsitePlatformInfos(Settings.UserId, true);
+            await viewModel.GetAndSetWebsitePlatformInfos(Settings.UserId, true);
 
             await Utility.SetThemeAsync();
 
@@ -348,12 +348,11 @@ namespace DrateTix.Droid2
                 // called.
                 if (string.IsNullOrWhiteSpace(Settings.KBPlatformVersionNumber))
                 {
-                    await MainViewModel.ReinitPlatformVersion((KBSuite.ApiMobileDTO.WebsiteInfos)null, true);
+                    await MainViewModel.ReinitPlatformVersion(null, true);
                 }
 
                 // .Value throws if UserId is unset. The catch then turns that into false.
-                var userConnexionSucces = await Api.GetClient<ApiClientUser>().ConnectUser(Settings.UserId.Value, true, Settings.GlobalTopicId);
-                return userConnexionSucces;
+                return await Api.GetClient<ApiClientUser>().ConnectUser(Settings.UserId.Value, true, Settings.GlobalTopicId);
             }
             catch
             {
@@ -475,7 +474,7 @@ namespace DrateTix.Droid2
         private void CloseKeyboardOnForgetPassword()
         {
             var inputMethodeManager = (InputMethodManager)GetSystemService(InputMethodService);
-            inputMethodeManager.HideSoftInputFromWindow(_EmailPasswordRecovery.WindowToken, 0);
+            inputMethodeManager.HideSoftInputFromWindow(_EmailPasswordRecovery.WindowToken, HideSoftInputFlags.None);
         }
 
         private void CreateUser_Click(object sender, EventArgs e)

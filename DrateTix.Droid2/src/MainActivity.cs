@@ -136,7 +136,7 @@ namespace DrateTix.Droid2
             CheckActiveFragment();
 
             // DEFAULT SELECTION
-            bool selectedFragment = true;
+            bool isItemSelected = true;
             var targetFragment = new Fragment();
 
             switch (item.ItemId)
@@ -216,7 +216,7 @@ namespace DrateTix.Droid2
                     // An unknown item id returns false, so the bottom bar does not mark that item
                     // as selected.
                     default:
-                        selectedFragment = false;
+                        isItemSelected = false;
                         break;
                 }
             }
@@ -224,7 +224,7 @@ namespace DrateTix.Droid2
             // Stored after every selection so the next tap can tell whether the same tab was
             // chosen again.
             _PreviousSelectedItem = item.ItemId;
-            return selectedFragment;
+            return isItemSelected;
         }
 
         /// <summary>
@@ -237,7 +237,7 @@ namespace DrateTix.Droid2
 
             if (view != null)
             {
-                IMenuItem mnThirdItem = view.Menu.GetItem(2);
+                IMenuItem mnThirdItem = view.Menu.GetItem((int)eMenuId.Menu);
 
                 if (Settings.IsMenuIconBars)
                 {

@@ -20,7 +20,7 @@ using DrateTix.Core.Helpers;
 namespace DrateTix.Droid2
 {
     [BroadcastReceiver(Label = "@string/app_name", Exported = true)]
-    [IntentFilter(new string[] { "android.appwidget.action.APPWIDGET_UPDATE" })]
+    [IntentFilter(new string[] { AppWidgetManager.ActionAppwidgetUpdate })]
     [MetaData("android.appwidget.provider",
                Resource = "@xml/widget_my_news_provider")]
     public class MyNewsWidgetProvider : AppWidgetProvider
@@ -145,9 +145,7 @@ namespace DrateTix.Droid2
     {
         public override IRemoteViewsFactory OnGetViewFactory(Intent intent)
         {
-            MyNewsRemoteFactory factory = new MyNewsRemoteFactory(this.ApplicationContext);
-
-            return factory;
+            return new MyNewsRemoteFactory(this.ApplicationContext);
         }
     }
 

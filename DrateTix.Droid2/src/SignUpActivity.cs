@@ -214,11 +214,11 @@ namespace DrateTix.Droid2
         public override bool DispatchTouchEvent(MotionEvent ev)
         {
             InputMethodManager imm = (InputMethodManager)GetSystemService(InputMethodService);
-            imm.HideSoftInputFromWindow(_SignUp_LastName_Txt.WindowToken, 0);
-            imm.HideSoftInputFromWindow(_SignUp_FirstName_Txt.WindowToken, 0);
-            imm.HideSoftInputFromWindow(_SignUp_Email_Txt.WindowToken, 0);
-            imm.HideSoftInputFromWindow(_SignUp_Password_Txt.WindowToken, 0);
-            imm.HideSoftInputFromWindow(_SignUp_Password_Confirm_Txt.WindowToken, 0);
+            imm.HideSoftInputFromWindow(_SignUp_LastName_Txt.WindowToken, HideSoftInputFlags.None);
+            imm.HideSoftInputFromWindow(_SignUp_FirstName_Txt.WindowToken, HideSoftInputFlags.None);
+            imm.HideSoftInputFromWindow(_SignUp_Email_Txt.WindowToken, HideSoftInputFlags.None);
+            imm.HideSoftInputFromWindow(_SignUp_Password_Txt.WindowToken, HideSoftInputFlags.None);
+            imm.HideSoftInputFromWindow(_SignUp_Password_Confirm_Txt.WindowToken, HideSoftInputFlags.None);
             return base.DispatchTouchEvent(ev);
         }
         #endregion
@@ -266,8 +266,7 @@ namespace DrateTix.Droid2
                     ValidateText(eSingUpEditText.Email, false, emailNotValidate: true);
                     return false;
                 }
-                var emailToCheck = Email;
-                var result = await Api.GetClient<ApiClientUser>().IsEmailAlreadyUsed(emailToCheck);
+                var result = await Api.GetClient<ApiClientUser>().IsEmailAlreadyUsed(Email);
                 if (result)
                 {
                     ValidateText(eSingUpEditText.Email, false, emailExisteAlready: true);
@@ -330,7 +329,7 @@ namespace DrateTix.Droid2
             }
             if (ConfirmationPassword != Password)
             {
-                ValidateText(eSingUpEditText.Confirmation, false, passwordDoesntMatched: true); ;
+                ValidateText(eSingUpEditText.Confirmation, false, passwordDoesntMatched: true);
 
                 return false;
             }
@@ -369,8 +368,8 @@ namespace DrateTix.Droid2
                     signup_firstname_status_img.SetImageDrawable(drawable);
                     signup_firstname_status_img.Visibility = ViewStates.Visible;
 
-                    var _SignUp_FName_Txt = FindViewById<EditText>(Resource.Id.signup_firstname_value_txt);
-                    _SignUp_FName_Txt.BackgroundTintList = isValidate ? Colors.GetPrimaryColorStateList() : Colors.GetDangerColorStateList();
+                    var firstNameEditText = FindViewById<EditText>(Resource.Id.signup_firstname_value_txt);
+                    firstNameEditText.BackgroundTintList = isValidate ? Colors.GetPrimaryColorStateList() : Colors.GetDangerColorStateList();
 
                     var FName_Error_txt = FindViewById<TextView>(Resource.Id.signup_firstname_error_txt);
                     if (isValidate)
@@ -389,8 +388,8 @@ namespace DrateTix.Droid2
                     signup_name_status_img.SetImageDrawable(drawable);
                     signup_name_status_img.Visibility = ViewStates.Visible;
 
-                    var _SignUp_LName_Txt = FindViewById<EditText>(Resource.Id.signup_name_value_txt);
-                    _SignUp_LName_Txt.BackgroundTintList = isValidate ? Colors.GetPrimaryColorStateList() : Colors.GetDangerColorStateList();
+                    var lastNameEditText = FindViewById<EditText>(Resource.Id.signup_name_value_txt);
+                    lastNameEditText.BackgroundTintList = isValidate ? Colors.GetPrimaryColorStateList() : Colors.GetDangerColorStateList();
 
                     var LName_Error_txt = FindViewById<TextView>(Resource.Id.signup_name_error_txt);
                     if (isValidate)
@@ -409,8 +408,8 @@ namespace DrateTix.Droid2
                     signup_email_status_img.SetImageDrawable(drawable);
                     signup_email_status_img.Visibility = ViewStates.Visible;
 
-                    var _SignUp_Email_Txt = FindViewById<EditText>(Resource.Id.signup_email_value_txt);
-                    _SignUp_Email_Txt.BackgroundTintList = isValidate ? Colors.GetPrimaryColorStateList() : Colors.GetDangerColorStateList();
+                    var emailEditText = FindViewById<EditText>(Resource.Id.signup_email_value_txt);
+                    emailEditText.BackgroundTintList = isValidate ? Colors.GetPrimaryColorStateList() : Colors.GetDangerColorStateList();
 
                     var signup_email_error_txt = FindViewById<TextView>(Resource.Id.signup_email_error_txt);
                     // The error line is cleared and made visible first. Every error branch below
@@ -452,8 +451,8 @@ namespace DrateTix.Droid2
                     signup_pwd_status_img.SetImageDrawable(drawable);
                     signup_pwd_status_img.Visibility = ViewStates.Visible;
 
-                    var _SignUp_Password_Txt = FindViewById<EditText>(Resource.Id.signup_pwd_value_txt);
-                    _SignUp_Password_Txt.BackgroundTintList = isValidate ? Colors.GetPrimaryColorStateList() : Colors.GetDangerColorStateList();
+                    var passwordEditText = FindViewById<EditText>(Resource.Id.signup_pwd_value_txt);
+                    passwordEditText.BackgroundTintList = isValidate ? Colors.GetPrimaryColorStateList() : Colors.GetDangerColorStateList();
 
                     var signup_pwd_error_txt = FindViewById<TextView>(Resource.Id.signup_pwd_error_txt);
                     signup_pwd_error_txt.Text = string.Empty;
@@ -480,8 +479,8 @@ namespace DrateTix.Droid2
                     signup_pwd_conf_status_img.SetImageDrawable(drawable);
                     signup_pwd_conf_status_img.Visibility = ViewStates.Visible;
 
-                    var _SignUp_PasswordConfirmation_Txt = FindViewById<EditText>(Resource.Id.signup_pwd_conf_value_txt);
-                    _SignUp_PasswordConfirmation_Txt.BackgroundTintList = isValidate ? Colors.GetPrimaryColorStateList() : Colors.GetDangerColorStateList();
+                    var passwordConfirmEditText = FindViewById<EditText>(Resource.Id.signup_pwd_conf_value_txt);
+                    passwordConfirmEditText.BackgroundTintList = isValidate ? Colors.GetPrimaryColorStateList() : Colors.GetDangerColorStateList();
 
                     var signup_pwd_conf_error_txt = FindViewById<TextView>(Resource.Id.signup_pwd_conf_error_txt);
                     signup_pwd_conf_error_txt.Text = string.Empty;
@@ -576,14 +575,12 @@ namespace DrateTix.Droid2
 
                 if (ifCheckForm)
                 {
-                    var userToCreate = new UserCreate();
-
                     var firstName = _SignUp_FirstName_Txt.Text;
                     var lastName = _SignUp_LastName_Txt.Text;
                     var email = _SignUp_Email_Txt.Text;
                     var passWord = _SignUp_Password_Txt.Text;
 
-                    userToCreate = new UserCreate
+                    var userToCreate = new UserCreate
                     {
                         Email = email,
                         FirstName = firstName,
@@ -599,16 +596,16 @@ namespace DrateTix.Droid2
                     AppCenterHelper.TrackEvent($"Inscription successful for user email:{email} and userId:{userCreationResult.Id}", nameof(SignUpActivity), nameof(ValidateInscriptiuonForm),
                                         new Dictionary<string, string> { { "Message", userCreationResult.Message } });
 
-                    AlertDialog.Builder dialog1 = new AlertDialog.Builder(this);
+                    AlertDialog.Builder builder = new AlertDialog.Builder(this);
                     // The dialog shows the server's own Message text. Navigation back happens only
                     // when OK is pressed.
-                    dialog1.SetMessage(userCreationResult.Message);
-                    dialog1.SetPositiveButton(Texts.Ok, (senderAlert, args) =>
+                    builder.SetMessage(userCreationResult.Message);
+                    builder.SetPositiveButton(Texts.Ok, (senderAlert, args) =>
                     {
                         NavigateToLoginActivity();
                     });
 
-                    AlertDialog dialog = dialog1.Create();
+                    AlertDialog dialog = builder.Create();
                     dialog.Show();
                 }
             }

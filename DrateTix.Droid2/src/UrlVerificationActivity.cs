@@ -227,7 +227,7 @@ namespace DrateTix.Droid2
         public override bool OnTouchEvent(MotionEvent e)
         {
             InputMethodManager inputMethodManager = (InputMethodManager)GetSystemService(Android.Content.Context.InputMethodService);
-            inputMethodManager.HideSoftInputFromWindow(_UrlEditText.WindowToken, 0);
+            inputMethodManager.HideSoftInputFromWindow(_UrlEditText.WindowToken, HideSoftInputFlags.None);
             return base.OnTouchEvent(e);
         }
 

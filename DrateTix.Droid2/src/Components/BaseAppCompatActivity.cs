@@ -135,9 +135,8 @@ namespace DrateTix.Droid2.Components
             {
                 Settings.IsMenuIconBars = isMenu;
 
-                // The enum's hash code is its integer value, which is used as the menu item's
-                // index.
-                var item = bottomNavigationView.Menu.GetItem(eMenuId.Menu.GetHashCode());
+                // The enum's integer value is used as the menu item's index.
+                var item = bottomNavigationView.Menu.GetItem((int)eMenuId.Menu);
                 if (Settings.IsMenuIconBars)
                 {
                     item.SetIcon(GetDrawable(Resource.Drawable.menu_icon_bar_custom));
@@ -145,7 +144,7 @@ namespace DrateTix.Droid2.Components
                 else
                 {
                     item.SetIcon(GetDrawable(Resource.Drawable.menu_icon_custom));
-                };
+                }
             }
         }
 

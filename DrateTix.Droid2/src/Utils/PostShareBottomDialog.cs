@@ -36,7 +36,7 @@ namespace DrateTix.Droid2.Utils
 
             var shareText = view.FindViewById<TextView>(Resource.Id.btnShareText);
             CustomTextView.InitCustomTextView(shareText, Context.Assets, Texts.Share, true, 15f, Colors.WhiteColorCode);
-            shareText.Click += async (c, d) =>
+            shareText.Click += async (sender, e) =>
              {
                  // The sheet is dismissed before the system share sheet opens, so it isn't left
                  // behind it.
@@ -52,7 +52,7 @@ namespace DrateTix.Droid2.Utils
 
             var closeText = view.FindViewById<TextView>(Resource.Id.btnCloseText);
             CustomTextView.InitCustomTextView(closeText, Context.Assets, Texts.Close, true, 15f, Colors.WhiteColorCode);
-            closeText.Click += (c, d) => { Dismiss(); };
+            closeText.Click += (sender, e) => { Dismiss(); };
 
             return view;
         }

@@ -42,7 +42,7 @@ namespace DrateTix.Droid2.Utils
         /// Rows before _StartSwipeIndex never swipe, so header rows can be excluded; returning 0
         /// also blocks all swipes while disabled.
         /// </summary>
-        public override int GetMovementFlags(RecyclerView p0, RecyclerView.ViewHolder viewHolder)
+        public override int GetMovementFlags(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder)
         {
             var position = viewHolder.AdapterPosition;
             if (position >= _StartSwipeIndex && _IsEnable)
