@@ -37,7 +37,7 @@ namespace DrateTix.Droid2.Fragments
                     // A theme id of 0 means the row was never initialised, so no dialog is shown.
                     if (themeId != 0)
                     {
-                        var alertDialog = new AlertDialog.Builder((Context)this._Fragment._MainActivity);
+                        var alertDialog = new AlertDialog.Builder(this._Fragment._MainActivity);
                         alertDialog.SetTitle(label);
                         alertDialog.SetMessage(Texts.ConfirmHideTheme);
                         // Refresh runs only after the server call completes, so the list never
@@ -47,8 +47,7 @@ namespace DrateTix.Droid2.Fragments
                         {
                             try
                             {
-                                var apiClient = Api.GetClient<ApiClientHomeThematic>();
-                                await apiClient.DeleteThematic(themeId);
+                                await Api.GetClient<ApiClientHomeThematic>().DeleteThematic(themeId);
 
                                 ((HomePageConfigFragment)_Fragment)._SwipeRefreshLayout_RefreshAsync(null, null);
                             }

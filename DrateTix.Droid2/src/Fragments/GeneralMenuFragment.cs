@@ -116,8 +116,8 @@ namespace DrateTix.Droid2.Fragments
                     // value, false on first load, which sends them to the grid or single-item
                     // path.
                     if (!Settings.IsStarter)
-                    _isAppearanceMenuSetAsGeneralMenu = await DrateTix.Core.Helpers.Api.GetClient<ApiClientMain>().IsAppearanceMenuSetAsGeneralMenu(Settings.UserId.Value, Settings.GlobalTopicId);
-                    _MenuItems= await DrateTix.Core.Helpers.Api.GetClient<ApiClientMenu>().GetMenu(Settings.UserId.Value, Settings.LanguageId, Settings.GlobalTopicId) ?? new List<KBSuite.ApiMobileDTO.MenuItem>();
+                    _isAppearanceMenuSetAsGeneralMenu = await Api.GetClient<ApiClientMain>().IsAppearanceMenuSetAsGeneralMenu(Settings.UserId.Value, Settings.GlobalTopicId);
+                    _MenuItems= await Api.GetClient<ApiClientMenu>().GetMenu(Settings.UserId.Value, Settings.LanguageId, Settings.GlobalTopicId) ?? new List<KBSuite.ApiMobileDTO.MenuItem>();
                     if (_MenuItems == null || _MenuItems.Count == 0)
                     {
                         // An empty or missing result shows the empty state but still falls
@@ -157,7 +157,7 @@ namespace DrateTix.Droid2.Fragments
         public async Task SetSingleMenuItem()
         {
             var MenuItem = _MenuItems[0];
-            SingleMenuItemFragment = new MenuItemFragment(_MainActivity, MenuItem, true, this); ;
+            SingleMenuItemFragment = new MenuItemFragment(_MainActivity, MenuItem, true, this);
             // The child fragment draws into this fragment's view instead of its own layout.
             SingleMenuItemFragment._MenuItemFragment = _GeneralMenuFragment;
             await SingleMenuItemFragment.PopulateMenuItemView();
@@ -412,7 +412,7 @@ namespace DrateTix.Droid2.Fragments
             try
             {
                 var different = new List<KBSuite.ApiMobileDTO.MenuItem>();
-                var categories = await DrateTix.Core.Helpers.Api.GetClient<ApiClientMenu>().GetMenu(Settings.UserId.Value, Settings.LanguageId, Settings.GlobalTopicId);
+                var categories = await Api.GetClient<ApiClientMenu>().GetMenu(Settings.UserId.Value, Settings.LanguageId, Settings.GlobalTopicId);
                 // True when the old and new lists fall on different sides of the "one item" versus
                 // "more than one" split, e.g. 1 item before and 3 after. Two empty lists also
                 // count as changed, since neither side matches.
@@ -561,18 +561,18 @@ namespace DrateTix.Droid2.Fragments
     public class GeneralMenuListRecyclerAdapter : RecyclerView.Adapter, IMenuItemViewHoldersClicks
     {
         private MainActivity _MainActivity;
-        private View _MenuItemFragment;
+        private View _GeneralMenuFragment;
       
         private List<KBSuite.ApiMobileDTO.MenuItem> Datas;
 
         public GeneralMenuListRecyclerAdapter(List<KBSuite.ApiMobileDTO.MenuItem> data,    
                                                             MainActivity mainActivity,
-                                                            View menuItemFragment)
+                                                            View generalMenuFragment)
         {
             
             Datas = data;
             _MainActivity = mainActivity;
-            _MenuItemFragment = menuItemFragment;
+            _GeneralMenuFragment = generalMenuFragment;
       
         }
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)

@@ -81,7 +81,7 @@ namespace DrateTix.Droid2.Fragments
                 _RecyclerAdapter = new HashtagResultRecyclerAdapter(_RecyclerObject, _MainActivity, _Fragment);
 
                 // Set the recyclerview datas, adapter and layout manager
-                _RecyclerView = (RecyclerView)_Fragment.FindViewById<RecyclerView>(Resource.Id.hashtagResultRecyclerView);
+                _RecyclerView = _Fragment.FindViewById<RecyclerView>(Resource.Id.hashtagResultRecyclerView);
                 _RecyclerView.SetAdapter(_RecyclerAdapter);
                 _RecyclerView.SetLayoutManager(new LinearLayoutManager(Activity));
 
@@ -89,7 +89,7 @@ namespace DrateTix.Droid2.Fragments
                 _RecyclerAdapter.NeedMorePosts += PostListAdapter_NeedMorePosts;
 
                 // Set custom Refresh View
-                _SwipeRefreshLayout = (SwipeRefreshLayout)_Fragment.FindViewById<SwipeRefreshLayout>(Resource.Id.swipeRefreshLayoutHashtagResult);
+                _SwipeRefreshLayout = _Fragment.FindViewById<SwipeRefreshLayout>(Resource.Id.swipeRefreshLayoutHashtagResult);
                 _SwipeRefreshLayout.Refresh += _SwipeRefreshLayout_RefreshAsync;
             }
             catch (Exception ex)
@@ -144,10 +144,10 @@ namespace DrateTix.Droid2.Fragments
                         {
                             // Posts already present by Id are skipped, so overlapping pages do not
                             // produce duplicate rows.
-                            PostListItem newItem = _RecyclerObject.PostListObject.Items.Where(p => p.Id == item.Id).ToList().FirstOrDefault();
+                            PostListItem existingPost = _RecyclerObject.PostListObject.Items.Where(p => p.Id == item.Id).ToList().FirstOrDefault();
 
                             // Add new item if not already added
-                            if (newItem == null)
+                            if (existingPost == null)
                             {
                                 _RecyclerObject.PostListObject.Items.Add(item);
                                 // Counts only posts actually added; duplicates do not count toward

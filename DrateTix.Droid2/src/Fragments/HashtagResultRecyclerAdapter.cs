@@ -21,16 +21,16 @@ namespace DrateTix.Droid2.Fragments
     public class HashtagResultRecyclerAdapter : RecyclerView.Adapter, IPostViewHolderClicks, IMenuItemHeaderViewHolder
     {
         MainActivity _MainActivity = null;
-        View _HomePageFragment = null;
+        View _HashtagResultFragment = null;
         enum eTypeView { Header, EmptyState, Loading, OnTopPost, WithOnTopImagePost, WithNoOnTopImagePost }
         public HashtagResultObject Datas = null;
         public event EventHandler NeedMorePosts;
 
-        public HashtagResultRecyclerAdapter(HashtagResultObject data, MainActivity mainActivity, View homePageFragment)
+        public HashtagResultRecyclerAdapter(HashtagResultObject data, MainActivity mainActivity, View hashtagResultFragment)
         {
             Datas = data;
             _MainActivity = mainActivity;
-            _HomePageFragment = homePageFragment;
+            _HashtagResultFragment = hashtagResultFragment;
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
@@ -48,7 +48,7 @@ namespace DrateTix.Droid2.Fragments
             if (Datas.NoResult)
             {
                 // With NoResult, ItemCount is 2, so only position 1 reaches this branch.
-                DrateTix.Droid2.Components.ViewHolders.EmptyStateViewHolder emptyStateViewHolder = holder as DrateTix.Droid2.Components.ViewHolders.EmptyStateViewHolder;
+                EmptyStateViewHolder emptyStateViewHolder = holder as EmptyStateViewHolder;
                 emptyStateViewHolder.Init(Datas.EmptyStateType, _MainActivity.Assets);
                 return;
             }
@@ -128,7 +128,7 @@ namespace DrateTix.Droid2.Fragments
 
                 case (int)eTypeView.EmptyState:
                     itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.empty_state, parent, false);
-                    return new DrateTix.Droid2.Components.ViewHolders.EmptyStateViewHolder(itemView);
+                    return new EmptyStateViewHolder(itemView);
 
                 case (int)eTypeView.OnTopPost:
                     itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.thumbnail_with_background_image, parent, false);

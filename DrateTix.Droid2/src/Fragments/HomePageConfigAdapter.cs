@@ -65,23 +65,23 @@ namespace DrateTix.Droid2.Fragments
             // HomePageDisplayTypes
             if (position == 2)
             {
-                HomePageConfigDisplayModeViewHolder header = holder as HomePageConfigDisplayModeViewHolder;
-                header.Init(_MainActivity.Assets);
+                HomePageConfigDisplayModeViewHolder displayModeHolder = holder as HomePageConfigDisplayModeViewHolder;
+                displayModeHolder.Init(_MainActivity.Assets);
                 return;
             }
 
             // Section
             if (position == 1 || position == 3)
             {
-                SectionViewHolder header = holder as SectionViewHolder;
+                SectionViewHolder sectionHolder = holder as SectionViewHolder;
                 // Position 1 titles the display mode section, position 3 the home themes section.
-                header.Init(position == 1 ? Texts.DisplayMode.ToUpper(): Texts.HomePageThemes.ToUpper(), _MainActivity.Assets);
+                sectionHolder.Init(position == 1 ? Texts.DisplayMode.ToUpper(): Texts.HomePageThemes.ToUpper(), _MainActivity.Assets);
                 return;
             }
 
             // EmptyState
             if (Datas.NoResult) {
-                DrateTix.Droid2.Components.ViewHolders.EmptyStateViewHolder emptyStateViewHolder = holder as DrateTix.Droid2.Components.ViewHolders.EmptyStateViewHolder;
+                EmptyStateViewHolder emptyStateViewHolder = holder as EmptyStateViewHolder;
                 emptyStateViewHolder.Init(Datas.EmptyStateType, _MainActivity.Assets);
                 return;
             }
@@ -119,7 +119,7 @@ namespace DrateTix.Droid2.Fragments
 
                 case (int)eTypeView.EmptyState:
                     itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.empty_state, parent, false);
-                    return new DrateTix.Droid2.Components.ViewHolders.EmptyStateViewHolder(itemView);
+                    return new EmptyStateViewHolder(itemView);
             }
             return null;
         }

@@ -67,7 +67,7 @@ namespace DrateTix.Droid2.Fragments
                 _HomePageConfigRecyclerView.SetLayoutManager(new LinearLayoutManager(_MainActivity));
 
                 // Pull to Refresh
-                _SwipeRefreshLayout = (SwipeRefreshLayout)_Fragment.FindViewById<SwipeRefreshLayout>(Resource.Id.HomePagconfigswipeRefreshLayout);
+                _SwipeRefreshLayout = _Fragment.FindViewById<SwipeRefreshLayout>(Resource.Id.HomePagconfigswipeRefreshLayout);
                 _SwipeRefreshLayout.Refresh += _SwipeRefreshLayout_RefreshAsync;
 
                 // The finally block of the load runs before the recycler view is assigned, so the

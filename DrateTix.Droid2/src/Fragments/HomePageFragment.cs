@@ -163,8 +163,7 @@ namespace DrateTix.Droid2.Fragments
                     _IsRefreshing = isLoading = true;
                     var newAddedDataCount = 0;
 
-                    var postListResult = await PostListViewModel.GetPostList(null, ePostListFilter.HomeMain, new SearchCriterium(), _CurrentPage, ConnectivityTest.CheckConnection(), true);
-                    _MainHomePostListResult = postListResult;
+                    _MainHomePostListResult = await PostListViewModel.GetPostList(null, ePostListFilter.HomeMain, new SearchCriterium(), _CurrentPage, ConnectivityTest.CheckConnection(), true);
 
                     //Main posts
                     if (_MainHomePostListResult != null)
@@ -296,8 +295,7 @@ namespace DrateTix.Droid2.Fragments
         {
             try
             {
-                var postListResult = await PostListViewModel.GetPostList(null, ePostListFilter.HomeSlider, new SearchCriterium(), 1, ConnectivityTest.CheckConnection(), true);
-                PostList onTopPostList = postListResult;
+                PostList onTopPostList = await PostListViewModel.GetPostList(null, ePostListFilter.HomeSlider, new SearchCriterium(), 1, ConnectivityTest.CheckConnection(), true);
 
                 if (onTopPostList != null)
                 {
@@ -586,7 +584,7 @@ namespace DrateTix.Droid2.Fragments
 
             // The notification permission exists only from API 33 on; on older versions it is
             // granted by default and no request is made.
-            if ((int)Build.VERSION.SdkInt < 33)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.Tiramisu)
                 return;
 
             if (_MainActivity.CheckSelfPermission(Android.Manifest.Permission.PostNotifications) != Android.Content.PM.Permission.Granted)
@@ -604,8 +602,7 @@ namespace DrateTix.Droid2.Fragments
             {
                 if (ConnectivityTest.CheckConnection())
                 {
-                    var newThematics = await Api.GetClient<ApiClientHomeThematic>().GetHomeThematics(Settings.UserId.Value, Settings.LanguageId, Settings.GlobalTopicId);
-                    _Thematics = newThematics;
+                    _Thematics = await Api.GetClient<ApiClientHomeThematic>().GetHomeThematics(Settings.UserId.Value, Settings.LanguageId, Settings.GlobalTopicId);
                 }
             }
             catch (Exception ex)
@@ -638,8 +635,7 @@ namespace DrateTix.Droid2.Fragments
                 {
                     List<HomeThematic> lstDif = new List<HomeThematic>();
 
-                    var newThematics = await Api.GetClient<ApiClientHomeThematic>().GetHomeThematics(Settings.UserId.Value, Settings.LanguageId, Settings.GlobalTopicId);
-                    var thematics = newThematics;
+                    var thematics = await Api.GetClient<ApiClientHomeThematic>().GetHomeThematics(Settings.UserId.Value, Settings.LanguageId, Settings.GlobalTopicId);
 
                     if (_Thematics != null)
                     {
@@ -679,30 +675,30 @@ namespace DrateTix.Droid2.Fragments
             {
                 if (!Settings.IsStarter)
                 {
-                    var showNewPostTuto = Settings.HomeThematicTutorialSeenDateTime == null;
-                    var showThematicTuto = false;
+                    var showHomeThematicsTuto = Settings.HomeThematicTutorialSeenDateTime == null;
+                    var showNewPostCreationTuto = false;
 
-                    if (!showNewPostTuto && !Settings.HasSeenNewPostCreationTutorial && Settings.UserCanSuggest)
+                    if (!showHomeThematicsTuto && !Settings.HasSeenNewPostCreationTutorial && Settings.UserCanSuggest)
                     {
                         // For example, a tutorial seen 6.5 days ago gives 6.5 and shows nothing,
                         // while 7.0 days or more shows the new-post tutorial.
                         var diff = (DateTime.Now - Settings.HomeThematicTutorialSeenDateTime.Value).TotalDays;
                         if (diff >= 7)
                         {
-                            showThematicTuto = true;
+                            showNewPostCreationTuto = true;
                         }
                         else
                         {
-                            showThematicTuto = false;
+                            showNewPostCreationTuto = false;
                         }
                     }
 
-                    if (showNewPostTuto)
+                    if (showHomeThematicsTuto)
                     {
                         TutorialFragment _TutorialFragment = new TutorialFragment(_MainActivity, eTutoType.HomeThematics);
                         _MainActivity.NavigateToFragment(_TutorialFragment, "TutorialFragment");
                     }
-                    else if (showThematicTuto)
+                    else if (showNewPostCreationTuto)
                     {
                         TutorialFragment _TutorialFragment = new TutorialFragment(_MainActivity, eTutoType.NewPostCreation);
                         _MainActivity.NavigateToFragment(_TutorialFragment, "TutorialFragment");

@@ -77,20 +77,20 @@ namespace DrateTix.Droid2.Fragments
                     return;
                 }
 
-                var pHolder2 = holder as HomePageOnTopPostsLayoutViewHolder;
-                pHolder2.Init(_MainActivity.Assets, ThemeCount, hasOnTop, Datas.SliderPostListLabel);
+                var onTopPostsHolder = holder as HomePageOnTopPostsLayoutViewHolder;
+                onTopPostsHolder.Init(_MainActivity.Assets, ThemeCount, hasOnTop, Datas.SliderPostListLabel);
 
                 // A new slider adapter is created on every bind of this row and replaces
                 // _OnTopAdapter. Any earlier reference to the old adapter then stops updating the
                 // visible strip.
                 _OnTopAdapter = new HomPageOnTopRecyclerAdapter(SliderDatas, _MainActivity, _HomePageFragment);
-                pHolder2.HomePageOntopRecyclerView.SetAdapter(_OnTopAdapter);
-                pHolder2.HomePageOntopRecyclerView.SetLayoutManager(new LinearLayoutManager(pHolder2.HomePageOntopRecyclerView.Context, LinearLayoutManager.Horizontal, false));
+                onTopPostsHolder.HomePageOntopRecyclerView.SetAdapter(_OnTopAdapter);
+                onTopPostsHolder.HomePageOntopRecyclerView.SetLayoutManager(new LinearLayoutManager(onTopPostsHolder.HomePageOntopRecyclerView.Context, LinearLayoutManager.Horizontal, false));
 
                 if (SliderDatas != null && SliderDatas.Count > 0)
-                    pHolder2.HomePageOntopRecyclerView.Visibility = ViewStates.Visible;
+                    onTopPostsHolder.HomePageOntopRecyclerView.Visibility = ViewStates.Visible;
                 else
-                    pHolder2.HomePageOntopRecyclerView.Visibility = ViewStates.Gone;
+                    onTopPostsHolder.HomePageOntopRecyclerView.Visibility = ViewStates.Gone;
             }
             else
             {
@@ -263,8 +263,8 @@ namespace DrateTix.Droid2.Fragments
 
         public void OnPostViewHolder_TagClick(View view)
         {
-            var view2 = (TextView)view;
-            CustomTextView.OnClickTagTextView(view2, _MainActivity);
+            var textView = (TextView)view;
+            CustomTextView.OnClickTagTextView(textView, _MainActivity);
         }
 
         /// <summary>
@@ -485,8 +485,8 @@ namespace DrateTix.Droid2.Fragments
 
         public void OnPostViewHolder_TagClick(View view)
         {
-            var view2 = (TextView)view;
-            CustomTextView.OnClickTagTextView(view2, _MainActivity);
+            var textView = (TextView)view;
+            CustomTextView.OnClickTagTextView(textView, _MainActivity);
         }
 
         public void UpdateOnTopPostListAdapterData(List<PostListItem> postList)
