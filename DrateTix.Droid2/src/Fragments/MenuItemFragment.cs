@@ -116,8 +116,7 @@ namespace DrateTix.Droid2.Fragments
                 {
                     _IsRefreshing = isLoading = true;
                     //Get the datas
-                    MenuLevel menuLevel = await Api.GetClient<ApiClientMenu>().GetMenuLevel(_MenuItem.Type, _MenuItem.Id, _MenuItem.HierarchicalId, Settings.UserId.Value, Settings.LanguageId, Settings.GlobalTopicId);
-                    _MenuLevel = menuLevel;
+                    _MenuLevel = await Api.GetClient<ApiClientMenu>().GetMenuLevel(_MenuItem.Type, _MenuItem.Id, _MenuItem.HierarchicalId, Settings.UserId.Value, Settings.LanguageId, Settings.GlobalTopicId);
                     //Test if there is a menu level
                     if (_MenuLevel != null)
                     {

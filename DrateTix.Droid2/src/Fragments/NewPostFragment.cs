@@ -364,13 +364,13 @@ namespace DrateTix.Droid2.Fragments
         private void CloseGrabEditTextUrlKeyboard()
         {
             var inputMethodManager = (InputMethodManager)_MainActivity.GetSystemService(Context.InputMethodService);
-            inputMethodManager.HideSoftInputFromWindow(GrabEditTxt.WindowToken, 0);
+            inputMethodManager.HideSoftInputFromWindow(GrabEditTxt.WindowToken, HideSoftInputFlags.None);
         }
 
         private void CloseGrabUrlKeyboard()
         {
             var inputMethodManager = (InputMethodManager)_MainActivity.GetSystemService(Context.InputMethodService);
-            inputMethodManager.HideSoftInputFromWindow(_GrabUrl.WindowToken, 0);
+            inputMethodManager.HideSoftInputFromWindow(_GrabUrl.WindowToken, HideSoftInputFlags.None);
         }
         #endregion
 
@@ -680,7 +680,7 @@ namespace DrateTix.Droid2.Fragments
             try
             {
                 if (e.HasFocus)
-                    MainScrollView.ScrollTo(0, (int)MainScrollView.Height);
+                    MainScrollView.ScrollTo(0, MainScrollView.Height);
             }
             catch (System.Exception)
             {
@@ -697,9 +697,7 @@ namespace DrateTix.Droid2.Fragments
         {
             try
             {
-                int position = e.Position;
-
-                TagAutoCompleteJavaObject curItem = _TagAdapter.Items[position];
+                TagAutoCompleteJavaObject curItem = _TagAdapter.Items[e.Position];
 
                 SelecetedTags.Add(new TagAutoComplete()
                 {
@@ -709,10 +707,9 @@ namespace DrateTix.Droid2.Fragments
                 });
 
                 InputMethodManager inputMethodManager = (InputMethodManager)_MainActivity.GetSystemService(Context.InputMethodService);
-                inputMethodManager.HideSoftInputFromWindow(TagEditTxt.WindowToken, 0);
+                inputMethodManager.HideSoftInputFromWindow(TagEditTxt.WindowToken, HideSoftInputFlags.None);
 
-                View Item = CreateTagView(curItem);
-                TagZoneLinearLayout.AddView(Item);
+                TagZoneLinearLayout.AddView(CreateTagView(curItem));
 
                 TagEditTxt.Text = string.Empty;
             }
@@ -749,10 +746,9 @@ namespace DrateTix.Droid2.Fragments
                 var closeBtn = (ImageButton)sender;
 
                 var linearLayout = (LinearLayout)closeBtn.Parent;
-                var linearLayout2 = linearLayout;
-                var linearLayout3 = (View)linearLayout2.Parent;
+                var tagView = (View)linearLayout.Parent;
 
-                TagZoneLinearLayout.RemoveView(linearLayout3);
+                TagZoneLinearLayout.RemoveView(tagView);
 
                 int tagId = Convert.ToInt32(closeBtn.Tag);
                 // When no tag matches, FirstOrDefault gives null, and List.Remove(null) just
@@ -837,10 +833,9 @@ namespace DrateTix.Droid2.Fragments
                 var closeBtn = (ImageButton)sender;
 
                 var linearLayout = (LinearLayout)closeBtn.Parent;
-                var linearLayout2 = linearLayout;
-                var linearLayout3 = (View)linearLayout2.Parent;
+                var attachmentView = (View)linearLayout.Parent;
 
-                AttachmentZoneLinearLayout.RemoveView(linearLayout3);
+                AttachmentZoneLinearLayout.RemoveView(attachmentView);
 
                 int attachId = Convert.ToInt32(closeBtn.Tag);
                 PostAttachments.Remove(PostAttachments.Where(x => x.Id == attachId).FirstOrDefault());
@@ -1493,17 +1488,17 @@ namespace DrateTix.Droid2.Fragments
                 else
                 {
                     // The array is sized to every item; only the i matches are returned.
-                    TagAutoCompleteJavaObject[] NewObject = new TagAutoCompleteJavaObject[originalData.Length];
+                    TagAutoCompleteJavaObject[] matches = new TagAutoCompleteJavaObject[originalData.Length];
                     int i = 0;
                     foreach (var unit in originalData)
                     {
                         if (unit.Label.ToUpperInvariant().StartsWith(constraint.ToString().ToUpperInvariant()))
                         {
-                            NewObject[i] = unit;
+                            matches[i] = unit;
                             i++;
                         }
                     }
-                    returnObj.Values = NewObject.Take(i).ToArray();
+                    returnObj.Values = matches.Take(i).ToArray();
                     returnObj.Count = i;
                 }
 

@@ -540,7 +540,7 @@ namespace DrateTix.Droid2.Fragments
             var url = Settings.PostShareState == ePostShare.URL ? item.Url: item.SourceUrl;
 
             PostShareBottomDialog postShareBottomDialog = PostShareBottomDialog.NewInstance(item.Title, item.RawHeaderTextOrSummary, url, _MainActivity);
-            postShareBottomDialog.Show(((MainActivity)_MainActivity).SupportFragmentManager, "");
+            postShareBottomDialog.Show(_MainActivity.SupportFragmentManager, "");
         }
 
 

@@ -104,9 +104,7 @@ namespace DrateTix.Droid2.Fragments
                     await SetPostAsRead();
                 }
 
-                Post post = await Api.GetClient<ApiClientPost>().GetPost(_PostId, Settings.UserId.Value, Settings.LanguageId, ConnectivityTest.CheckConnection(), Settings.CacheIsActive);
-
-                _Post = post;
+                _Post = await Api.GetClient<ApiClientPost>().GetPost(_PostId, Settings.UserId.Value, Settings.LanguageId, ConnectivityTest.CheckConnection(), Settings.CacheIsActive);
 
                 if (_Post != null)
                 {
@@ -410,13 +408,13 @@ namespace DrateTix.Droid2.Fragments
         {
             try
             {
-                LinearLayout PLF_PostBody_ScrollView_LinearLayout = _Fragment.FindViewById<LinearLayout>(Resource.Id.APF_PostTagsLinearLayout);
+                LinearLayout tagsLayout = _Fragment.FindViewById<LinearLayout>(Resource.Id.APF_PostTagsLinearLayout);
 
                 if (_Post.Tags?.Count > 0)
                 {
-                    PLF_PostBody_ScrollView_LinearLayout.Visibility = ViewStates.Visible;
+                    tagsLayout.Visibility = ViewStates.Visible;
 
-                    int MaxWidth = PLF_PostBody_ScrollView_LinearLayout.Width;
+                    int MaxWidth = tagsLayout.Width;
                     List<Button> Rows = new List<Button>();
                     int totalWidthPadding = 0;
 
@@ -497,7 +495,7 @@ namespace DrateTix.Droid2.Fragments
                             }
 
                             linearLayout.SetGravity(GravityFlags.FillHorizontal);
-                            PLF_PostBody_ScrollView_LinearLayout.AddView(linearLayout);
+                            tagsLayout.AddView(linearLayout);
 
                             Rows = new List<Button>();
                             totalWidthPadding = 0;
@@ -516,7 +514,7 @@ namespace DrateTix.Droid2.Fragments
                                 horizontalLayout.AddView(btn, layoutParams);
 
                                 horizontalLayout.SetGravity(GravityFlags.FillHorizontal);
-                                PLF_PostBody_ScrollView_LinearLayout.AddView(horizontalLayout);
+                                tagsLayout.AddView(horizontalLayout);
                             }
                             else
                             {
@@ -545,7 +543,7 @@ namespace DrateTix.Droid2.Fragments
                             }
 
                             linearLayout.SetGravity(GravityFlags.FillHorizontal);
-                            PLF_PostBody_ScrollView_LinearLayout.AddView(linearLayout);
+                            tagsLayout.AddView(linearLayout);
                         }
                         else
                         {
@@ -556,7 +554,7 @@ namespace DrateTix.Droid2.Fragments
                 }
                 else
                 {
-                    PLF_PostBody_ScrollView_LinearLayout.Visibility = ViewStates.Gone;
+                    tagsLayout.Visibility = ViewStates.Gone;
                 }
             }
             catch (Exception ex)
@@ -569,13 +567,13 @@ namespace DrateTix.Droid2.Fragments
         {
             try
             {
-                LinearLayout PLF_PostBody_ScrollView_LinearLayout = _Fragment.FindViewById<LinearLayout>(Resource.Id.APF_PostHashtagsLinearLayout);
+                LinearLayout hashtagsLayout = _Fragment.FindViewById<LinearLayout>(Resource.Id.APF_PostHashtagsLinearLayout);
 
                 if (_Post.Hashtags?.Count > 0)
                 {
-                    PLF_PostBody_ScrollView_LinearLayout.Visibility = ViewStates.Visible;
+                    hashtagsLayout.Visibility = ViewStates.Visible;
 
-                    int MaxWidth = PLF_PostBody_ScrollView_LinearLayout.Width;
+                    int MaxWidth = hashtagsLayout.Width;
                     List<Button> Rows = new List<Button>();
                     int totalWidthPadding = 0;
 
@@ -639,7 +637,7 @@ namespace DrateTix.Droid2.Fragments
                             }
 
                             linearLayout.SetGravity(GravityFlags.FillHorizontal);
-                            PLF_PostBody_ScrollView_LinearLayout.AddView(linearLayout);
+                            hashtagsLayout.AddView(linearLayout);
 
                             Rows = new List<Button>();
                             totalWidthPadding = 0;
@@ -658,7 +656,7 @@ namespace DrateTix.Droid2.Fragments
                                 horizontalLayout.AddView(btn, layoutParams);
 
                                 horizontalLayout.SetGravity(GravityFlags.FillHorizontal);
-                                PLF_PostBody_ScrollView_LinearLayout.AddView(horizontalLayout);
+                                hashtagsLayout.AddView(horizontalLayout);
 
                             }
                             else
@@ -688,7 +686,7 @@ namespace DrateTix.Droid2.Fragments
                             }
 
                             linearLayout.SetGravity(GravityFlags.FillHorizontal);
-                            PLF_PostBody_ScrollView_LinearLayout.AddView(linearLayout);
+                            hashtagsLayout.AddView(linearLayout);
                         }
                         else
                         {
@@ -700,7 +698,7 @@ namespace DrateTix.Droid2.Fragments
                 }
                 else
                 {
-                    PLF_PostBody_ScrollView_LinearLayout.Visibility = ViewStates.Gone;
+                    hashtagsLayout.Visibility = ViewStates.Gone;
                 }
             }
             catch (Exception ex)
@@ -711,13 +709,13 @@ namespace DrateTix.Droid2.Fragments
 
         public void LoadPostAttachments()
         {
-            LinearLayout PLF_PostBody_ScrollView_LinearLayout = _Fragment.FindViewById<LinearLayout>(Resource.Id.APF_PostAttachmentsLinearLayout);
+            LinearLayout attachmentsLayout = _Fragment.FindViewById<LinearLayout>(Resource.Id.APF_PostAttachmentsLinearLayout);
 
             if (_Post.Attachments?.Count > 0)
             {
-                PLF_PostBody_ScrollView_LinearLayout.Visibility = ViewStates.Visible;
+                attachmentsLayout.Visibility = ViewStates.Visible;
 
-                int MaxWidth = PLF_PostBody_ScrollView_LinearLayout.Width;
+                int MaxWidth = attachmentsLayout.Width;
 
                 LinearLayout.LayoutParams Layoutparams = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
                 Layoutparams.SetMargins(0, _Padding, _Padding, _Padding);
@@ -729,7 +727,7 @@ namespace DrateTix.Droid2.Fragments
                     _Post.Attachments.Count == 1 ? Core.Translations.Texts.Attachment : Core.Translations.Texts.Attachments,
                     noUpperCase: false, 15, Colors.BlackColorCode);
 
-                PLF_PostBody_ScrollView_LinearLayout.AddView(attachmentsTitle);
+                attachmentsLayout.AddView(attachmentsTitle);
 
                 foreach (PostLink attach in _Post.Attachments)
                 {
@@ -756,12 +754,12 @@ namespace DrateTix.Droid2.Fragments
                             await OnPostAttachementOrPdfClickAsync(attach.Url);
                         };
 
-                    PLF_PostBody_ScrollView_LinearLayout.AddView(btn, ButtonLayoutParams);
+                    attachmentsLayout.AddView(btn, ButtonLayoutParams);
                 }
             }
             else
             {
-                PLF_PostBody_ScrollView_LinearLayout.Visibility = ViewStates.Gone;
+                attachmentsLayout.Visibility = ViewStates.Gone;
             }
         }
 
@@ -806,13 +804,13 @@ namespace DrateTix.Droid2.Fragments
 
         public void InsertEmbededPdfsAsWebViewsInsideItsLinearLayout(List<string> iframeLinks)
         {
-            LinearLayout PLF_PostBody_ScrollView_LinearLayout = _Fragment.FindViewById<LinearLayout>(Resource.Id.APF_EmbeddedPdfsLinearLayout);
+            LinearLayout embeddedPdfsLayout = _Fragment.FindViewById<LinearLayout>(Resource.Id.APF_EmbeddedPdfsLinearLayout);
 
             if (iframeLinks?.Count > 0)
             {
-                PLF_PostBody_ScrollView_LinearLayout.Visibility = ViewStates.Visible;
+                embeddedPdfsLayout.Visibility = ViewStates.Visible;
 
-                int MaxWidth = PLF_PostBody_ScrollView_LinearLayout.Width;
+                int MaxWidth = embeddedPdfsLayout.Width;
 
                 foreach(string link in iframeLinks)
                 {
@@ -842,7 +840,7 @@ namespace DrateTix.Droid2.Fragments
                             await OnPostAttachementOrPdfClickAsync(link);
                         };
 
-                        PLF_PostBody_ScrollView_LinearLayout.AddView(attachmentsTitle, layoutparams);
+                        embeddedPdfsLayout.AddView(attachmentsTitle, layoutparams);
                     }
                     catch(Exception ex)
                     {
@@ -852,7 +850,7 @@ namespace DrateTix.Droid2.Fragments
             }
             else
             {
-                PLF_PostBody_ScrollView_LinearLayout.Visibility = ViewStates.Gone;
+                embeddedPdfsLayout.Visibility = ViewStates.Gone;
             }
         }
 

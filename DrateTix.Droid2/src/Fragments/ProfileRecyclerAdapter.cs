@@ -92,9 +92,9 @@ namespace DrateTix.Droid2.Fragments
         private bool NotificationOldState;
         private FirebaseIIDService _FCM = new FirebaseIIDService();
 
-        public ProfileRecyclerAdapter(MyProfileObject postList, MainActivity mainActivity, View profileFragment)
+        public ProfileRecyclerAdapter(MyProfileObject profileObject, MainActivity mainActivity, View profileFragment)
         {
-            Datas = postList;
+            Datas = profileObject;
             _MainActivity = mainActivity;
             _ProfilesFragment = profileFragment;
         }
@@ -286,7 +286,7 @@ namespace DrateTix.Droid2.Fragments
                     return new ProfileApplicationUrlAndVersionViewHolder(itemView); 
 
                 default:
-                    return null as RecyclerView.ViewHolder;
+                    return null;
             }
         }
         /// <summary>
@@ -298,8 +298,7 @@ namespace DrateTix.Droid2.Fragments
         {
             try
             {
-                var res = GetDetailedTypeView(position);
-                switch (res)
+                switch (GetDetailedTypeView(position))
                 {
                     case eDetailedTypeView.Header:
                         return (int)eTypeView.Header;
@@ -657,8 +656,7 @@ namespace DrateTix.Droid2.Fragments
                     Password = password,
                     LanguageId = Settings.LanguageId
                 };
-                string result;
-                result = await Api.GetClient<ApiClientUser>().UpdateUser(userUpdate);
+                string result = await Api.GetClient<ApiClientUser>().UpdateUser(userUpdate);
                 if (string.IsNullOrWhiteSpace(result))
                 {
                     Toast.MakeText(_MainActivity, Texts.PasswordChangedSuccessfully, ToastLength.Short).Show();
@@ -978,9 +976,7 @@ namespace DrateTix.Droid2.Fragments
                         break;
                 }
 
-                bool res = await SaveUserAsync(user);
-
-                if (res)
+                if (await SaveUserAsync(user))
                 {
                     switch (eProfileEditText)
                     {
