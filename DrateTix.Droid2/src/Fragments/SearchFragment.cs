@@ -154,8 +154,7 @@ namespace DrateTix.Droid2.Fragments
                     _IsRefreshing = isLoading = true;
                     // Settings.UserId.Value throws if no user id is stored; the catch then shows
                     // the request error state.
-                    List<TagCategory> _TabList = await Api.GetClient<ApiClientTag>().GetCategories(Settings.UserId.Value, Settings.LanguageId, Settings.GlobalTopicId);
-                    TabList = _TabList;
+                    TabList = await Api.GetClient<ApiClientTag>().GetCategories(Settings.UserId.Value, Settings.LanguageId, Settings.GlobalTopicId);
                     PopulateSearchViewPager();
                 }
             }

@@ -55,20 +55,20 @@ namespace DrateTix.Droid2.Fragments
                 return (int)eTypeView.EmptyState;
             }
 
-            // num is the trending section's position: with 3 recent searches it is 5 (header,
-            // section, 3 items); with none it is 2, right after the empty recent section.
+            // The trending section's position: with 3 recent searches it is 5 (header, section,
+            // 3 items); with none it is 2, right after the empty recent section.
             bool lastSearch = Datas.Search.UserLastSearches.Count == 0 ? false : true;
-            var  num = 0;
+            var trendingSectionPosition = 0;
             if (lastSearch)
             {
-                num = 2 + Datas.Search.UserLastSearches.Count;
+                trendingSectionPosition = 2 + Datas.Search.UserLastSearches.Count;
             }
             else
             {
-                num = 2;
+                trendingSectionPosition = 2;
             }
 
-            if (position == 1 || position == num)
+            if (position == 1 || position == trendingSectionPosition)
             {
                 return (int)eTypeView.Section;
             }
@@ -162,17 +162,17 @@ namespace DrateTix.Droid2.Fragments
         public void PopulateSectionAndSearchViewHolder(RecyclerView.ViewHolder holder, int position)
         {
             bool lastSearch = Datas.Search.UserLastSearches.Count == 0 ? false : true;
-            var num = 0;
+            var trendingSectionPosition = 0;
             if (lastSearch)
             {
-                num = 2 + Datas.Search.UserLastSearches.Count;
+                trendingSectionPosition = 2 + Datas.Search.UserLastSearches.Count;
             }
             else
             {
-                num = 2;
+                trendingSectionPosition = 2;
             }
 
-            if (position == 1 || position == num)
+            if (position == 1 || position == trendingSectionPosition)
             {
                 SectionViewHolder viewHolder = holder as SectionViewHolder;
                 // The clear-history button is offered only on the recent section and only when
@@ -194,10 +194,10 @@ namespace DrateTix.Droid2.Fragments
                 searchText = Datas.Search.PopularSearches[position - 3 - Datas.Search.UserLastSearches.Count];
             }
 
-            OpenedSearchViewHolder viewHolder2 = holder as OpenedSearchViewHolder;
-            CustomTextView.InitCustomTextView(viewHolder2.Label, _MainActivity.Assets, searchText, true, 16.7f, Colors.BlackColorCode);
+            OpenedSearchViewHolder searchViewHolder = holder as OpenedSearchViewHolder;
+            CustomTextView.InitCustomTextView(searchViewHolder.Label, _MainActivity.Assets, searchText, true, 16.7f, Colors.BlackColorCode);
             // The text is stored in the Tag so a tap can read it back.
-            viewHolder2.Label.Tag = searchText;
+            searchViewHolder.Label.Tag = searchText;
 
         }
         public void OnSearchCellClick(View view)

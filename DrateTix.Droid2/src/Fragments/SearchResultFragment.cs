@@ -123,8 +123,8 @@ namespace DrateTix.Droid2.Fragments
                         {
                             // Posts already in the list are skipped by Id, so page boundaries that
                             // repeat an item add no duplicates.
-                            PostListItem test = SearchResultObject.PostList.Where(p => p.Id == item.Id).ToList().FirstOrDefault();
-                            if (test == null)
+                            PostListItem existingPost = SearchResultObject.PostList.Where(p => p.Id == item.Id).ToList().FirstOrDefault();
+                            if (existingPost == null)
                             {
                                 SearchResultObject.PostList.Add(item);
                                 newAddedDataCount++;

@@ -54,13 +54,13 @@ namespace DrateTix.Droid2.Fragments
             var searchRecycler = _MainFragment.FindViewById<RecyclerView>(Resource.Id.Search_SuggestedTagsRecycler);
             if (searchRecycler != null)
             {
-                int height = searchRecycler.Width;
-                var cardView = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
+                int gridWidth = searchRecycler.Width;
+                var cellLayoutParams = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
 
                 // Cells are sized from the grid's width: a 720-pixel-wide grid gives cells 350
                 // pixels high.
-                cardView.Height = height / 2 - 10;
-                holder.ItemView.LayoutParameters = cardView;
+                cellLayoutParams.Height = gridWidth / 2 - 10;
+                holder.ItemView.LayoutParameters = cellLayoutParams;
 
             }
 

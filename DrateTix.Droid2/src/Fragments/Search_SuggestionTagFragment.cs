@@ -56,12 +56,12 @@ namespace DrateTix.Droid2.Fragments
         /// </summary>
         public static Search_SuggestionTagFragment newInstance(int id, string text, View searchFragment, MainActivity mainActivity )
         {
-            Search_SuggestionTagFragment fracument = new Search_SuggestionTagFragment(mainActivity);
+            Search_SuggestionTagFragment fragment = new Search_SuggestionTagFragment(mainActivity);
             _SearchFragment = searchFragment;
             Bundle args = new Bundle();
             args.PutInt(SEARCH_SUGGESTION_TAGID, id);
-            fracument.Arguments = args;
-            return fracument;
+            fragment.Arguments = args;
+            return fragment;
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

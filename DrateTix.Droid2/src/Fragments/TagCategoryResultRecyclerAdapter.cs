@@ -77,8 +77,7 @@ namespace DrateTix.Droid2.Fragments
                         var viewHolder = holder as BackgroundImage_PostViewHolder;
                         viewHolder.Init(post, _MainActivity.Assets, position - 1);
 
-                        // -1 is MATCH_PARENT for both width and height.
-                        var style = new LinearLayout.LayoutParams(-1, -1);
+                        var style = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
                         style.SetMargins(0, 0, 10, 0);
                         viewHolder.MainCardView.LayoutParameters = style;
                     }

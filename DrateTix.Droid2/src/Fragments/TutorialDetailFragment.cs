@@ -100,8 +100,7 @@ namespace DrateTix.Droid2.Fragments
         {
             // Android resource names are lowercase, so the built name is lowercased before the
             // lookup.
-            var resourceId = Resources.GetIdentifier(imageName.ToLower(), "drawable", _MainActivity.PackageName);
-            return resourceId;
+            return Resources.GetIdentifier(imageName.ToLower(), "drawable", _MainActivity.PackageName);
         }
 
         /// <summary>
@@ -109,73 +108,73 @@ namespace DrateTix.Droid2.Fragments
         /// </summary>
         private TutorialDetailsObject GetTutorialObject()
         {
-            var toto = new TutorialDetailsObject();
-            toto.Title = null;
+            var tutorialObject = new TutorialDetailsObject();
+            tutorialObject.Title = null;
 
             switch (Type)
             {
                 case eTutoType.Notification:
                     // The drawable name uses a 1-based page number plus a suffix for English, e.g.
                     // page 0 in English gives "notifications_tuto_1_en".
-                    toto.ImagePath = "notifications_tuto_" + (PageNumber + 1) + (Settings.LanguageCode == "en" ? "_en" : "");
+                    tutorialObject.ImagePath = "notifications_tuto_" + (PageNumber + 1) + (Settings.LanguageCode == "en" ? "_en" : "");
                     if (PageNumber == 0)
                     {
-                        toto.Title = Texts.Notifications;
-                        toto.Description = Texts.NotificationsTutoMessageCustomizing;
+                        tutorialObject.Title = Texts.Notifications;
+                        tutorialObject.Description = Texts.NotificationsTutoMessageCustomizing;
                     }
                     else if (PageNumber == 1)
                     {
-                        toto.Description = Texts.NotificationsTutoMessageTags;
+                        tutorialObject.Description = Texts.NotificationsTutoMessageTags;
                     }
                     else if (PageNumber == 2)
                     {
-                        toto.Description = Texts.NotificationsTutoMessageSearches;
+                        tutorialObject.Description = Texts.NotificationsTutoMessageSearches;
                     }
                     else
                     {
-                        toto.Description = Texts.NotificationsTutoMessageDelete;
+                        tutorialObject.Description = Texts.NotificationsTutoMessageDelete;
                     }
                     break;
 
                 case eTutoType.NewPostCreation:
-                    toto.ImagePath = "newpostcreation_tuto_" + (PageNumber + 1) + (Settings.LanguageCode == "en" ? "_en" : "");
+                    tutorialObject.ImagePath = "newpostcreation_tuto_" + (PageNumber + 1) + (Settings.LanguageCode == "en" ? "_en" : "");
                     if (PageNumber == 0)
                     {
-                        toto.Title = Texts.SuggestAPost;
-                        toto.Description = Texts.NewPostCreationTutoMessagePost;
+                        tutorialObject.Title = Texts.SuggestAPost;
+                        tutorialObject.Description = Texts.NewPostCreationTutoMessagePost;
                     }
                     else if (PageNumber == 1)
                     {
-                        toto.Description = Texts.NewPostCreationTutoMessageGrab;
+                        tutorialObject.Description = Texts.NewPostCreationTutoMessageGrab;
                     }
                     else if (PageNumber == 2)
                     {
-                        toto.Description = Texts.NewPostCreationTutoMessageLink;
+                        tutorialObject.Description = Texts.NewPostCreationTutoMessageLink;
                     }
                     else
                     {
-                        toto.Description = Texts.NewPostCreationTutoMessageWrotePost;
+                        tutorialObject.Description = Texts.NewPostCreationTutoMessageWrotePost;
                     }
                     break;
 
                 case eTutoType.HomeThematics:
-                    toto.ImagePath = "thematics_tuto_" + (PageNumber + 1) + (Settings.LanguageCode == "en" ? "_en" : "");
+                    tutorialObject.ImagePath = "thematics_tuto_" + (PageNumber + 1) + (Settings.LanguageCode == "en" ? "_en" : "");
                     if (PageNumber == 0)
                     {
-                        toto.Title = Texts.CustomizePostFeed;
-                        toto.Description = Texts.WhatsNewsTutoMessage;
+                        tutorialObject.Title = Texts.CustomizePostFeed;
+                        tutorialObject.Description = Texts.WhatsNewsTutoMessage;
                     }
                     else if (PageNumber == 1)
                     {
-                        toto.Description = Texts.ThematicsHowToAddTutoMessage;
+                        tutorialObject.Description = Texts.ThematicsHowToAddTutoMessage;
                     }
                     else if (PageNumber == 2)
                     {
-                        toto.Description = Texts.ThematicsConfigurationTutoMessage;
+                        tutorialObject.Description = Texts.ThematicsConfigurationTutoMessage;
                     }
                     else
                     {
-                        toto.Description = Texts.ThematicsDeletionTutoMessage;
+                        tutorialObject.Description = Texts.ThematicsDeletionTutoMessage;
                     }
                     break;
 
@@ -184,7 +183,7 @@ namespace DrateTix.Droid2.Fragments
 
             }
 
-            return toto;
+            return tutorialObject;
         }
     }
 }
