@@ -1078,7 +1078,7 @@ namespace DrateTix.Droid2.Fragments
                 "text/plain"
             };
 
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 19)
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat)
             {
                 // For Android 4.4 and above
                 intent.SetType(mimeTypes.Length == 1 ? mimeTypes[0] : "*/*");

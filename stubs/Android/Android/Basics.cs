@@ -41,7 +41,7 @@ namespace Android.OS
         public string GetString(string key) => Get<string>(key, null);
     }
 
-    public enum BuildVersionCodes { Tiramisu = 33 }
+    public enum BuildVersionCodes { Kitkat = 19, Tiramisu = 33 }
 
     public static class Build
     {
